@@ -1,0 +1,7 @@
+namespace PMBB30ToolBox
+{
+    public interface iInterface
+    {
+
+    }
+}

@@ -1,0 +1,71 @@
+namespace Gartetix.GartetixX.Data {
+	public sealed partial class migration_43 : System.Data.Entity.Migrations.DbMigration, System.Data.Entity.Migrations.Infrastructure.IMigrationMetadata {
+		private sealed partial class ht {
+			internal System.Data.Entity.Migrations.Model.ColumnModel hns(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hnt(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hnu(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hnv(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.Int(nullable: false);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hnw(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hnx(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hny(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hnz(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hoa(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.Int(nullable: false);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hob(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hoc(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hod(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hoe(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hof(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.Int(nullable: false);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hog(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hoh(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hoi(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hoj(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hok(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.Int(nullable: false);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hol(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hom(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hon(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hoo(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hop(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.Int(nullable: false);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hoq(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hor(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hos(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hot(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hou(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.Int(nullable: false);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hov(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel how(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hox(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hoy(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hoz(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.Int(nullable: false);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpa(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpb(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpc(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpd(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpe(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.Int(nullable: false);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpf(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpg(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hph(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpi(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpj(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.Int(nullable: false);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpk(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpl(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpm(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpn(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpo(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.Int(nullable: false);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpp(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpq(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpr(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hps(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpt(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.Int(nullable: false);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpu(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpv(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpw(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpx(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpy(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.Int(nullable: false);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hpz(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hqa(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hqb(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+			internal System.Data.Entity.Migrations.Model.ColumnModel hqc(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.String(maxLength: 4000);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hqd(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.Int(nullable: false);
+			internal System.Data.Entity.Migrations.Model.ColumnModel hqe(System.Data.Entity.Migrations.Builders.ColumnBuilder c) => c.DateTime();
+		}
+	}
+}
