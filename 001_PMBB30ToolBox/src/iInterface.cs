@@ -1,7 +1,0 @@
-namespace PMBB30ToolBox
-{
-    public interface iInterface
-    {
-
-    }
-}
