@@ -736,9 +736,16 @@ namespace PMBB30ToolBox
                 if (grU == null)
                 {
                     // Without a cached graphics object, this one measures against the default
-                    // printer rather than the screen.
+                    // printer rather than the screen; without a printer, against the screen.
                     PrintDocument doc = new PrintDocument();
-                    grU = doc.PrinterSettings.CreateMeasurementGraphics();
+                    try
+                    {
+                        grU = doc.PrinterSettings.CreateMeasurementGraphics();
+                    }
+                    catch (Exception)
+                    {
+                        grU = this.CreateGraphics();
+                    }
                 }
 
                 //Set Typ of character
@@ -794,7 +801,6 @@ namespace PMBB30ToolBox
 
             double Width;
             double WithMM;
-            // getStingWith_mm always returns 0, so this result is always 0 as well.
             WithMM = getStingWith_mm(InputText, Fontname, TypeBold, TypeItalic, Fontsize);
             Width = Math.Ceiling((WithMM * varTwipsToMM));
 
@@ -910,7 +916,8 @@ namespace PMBB30ToolBox
         //----------Sting size method with border-----
         public double getStingWith_mm(string InputText, string Fontname, bool TypeBold, bool TypeItalic, double Fontsize)
         {
-            return 0;
+            // 1440 twips per inch, 25.4 mm per inch.
+            return getStingWith(InputText, Fontname, TypeBold, TypeItalic, Fontsize) / 1440 * 25.4;
         }
         #endregion
 
