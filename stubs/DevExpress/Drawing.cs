@@ -46,3 +46,36 @@ namespace DevExpress.Drawing
         public override string ToString() => this.Name + ", " + this.Size + "pt, " + this.Style;
     }
 }
+
+namespace DevExpress.Drawing
+{
+    /// <summary>Page margins (left, right, top, bottom) in report units.</summary>
+    public class DXMargins
+    {
+        public DXMargins(float left, float right, float top, float bottom)
+        {
+            this.Left = left;
+            this.Right = right;
+            this.Top = top;
+            this.Bottom = bottom;
+        }
+
+        public float Left { get; set; }
+
+        public float Right { get; set; }
+
+        public float Top { get; set; }
+
+        public float Bottom { get; set; }
+    }
+}
+
+namespace DevExpress.Drawing.Printing
+{
+    public enum DXPaperKind
+    {
+        Custom = 0,
+        Letter = 1,
+        A4 = 9
+    }
+}

@@ -1,0 +1,103 @@
+// Stand-in for DevExpress.XtraPrinting and DevExpress.Printing (the DevExpress printing system behind XtraReports).
+// DevExpress is not served by NuGet; this file holds only the members the GartetixX code calls, plus the
+// printed-controls list that the stand-in's CreateDocument fills instead of rendering pages.
+using System.Collections.Generic;
+using DevExpress.Drawing;
+
+namespace DevExpress.XtraPrinting
+{
+    public enum TextAlignment
+    {
+        TopLeft,
+        TopCenter,
+        TopRight,
+        MiddleLeft,
+        MiddleCenter,
+        MiddleRight,
+        BottomLeft,
+        BottomCenter,
+        BottomRight
+    }
+
+    public enum ImageSizeMode
+    {
+        Normal,
+        StretchImage,
+        AutoSize,
+        ZoomImage,
+        Squeeze,
+        Tile
+    }
+
+    public struct PaddingInfo
+    {
+        public PaddingInfo(int left, int right, int top, int bottom, float dpi)
+        {
+            this.Left = left;
+            this.Right = right;
+            this.Top = top;
+            this.Bottom = bottom;
+            this.Dpi = dpi;
+        }
+
+        public int Left { get; set; }
+
+        public int Right { get; set; }
+
+        public int Top { get; set; }
+
+        public int Bottom { get; set; }
+
+        public float Dpi { get; set; }
+    }
+
+    public class PrintingSystemBase
+    {
+        public Document Document { get; } = new Document();
+    }
+
+    /// <summary>The created document: its scale factor and the controls printed by CreateDocument, in print order.</summary>
+    public class Document
+    {
+        private List<PrintedBrick> _bricks = new List<PrintedBrick>();
+
+        public float ScaleFactor { get; set; } = 1f;
+
+        public IReadOnlyList<PrintedBrick> Bricks => this._bricks;
+
+        internal void SetBricks(List<PrintedBrick> aBricks) => this._bricks = aBricks;
+    }
+
+    /// <summary>One printed control: its band, name, text (RTF for rich text), font and image as they were printed.</summary>
+    public class PrintedBrick
+    {
+        internal PrintedBrick(string aBandName, string aControlName, string aText, DXFont aFont, System.Drawing.Image aImage)
+        {
+            this.BandName = aBandName;
+            this.ControlName = aControlName;
+            this.Text = aText;
+            this.Font = aFont;
+            this.Image = aImage;
+        }
+
+        public string BandName { get; }
+
+        public string ControlName { get; }
+
+        public string Text { get; }
+
+        public string Rtf { get; internal set; }
+
+        public DXFont Font { get; }
+
+        public System.Drawing.Image Image { get; }
+    }
+}
+
+namespace DevExpress.Printing
+{
+    // XControllerXtraReportLoad.cs has "using DevExpress.Printing;"; the namespace holds this marker only.
+    internal static class PrintingNamespace
+    {
+    }
+}
