@@ -31,6 +31,8 @@ namespace PMBB30ToolBox
         private Button button_ZoomIN;
         private Button buttonZoomOut;
         private Button button_FullScreen;
+        private Panel panel_Image;
+        private PictureBox pictureBox_Image;
 
         /// <summary>
         /// These three values repeat the GUID strings in the ComClass and Guid attributes above;
@@ -89,6 +91,8 @@ namespace PMBB30ToolBox
             button_ZoomIN = new Button();
             buttonZoomOut = new Button();
             button_FullScreen = new Button();
+            panel_Image = new Panel();
+            pictureBox_Image = new PictureBox();
 
             SuspendLayout();
             // 
@@ -105,7 +109,7 @@ namespace PMBB30ToolBox
             button_ZoomIN.Size = new Size(27, 27);
             button_ZoomIN.TabIndex = 1;
             button_ZoomIN.UseVisualStyleBackColor = false;
-            button_ZoomIN.Visible = false;
+            button_ZoomIN.Click += new System.EventHandler(button_ZoomIN_Click);
             // 
             // buttonZoomOut
             // 
@@ -120,7 +124,6 @@ namespace PMBB30ToolBox
             buttonZoomOut.Size = new Size(27, 27);
             buttonZoomOut.TabIndex = 2;
             buttonZoomOut.UseVisualStyleBackColor = false;
-            buttonZoomOut.Visible = false;
             buttonZoomOut.Click += new System.EventHandler(buttonZoomOut_Click);
             // 
             // button_FullScreen
@@ -137,12 +140,26 @@ namespace PMBB30ToolBox
             button_FullScreen.Size = new Size(27, 27);
             button_FullScreen.TabIndex = 3;
             button_FullScreen.UseVisualStyleBackColor = false;
-            button_FullScreen.Visible = false;
             button_FullScreen.Click += new System.EventHandler(button_FullScreen_Click);
+            // 
+            // pictureBox_Image: Zoom keeps the aspect ratio at every size the zoom methods set
+            // 
+            pictureBox_Image.Dock = DockStyle.Fill;
+            pictureBox_Image.Name = "pictureBox_Image";
+            pictureBox_Image.SizeMode = PictureBoxSizeMode.Zoom;
+            pictureBox_Image.TabStop = false;
+            // 
+            // panel_Image: scrolls a zoomed image that is larger than the control
+            // 
+            panel_Image.AutoScroll = true;
+            panel_Image.Controls.Add(pictureBox_Image);
+            panel_Image.Dock = DockStyle.Fill;
+            panel_Image.Name = "panel_Image";
             // 
             Controls.Add((Control)button_FullScreen);
             Controls.Add(button_ZoomIN);
             Controls.Add(buttonZoomOut);
+            Controls.Add(panel_Image);
             Name = "PMIToolBox_PictureBoxZoom";
             Size = new Size(394, 242);
             ResumeLayout(false);
@@ -194,6 +211,7 @@ namespace PMBB30ToolBox
             // An empty or null file name counts as success; a missing file or one that cannot be
             // decoded gives false.
             bool rc_t = false;
+            Image image_t = null;
             if (String.IsNullOrEmpty(ImageFile))
             {
                 rc_t = true;
@@ -202,15 +220,12 @@ namespace PMBB30ToolBox
             {
                 if (System.IO.File.Exists(ImageFile))
                 {
-                    // Decoding from an in-memory copy leaves no GDI+ lock on the file.
+                    // Decoding from an in-memory copy leaves no GDI+ lock on the file; the stream
+                    // stays open as long as the image is shown.
                     byte[] bytesx = File.ReadAllBytes(ImageFile);
-                    Image image_t;
                     try
                     {
-                        using (var ms = new MemoryStream(bytesx))
-                        {
-                            image_t = Image.FromStream(ms);
-                        }
+                        image_t = Image.FromStream(new MemoryStream(bytesx));
                         rc_t = true;
                     }
                     catch (Exception Exc)
@@ -223,6 +238,10 @@ namespace PMBB30ToolBox
                     rc_t = false;
                 }
             }
+            // As in PMIToolBox_PictureBox, an empty name or a failed load clears the display; a
+            // new image is shown whole.
+            pictureBox_Image.Image = image_t;
+            ZoomFitToScreen();
             return rc_t;
 
         }
@@ -239,12 +258,15 @@ namespace PMBB30ToolBox
                 // Converts an OLE picture object handed over by the VB6 host; any conversion
                 // failure is reported as false.
                 Image ImageStImge2 = Microsoft.VisualBasic.Compatibility.VB6.Support.IPictureToImage(ImageStImage);
+                pictureBox_Image.Image = ImageStImge2;
                  rc_t = true;
             }
             catch (Exception Exc)
             {
+                pictureBox_Image.Image = null;
                 rc_t = false;
             }
+            ZoomFitToScreen();
             return rc_t;
 
         }
@@ -255,7 +277,10 @@ namespace PMBB30ToolBox
         {
             try
             {
+                // Recoded through JPEG as in PMIToolBox_PictureBox; with no image loaded this
+                // throws and null is returned.
                 System.IO.MemoryStream ms = new System.IO.MemoryStream();
+                pictureBox_Image.Image.Save(ms, ImageFormat.Jpeg);
                 Image image1 = new Bitmap(ms);
 
                 object image1E = Microsoft.VisualBasic.Compatibility.VB6.Support.ImageToIPicture(image1);
@@ -306,6 +331,7 @@ namespace PMBB30ToolBox
                 // compressionfaktor is the quality from 0 to 100.
                 myEncoderParameter = new EncoderParameter(myEncoder, System.Convert.ToInt64(compressionfaktor));
                 myEncoderParameters.Param[0] = myEncoderParameter;
+                pictureBox_Image.Image.Save(SaveToFileName, myImageCodecInfo, myEncoderParameters);
 
                 return true;
             }
@@ -404,7 +430,7 @@ namespace PMBB30ToolBox
         {
             try
             {
-               return 0;
+                return Microsoft.VisualBasic.Compatibility.VB6.Support.PixelsToTwipsY(pictureBox_Image.Image.Height);
 
             }                
             catch 
@@ -420,7 +446,7 @@ namespace PMBB30ToolBox
         {
             try
             {
-                return 0;
+                return Microsoft.VisualBasic.Compatibility.VB6.Support.PixelsToTwipsX(pictureBox_Image.Image.Width);
 
             } 
             catch 
@@ -461,6 +487,8 @@ namespace PMBB30ToolBox
         {
             try
             {
+                if (pictureBox_Image.Image != null)
+                    return Convert.ToInt16(Math.Round(pictureBox_Image.Image.HorizontalResolution));
                 return 0;
             }
             catch 
@@ -474,14 +502,14 @@ namespace PMBB30ToolBox
         //METHODE -- ZoomIN - START
         public bool ZoomIN()
         {
-            return false;
+            return ZoomBy(1.25);
         }
         //METHODE -- ZoomIN - END
 
         //METHODE -- ZoomOUT - START
         public bool ZoomOUT()
         {
-            return false;
+            return ZoomBy(0.8);
         }
         //METHODE -- ZoomOUT - END
 
@@ -489,7 +517,9 @@ namespace PMBB30ToolBox
         //METHODE -- ZoomFitToScreen - START
         public bool ZoomFitToScreen()
         {
-            return false;
+            // Docked, the picture box fills the control again and shows the whole image.
+            pictureBox_Image.Dock = DockStyle.Fill;
+            return pictureBox_Image.Image != null;
         }
         //METHODE -- ZoomFitToScreen - END
 
@@ -595,6 +625,20 @@ namespace PMBB30ToolBox
 
 
         #region HELPER
+        /// <summary>
+        /// Scales the shown size from the current one, e.g. 1.25 from the fitted size; the panel
+        /// scrolls what no longer fits. False when no image is loaded.
+        /// </summary>
+        private bool ZoomBy(double factor)
+        {
+            if (pictureBox_Image.Image == null)
+                return false;
+            Size shown = pictureBox_Image.Size;
+            pictureBox_Image.Dock = DockStyle.None;
+            pictureBox_Image.Size = new Size((int)(shown.Width * factor), (int)(shown.Height * factor));
+            return true;
+        }
+
         private ImageCodecInfo GetEncoder(ImageFormat format)
         {
             // Matches by format GUID and returns null when no codec has it.
@@ -686,17 +730,17 @@ namespace PMBB30ToolBox
 
         private void buttonZoomOut_Click(object sender, EventArgs e)
         {
-
+            ZoomOUT();
         }
 
         private void button_ZoomIN_Click(object sender, EventArgs e)
         {
-
+            ZoomIN();
         }
 
         private void button_FullScreen_Click(object sender, EventArgs e)
         {
-
+            ZoomFitToScreen();
         }
 
         /// <summary>
