@@ -250,11 +250,13 @@ namespace PMBB30ToolBox
         {
             if (!setupLogDone)
                 PMBB30ToolBox_setLogPath("", "USR_not_defined");
+            logging.Logger.Write(LogLevelL4N.INFO, ToLogString);
         }
         public void Log4NetError(string ToLogString)
         {
             if (!setupLogDone)
                 PMBB30ToolBox_setLogPath("", "USR_not_defined");
+            logging.Logger.Write(LogLevelL4N.ERROR, ToLogString);
         }
 
 
@@ -446,16 +448,16 @@ namespace PMBB30ToolBox
 
                 if (string.IsNullOrEmpty(SubfolderPath))
                 {
-                    if (ListofFiles != null && ListofFilesPosition < ListofFiles.Length)
+                    // The next name of the first call's pattern, as VB's Dir() gives it (Mono's
+                    // gives null at the end, and throws when called again after that).
+                    try
                     {
-                        ListofFilesPosition++;
-                        string res2 = Path.GetFileName(ListofFiles[ListofFilesPosition - 1]);
-                        return res2;
+                        if (ListofFiles != null)
+                            return VB.FileSystem.Dir() ?? "";
                     }
-                    else
-                    {
-                        return "";
-                    }
+                    catch
+                    { }
+                    return "";
                 }
 
                 if (howMany > 0)
@@ -620,9 +622,34 @@ namespace PMBB30ToolBox
 
         }
 
-        public bool xMail_senden_Outlook(string strEmpfaenger, string strAttachments, string strBetreff, string strInhalt, bool entwurf = false, bool openOutlookModal = false)
+        public bool xMail_senden_Outlook(string strEmpfaenger, string strAttachments, string strBetreff, string strInhalt, bool entwurf = false, bool openOutlookModal = true)
         {
-            return false;
+            try
+            {
+                // Outlook's automation object, bound late: 0 = olMailItem.
+                dynamic outlook = VB.Interaction.CreateObject("Outlook.Application");
+                dynamic mail = outlook.CreateItem(0);
+                mail.To = strEmpfaenger;
+                mail.Subject = strBetreff;
+                mail.Body = strInhalt;
+                // The attachments are file paths separated by ';'.
+                if (!string.IsNullOrEmpty(strAttachments))
+                {
+                    foreach (string attachment in strAttachments.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        mail.Attachments.Add(attachment.Trim());
+                    }
+                }
+                if (entwurf)
+                    mail.Save();
+                else
+                    mail.Display(openOutlookModal);
+                return true;
+            }
+            catch (Exception e)
+            {
+                return false;
+            }
         }
         public string StingPadLeft(int InputInt, int totalWidth, string paddingChar)
         {
@@ -816,6 +843,10 @@ namespace PMBB30ToolBox
                     {
                         //domain could not be determined
                     }
+                    catch (NotImplementedException)
+                    {
+                        //no domain look-up on this platform (Mono)
+                    }
                     if (domain != null)
                     {
                         domain.Dispose();
@@ -835,9 +866,89 @@ namespace PMBB30ToolBox
         #endregion
 
         #region RTF Functions		
+        // Debian's hyphen-de patterns (Liang): first level compound parts, after NEXTLEVEL the syllables.
+        private const string HyphenPatternFile = "/usr/share/hyphen/hyph_de_DE.dic";
+        private static List<Dictionary<string, byte[]>> HyphenPatterns;
+
+        // Destination groups (font/colour tables, \* ...), control words and symbols stay as they are;
+        // a word may hold letters written as \'hh (0xC0-0xFF).
+        private static readonly Regex RTFHyphenToken = new Regex(
+            @"\{\\(?:\*|fonttbl|colortbl|stylesheet|info|pict|object|listtable|listoverridetable)(?>[^{}\\]+|\\.|\{(?<d>)|\}(?<-d>))*(?(d)(?!))\}" +
+            @"|\\[a-zA-Z]+(?:-?[0-9]+)? ?|(?<word>(?:[^\W\d_]|\\'[c-fC-F][0-9a-fA-F])+)|\\.", RegexOptions.Singleline);
+
         public string Hypenation_RTF(string RTFText)
         {
-            return RTFText;
+            // Inserts optional hyphens (\-) into the words of the text.
+            try
+            {
+                if (string.IsNullOrEmpty(RTFText))
+                    return RTFText;
+                if (HyphenPatterns == null)
+                    HyphenPatterns = ReadHyphenPatterns(HyphenPatternFile);
+                return RTFHyphenToken.Replace(RTFText, m =>
+                {
+                    if (!m.Groups["word"].Success)
+                        return m.Value;
+                    var pieces = Regex.Matches(m.Value, @"\\'[0-9a-fA-F]{2}|.").Cast<Match>().Select(p => p.Value).ToList();
+                    string word = new string(pieces.Select(p => p.Length == 4 ? (char)Convert.ToByte(p.Substring(2), 16) : p[0]).ToArray()).ToLowerInvariant();
+                    var result = new StringBuilder(pieces[0]);
+                    bool[] points = HyphenPoints(word);
+                    for (int i = 1; i < pieces.Count; i++)
+                        result.Append(points[i] ? @"\-" : "").Append(pieces[i]);
+                    return result.ToString();
+                });
+            }
+            catch (System.Exception e)
+            {
+                return RTFText;
+            }
+        }
+
+        private static List<Dictionary<string, byte[]>> ReadHyphenPatterns(string file)
+        {
+            byte[] bytes = File.ReadAllBytes(file);
+            string text = Encoding.GetEncoding(28591).GetString(bytes);
+            if (text.StartsWith("UTF-8"))
+                text = Encoding.UTF8.GetString(bytes);
+            var levels = new List<Dictionary<string, byte[]>> { new Dictionary<string, byte[]>() };
+            foreach (string line in text.Split('\n').Skip(1).Select(l => l.Trim()))
+            {
+                if (line == "NEXTLEVEL")
+                    levels.Add(new Dictionary<string, byte[]>());
+                else if (line.Length > 0 && line[0] != '#' && !char.IsUpper(line[0]))
+                {
+                    // "a1b2c" gives the letters "abc" and the values 0,1,2,0 between them.
+                    string letters = new string(line.Where(c => !char.IsDigit(c)).ToArray());
+                    byte[] values = new byte[letters.Length + 1];
+                    int pos = 0;
+                    foreach (char c in line)
+                    {
+                        if (char.IsDigit(c)) values[pos] = (byte)(c - '0');
+                        else pos++;
+                    }
+                    levels[levels.Count - 1][letters] = values;
+                }
+            }
+            return levels;
+        }
+
+        // points[i]: a hyphen may stand before word[i]; at least two letters stay on each side.
+        private static bool[] HyphenPoints(string word)
+        {
+            string dotted = "." + word + ".";
+            bool[] points = new bool[word.Length + 1];
+            foreach (var level in HyphenPatterns)
+            {
+                byte[] values = new byte[dotted.Length + 1];
+                for (int i = 0; i < dotted.Length; i++)
+                    for (int j = i + 1; j <= dotted.Length; j++)
+                        if (level.TryGetValue(dotted.Substring(i, j - i), out byte[] pattern))
+                            for (int k = 0; k < pattern.Length; k++)
+                                values[i + k] = Math.Max(values[i + k], pattern[k]);
+                for (int i = 2; i <= word.Length - 2; i++)
+                    points[i] |= values[i + 1] % 2 == 1;
+            }
+            return points;
         }
 
         public string RTF_FontResizer(string RTFText, float Resizefactor)
@@ -908,7 +1019,10 @@ namespace PMBB30ToolBox
                 if (DBConnectionString.Contains(@"Provider=Microsoft.Jet.OLEDB"))
                     DBConnectionString_Typ = (int)DBConnectionString_Types.ACCESS2000;
                 else
+                {
                     DBConnectionString_Typ = (int)DBConnectionString_Types.MSSQL;
+                    DBConnectionString = DBConnectionString.Replace(@"Provider=SQLOLEDB", "");
+                }
             }
             return TableExistsfunctions.check_DB_Table_Exists(Tablename, DBConnectionString, DBConnectionString_Typ);
         }
@@ -1094,6 +1208,7 @@ namespace PMBB30ToolBox
 
                 if (File.Exists(INIFile))
                 {
+                    data = parser.ReadFile(INIFile, Encoding.GetEncoding(1252));
                     var rwcheck = data[Section][Key];
                     if (string.Compare(rwcheck, WriteString, true) == 0)
                     {
