@@ -270,6 +270,12 @@ namespace DevExpress.XtraReports.UI
     {
     }
 
+    /// <summary>Page number text; TextFormatString takes {0} (page) and {1} (page count).</summary>
+    public class XRPageInfo : XRLabel
+    {
+        public string TextFormatString { get; set; }
+    }
+
     /// <summary>A rich text control; Rtf holds the RTF content, Text its plain text.</summary>
     public class XRRichText : XRControl
     {
@@ -536,7 +542,7 @@ namespace DevExpress.XtraReports.UI
     /// The stand-in's plain layout form:
     /// &lt;Report Name= PageWidth= PageHeight= Dpi=&gt;
     ///   &lt;Band Kind="ReportHeader|Detail|DetailReport|..." Name=&gt; (a DetailReport band holds Band elements)
-    ///     &lt;Control Type="Label|Panel|Table|TableRow|TableCell|PictureBox|RichText" Name= Text= Font="Arial;9;Bold"&gt;
+    ///     &lt;Control Type="Label|Panel|Table|TableRow|TableCell|PictureBox|RichText|PageInfo" Name= Text= Font="Arial;9;Bold"&gt;
     ///       &lt;Binding Event="BeforePrint" Property="Text" Expression="[Field]"/&gt; &lt;Control .../&gt;
     /// Bands already on the report are filled by name, as XtraReports restores the designer fields.
     /// </summary>
@@ -596,7 +602,7 @@ namespace DevExpress.XtraReports.UI
         {
             foreach (XElement lControlElement in aElement.Elements("Control"))
             {
-                XRControl lControl = CreateControl((string)lControlElement.Attribute("Type"));
+                XRControl lControl = CreateControl(lControlElement);
                 lControl.Name = (string)lControlElement.Attribute("Name");
                 lControl.Text = (string)lControlElement.Attribute("Text") ?? string.Empty;
                 if (lControlElement.Attribute("Font") != null)
@@ -622,9 +628,9 @@ namespace DevExpress.XtraReports.UI
             }
         }
 
-        private static XRControl CreateControl(string aType)
+        private static XRControl CreateControl(XElement aElement)
         {
-            switch (aType)
+            switch ((string)aElement.Attribute("Type"))
             {
                 case "Panel": return new XRPanel();
                 case "Table": return new XRTable();
@@ -632,6 +638,7 @@ namespace DevExpress.XtraReports.UI
                 case "TableCell": return new XRTableCell();
                 case "PictureBox": return new XRPictureBox();
                 case "RichText": return new XRRichText();
+                case "PageInfo": return new XRPageInfo { TextFormatString = (string)aElement.Attribute("TextFormatString") };
                 default: return new XRLabel();
             }
         }

@@ -1,0 +1,125 @@
+using DevExpress.XtraReports.UI;
+using DevExpress.XtraRichEdit;
+using Gartetix.GartetixX.Data;
+
+namespace Gartetix.GartetixX.Printing
+{
+  /// <summary>
+  /// Chapter title section of a report. Call PrepareSubReport before printing. It loads the layout
+  /// of the chapter template and binds the chapter fields. Without a chapter template the title
+  /// prints in a single label bound to [ChapterComplete].
+  /// </summary>
+  public class SubReport_Chapters : DevExpress.XtraReports.UI.XtraReport
+  {
+    private CurrentUserEnvironment _environment = null;
+    private RichEditDocumentServer _richEditDocumentServer = null;
+    private TemplateChapter _templateChapter = null;
+    private TemplateReportItemChain _templateReportItemChain = null;
+    private Chapter _chapter = null;
+    private Report _report = null;
+    private bool _isSubChapter = false;
+    private float _width = 0;
+    private PrintType _printType = PrintType.Undefined;
+    private ReportCollectionSetting _setting = null;
+    private bool _printChapterTitle = true;
+    private bool _startNewPage = false;
+    private bool _printEmptyAreas = false;
+    private bool _prepareForProtocollView = false;
+    private int _chapterId = 0;
+    private DevExpress.XtraReports.UI.DetailBand Detail;
+
+    public SubReport_Chapters(CurrentUserEnvironment aEnvironment, RichEditDocumentServer aRichEditDocumentServer, TemplateChapter aTemplateChapter, TemplateReportItemChain aTemplateReportItemChain,
+      Chapter aChapter, Report aReport, bool aIsSubChapter, float aWidth, PrintType aPrintType, ReportCollectionSetting aSetting, bool aPrintChapterTitle, bool aStartNewPage,
+      bool aPrintEmptyAreas, bool aPrepareForProtocollView, int aChapterId)
+    {
+      InitializeComponent();
+
+      this._environment = aEnvironment;
+      this._richEditDocumentServer = aRichEditDocumentServer;
+      this._templateChapter = aTemplateChapter;
+      this._templateReportItemChain = aTemplateReportItemChain;
+      this._chapter = aChapter;
+      this._report = aReport;
+      this._isSubChapter = aIsSubChapter;
+      this._width = aWidth;
+      this._printType = aPrintType;
+      this._setting = aSetting;
+      this._printChapterTitle = aPrintChapterTitle;
+      this._startNewPage = aStartNewPage;
+      this._printEmptyAreas = aPrintEmptyAreas;
+      this._prepareForProtocollView = aPrepareForProtocollView;
+      this._chapterId = aChapterId;
+    }
+
+    /// <summary>
+    /// Returns true on success. With aLoadChapter, or without a chapter given, the chapter is read
+    /// by its id; a chapter not found gives ErrorGettingContentDataTable and false. The title is
+    /// left out when it is not to be printed or the setting says not to print chapter titles. A
+    /// template that fails to load gives ErrorLoadingTemplate; the error is logged and rethrown.
+    /// </summary>
+    public bool PrepareSubReport(Entities aContext, out Status_PrintEngine aStatus, bool aLoadChapter)
+    {
+      aStatus = Status_PrintEngine.NoError;
+
+      try
+      {
+        if (aLoadChapter || this._chapter == null)
+        {
+          this._chapter = aContext.Chapters.FirstOrDefault(s => s.ChapterID == this._chapterId);
+        }
+
+        if (this._chapter == null)
+        {
+          this._environment.Log(Log.ErrorLogLevel.eError, this, "Chapter not found for ChapterId: " + this._chapterId);
+          aStatus = Status_PrintEngine.ErrorGettingContentDataTable;
+          return false;
+        }
+
+        if (this._templateChapter != null)
+        {
+          SubReportLayout.LoadTemplateLayout(this, this._templateChapter.TemplateXML);
+          if (!this._templateChapter.IsPhenixTemplate)
+          {
+            SubReportLayout.LocalizeReport(this, this._setting);
+          }
+        }
+        else
+        {
+          XRLabel lTitleLabel = new XRLabel();
+          lTitleLabel.Name = "xrLabelChapter_ChapterComplete";
+          lTitleLabel.ExpressionBindings.Add(new ExpressionBinding("BeforePrint", "Text", "[" + nameof(TemplateChapterFields.ChapterComplete) + "]"));
+          this.Detail.Controls.Add(lTitleLabel);
+        }
+
+        this.Detail.Visible = this._printChapterTitle && !this._setting.DoNotPrintChapterTitle;
+        this.DataSource = new List<TemplateChapterFields> { new TemplateChapterFields(this._chapter, this._prepareForProtocollView, this._setting.CultureInfoForPrinting) };
+        this.PageWidth = (int)this._width;
+      }
+      catch (Exception)
+      {
+        this._environment.Log(Log.ErrorLogLevel.eError, this, "Error while loading ChapterTemplate from TemplateId: " + this._templateChapter?.TemplateID);
+        aStatus = Status_PrintEngine.ErrorLoadingTemplate;
+        throw;
+      }
+
+      return true;
+    }
+
+    private void InitializeComponent()
+    {
+      this.Detail = new DevExpress.XtraReports.UI.DetailBand();
+      ((System.ComponentModel.ISupportInitialize)(this)).BeginInit();
+      this.Detail.Dpi = 254F;
+      this.Detail.Name = "Detail";
+      this.Bands.AddRange(new DevExpress.XtraReports.UI.Band[] {
+            this.Detail});
+      this.Dpi = 254F;
+      this.Margins = new DevExpress.Drawing.DXMargins(0F, 0F, 0F, 0F);
+      this.PageHeight = 2794;
+      this.PageWidth = 720;
+      this.PaperKind = DevExpress.Drawing.Printing.DXPaperKind.Custom;
+      this.ReportUnit = DevExpress.XtraReports.UI.ReportUnit.TenthsOfAMillimeter;
+      ((System.ComponentModel.ISupportInitialize)(this)).EndInit();
+    }
+  }
+}

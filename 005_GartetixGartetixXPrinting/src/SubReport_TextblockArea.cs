@@ -1,0 +1,122 @@
+using System.Data.Entity;
+using DevExpress.Drawing;
+using DevExpress.XtraReports.UI;
+using DevExpress.XtraRichEdit;
+using Gartetix.GartetixX.Data;
+
+namespace Gartetix.GartetixX.Printing
+{
+  /// <summary>
+  /// Text block area of a report: the default text blocks of the report's collection at one
+  /// position, each printed as rich text. Call PrepareSubReport before printing.
+  /// </summary>
+  public class SubReport_TextblockArea : DevExpress.XtraReports.UI.XtraReport
+  {
+    private CurrentUserEnvironment _environment = null;
+    private Report _report = null;
+    private TextblockPosition _position;
+    private bool _printEmptyAreas = false;
+    private ReportCollectionSetting _setting = null;
+    private float _leftOffset = 0;
+    private float _topOffset = 0;
+    private float _width = 0;
+    private RichEditDocumentServer _richEditDocumentServer = null;
+    private ReportCollection _collection = null;
+    private bool _prepareForProtocollView = false;
+    private DevExpress.XtraReports.UI.DetailBand Detail;
+
+    /// <summary>
+    /// The offsets are the left and top margins; a width of 0 keeps the page width. aCollection, when given, is the collection whose text
+    /// blocks are printed; otherwise the report's collection is used.
+    /// </summary>
+    public SubReport_TextblockArea(CurrentUserEnvironment aEnvironment, Report aReport, TextblockPosition aPosition, bool aPrintEmptyAreas, ReportCollectionSetting aSetting,
+      float aLeftOffset, float aTopOffset, float aWidth, RichEditDocumentServer aRichEditDocumentServer, ReportCollection aCollection, bool aPrepareForProtocollView = false)
+    {
+      InitializeComponent();
+
+      this._environment = aEnvironment;
+      this._report = aReport;
+      this._position = aPosition;
+      this._printEmptyAreas = aPrintEmptyAreas;
+      this._setting = aSetting;
+      this._leftOffset = aLeftOffset;
+      this._topOffset = aTopOffset;
+      this._width = aWidth;
+      this._richEditDocumentServer = aRichEditDocumentServer;
+      this._collection = aCollection;
+      this._prepareForProtocollView = aPrepareForProtocollView;
+    }
+
+    /// <summary>
+    /// Returns true on success. The text blocks are aTextblocks, or when null the collection's
+    /// default text blocks at the position read from the database. They print in aFont, or when
+    /// null in the setting's text font. Without text blocks the area stays empty unless empty
+    /// areas are printed. On failure aStatus is ErrorGettingContentDataTable, the error is logged
+    /// and rethrown.
+    /// </summary>
+    public bool PrepareSubReport(Entities aContext, out Status_PrintEngine aStatus, List<ReportCollectionDefaultTextblock> aTextblocks, DXFont aFont)
+    {
+      aStatus = Status_PrintEngine.NoError;
+
+      try
+      {
+        int lCollectionId = this._collection != null ? this._collection.ReportCollectionID : this._report.ReportCollectionID;
+        List<ReportCollectionDefaultTextblock> lTextblocks = aTextblocks ?? aContext.ReportCollectionDefaultTextblocks.Include(s => s.TextBlockTemplate)
+          .Where(s => s.ReportCollectionID == lCollectionId && s.ReportTextBlockPosition == this._position)
+          .OrderBy(s => s.ReportCollectionDefaultTextblockID).ToList();
+
+        DXFont lFont = aFont;
+        if (lFont == null && this._setting != null && !String.IsNullOrWhiteSpace(this._setting.Font_TextAndHeader_FontName))
+        {
+          lFont = new DXFont(this._setting.Font_TextAndHeader_FontName, this._setting.Font_TextAndHeader_Size);
+        }
+
+        foreach (ReportCollectionDefaultTextblock lTextblock in lTextblocks)
+        {
+          XRRichText lRichText = new XRRichText();
+          lRichText.Name = "xrRichTextTextblock_" + lTextblock.TextBlockTemplateID;
+          lRichText.Rtf = lTextblock.TextBlockTemplate.ContentRTF;
+          lRichText.Text = lTextblock.TextBlockTemplate.ContentText;
+          if (lFont != null)
+          {
+            lRichText.Font = lFont;
+          }
+
+          this.Detail.Controls.Add(lRichText);
+        }
+
+        this.Detail.Visible = lTextblocks.Any() || this._printEmptyAreas;
+        this.Margins = new DXMargins(this._leftOffset, 0F, this._topOffset, 0F);
+        if (this._width > 0)
+        {
+          this.PageWidth = (int)this._width;
+        }
+      }
+      catch (Exception)
+      {
+        this._environment.Log(Log.ErrorLogLevel.eError, this, "Error while loading the " + this._position + " text blocks of ReportId: " + this._report?.ReportID);
+        aStatus = Status_PrintEngine.ErrorGettingContentDataTable;
+        throw;
+      }
+
+      return true;
+    }
+
+    private void InitializeComponent()
+    {
+      this.Detail = new DevExpress.XtraReports.UI.DetailBand();
+      ((System.ComponentModel.ISupportInitialize)(this)).BeginInit();
+      this.Detail.Dpi = 254F;
+      this.Detail.Name = "Detail";
+      this.Bands.AddRange(new DevExpress.XtraReports.UI.Band[] {
+            this.Detail});
+      this.Dpi = 254F;
+      this.Margins = new DevExpress.Drawing.DXMargins(0F, 0F, 0F, 0F);
+      this.PageHeight = 2794;
+      this.PageWidth = 1760;
+      this.PaperKind = DevExpress.Drawing.Printing.DXPaperKind.Custom;
+      this.ReportUnit = DevExpress.XtraReports.UI.ReportUnit.TenthsOfAMillimeter;
+      ((System.ComponentModel.ISupportInitialize)(this)).EndInit();
+    }
+  }
+}
