@@ -39,7 +39,7 @@ namespace PMBB30ToolBox.logging
             client = assembly.GetName().Name;
 
             // The resources are read only when the caller's assembly has exactly this simple name;
-            // for any other caller, nothing more happens.
+            // for any other caller, only the log file below is set up.
             if(client == "PMBB30ToolBox")
             {
                 ResourceManager rm = new ResourceManager("PMBB30ToolBox.Properties.Resources", assembly);
