@@ -1,6 +1,5 @@
 namespace Gartetix.GartetixX.Controls
 {
-    using DevExpress.Data.Utils;
     using DevExpress.Utils;
     using DevExpress.XtraBars;
     using DevExpress.XtraBars.Ribbon;
@@ -10,17 +9,10 @@ namespace Gartetix.GartetixX.Controls
     using DevExpress.XtraEditors.Repository;
     using DevExpress.XtraRichEdit;
     using DevExpress.XtraRichEdit.API.Native;
-    using DevExpress.XtraRichEdit.Commands;
     using DevExpress.XtraRichEdit.UI;
     using DevExpress.XtraSpellChecker;
-    using DevExpress.XtraSpellChecker.Native;
-    using OpenSpellChecker.Hunspellx;
-    using Gartetix.CodeFirst;
-    using Gartetix.GartetixX.Constants;
-    using Gartetix.GartetixX.Constants.GartetixXSettings;
     using Gartetix.GartetixX.Localization;
     using Gartetix.GartetixX.Log;
-    using Gartetix.GartetixX.Messages;
     using Gartetix.GartetixX.Tools;
     using Gartetix.GartetixX.Tools.Controlls.RichText;
     using System;
@@ -265,7 +257,7 @@ namespace Gartetix.GartetixX.Controls
             {
                 // Only popup forms without a parent are disposed; those with a parent are hosted
                 // inside another control and left alone.
-                for (int circa = 0; circa < Application.OpenForms.Count; circa++)
+                for (int circa = Application.OpenForms.Count - 1; circa >= 0; circa--)
                 {
                     if (Application.OpenForms[circa] is PopupLookUpEditForm && Application.OpenForms[circa].Parent == null)
                     {

@@ -58,9 +58,18 @@ namespace DevExpress.XtraRichEdit
             aBox.Rtf = aRtf;
         }
 
+        /// <summary>Mono's writer ends the last line with a \par too, one more than the text has line breaks, which
+        /// a reader turns into one more line on every round trip: that mark is left out.</summary>
+        internal static string GetRtf(RichTextBox aBox)
+        {
+            string rtf = aBox.Rtf;
+            var last = Regex.Match(rtf, @"\\par(?![a-z])", RegexOptions.RightToLeft);
+            return last.Success ? rtf.Remove(last.Index, last.Length) : rtf;
+        }
+
         internal static string GetHtml(RichTextBox aBox)
         {
-            return RtfPipe.Rtf.ToHtml(aBox.Rtf);
+            return RtfPipe.Rtf.ToHtml(GetRtf(aBox));
         }
 
         /// <summary>Loads HTML as text with bold, italic and underline; block tags and br end a line.</summary>
@@ -99,6 +108,7 @@ namespace DevExpress.XtraRichEdit
         readonly RichTextBox _box = new RichTextBox { Dock = DockStyle.Fill, BorderStyle = BorderStyle.None, HideSelection = false };
         readonly List<Keys> _removedShortcuts = new List<Keys>();
         readonly ContextMenuStrip _menu = new ContextMenuStrip();
+        bool _loading;
 
         public RichEditControl()
         {
@@ -109,7 +119,8 @@ namespace DevExpress.XtraRichEdit
             _menu.Items.Add("Cut", null, (s, e) => _box.Cut());
             _menu.Items.Add("Copy", null, (s, e) => _box.Copy());
             _menu.Items.Add("Paste", null, (s, e) => _box.Paste());
-            _box.TextChanged += (s, e) => ContentChanged?.Invoke(this, EventArgs.Empty);
+            _box.TextChanged += (s, e) => { if (!_loading) ContentChanged?.Invoke(this, EventArgs.Empty); };
+            Document.Formatted += (s, e) => ContentChanged?.Invoke(this, EventArgs.Empty);
             _box.SelectionChanged += (s, e) => { if (!Document.Updating) SelectionChanged?.Invoke(this, EventArgs.Empty); };
             _box.MouseUp += (s, e) =>
             {
@@ -143,26 +154,43 @@ namespace DevExpress.XtraRichEdit
 
         public string RtfText
         {
-            get { return _box.Rtf; }
-            set { RichTextContent.SetRtf(_box, value); }
+            get { return RichTextContent.GetRtf(_box); }
+            set { Load(() => RichTextContent.SetRtf(_box, value)); }
         }
 
         public string HtmlText
         {
             get { return RichTextContent.GetHtml(_box); }
-            set { RichTextContent.SetHtml(_box, value); }
+            set { Load(() => RichTextContent.SetHtml(_box, value)); }
         }
 
         public override string Text
         {
             get { return _box.Text; }
-            set { _box.Text = value; }
+            set { Load(() => _box.Text = value); }
+        }
+
+        /// <summary>Replaces the content and raises ContentChanged once (the text box raises nothing for RTF).</summary>
+        void Load(Action load)
+        {
+            _loading = true;
+            try
+            {
+                load();
+            }
+            finally
+            {
+                _loading = false;
+            }
+            ContentChanged?.Invoke(this, EventArgs.Empty);
         }
 
         internal void ToggleBullets()
         {
-            if (!ReadOnly)
-                _box.SelectionBullet = !_box.SelectionBullet;
+            if (ReadOnly)
+                return;
+            _box.SelectionBullet = !_box.SelectionBullet;
+            ContentChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public void RemoveShortcutKey(Keys key, Keys modifier)
@@ -192,7 +220,7 @@ namespace DevExpress.XtraRichEdit
 
         public string RtfText
         {
-            get { return _box.Rtf; }
+            get { return RichTextContent.GetRtf(_box); }
             set { RichTextContent.SetRtf(_box, value); }
         }
 
@@ -377,6 +405,9 @@ namespace DevExpress.XtraRichEdit.API.Native
 
         internal bool Updating { get { return _updating > 0; } }
 
+        /// <summary>Raised after EndUpdateCharacters / EndUpdateParagraphs wrote a format.</summary>
+        internal event EventHandler Formatted;
+
         public int Length { get { return _box.TextLength; } }
         public DocumentRange Range { get { return new DocumentRange(0, _box.TextLength); } }
         public SectionCollection Sections { get; }
@@ -469,6 +500,7 @@ namespace DevExpress.XtraRichEdit.API.Native
                 else if (p.Subscript == true) _box.SelectionCharOffset = -(int)(_box.SelectionFont.Height / 3);
                 else if (p.Superscript == false || p.Subscript == false) _box.SelectionCharOffset = 0;
             });
+            Formatted?.Invoke(this, EventArgs.Empty);
         }
 
         public ParagraphProperties BeginUpdateParagraphs(DocumentRange range)
@@ -501,6 +533,7 @@ namespace DevExpress.XtraRichEdit.API.Native
                 if (p.RightIndent.HasValue)
                     _box.SelectionRightIndent = (int)p.RightIndent.Value;
             });
+            Formatted?.Invoke(this, EventArgs.Empty);
         }
     }
 }
