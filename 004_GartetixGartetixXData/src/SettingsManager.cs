@@ -791,7 +791,7 @@ namespace Gartetix.GartetixX.Data
 			// Reads from the current user's JSON instead of the database cache. aFullSettingsList
 			// only selects this overload.
 			string settings = RightsManager.CurrentUserSettings;
-			Setting lSettingsValue = ((List<Setting>)(dynamic)SettingsManager.JsonToObject(settings)).Find(s => s.SettingCategory == aCategory && s.SettingGroup == aGroup && s.SettingName == aName);
+			Setting lSettingsValue = ((JObject)SettingsManager.JsonToObject(settings)).Properties().Select(p => p.Value).OfType<JObject>().Select(j => j.ToObject<Setting>()).ToList().Find(s => s.SettingCategory == aCategory && s.SettingGroup == aGroup && s.SettingName == aName);
 			if (lSettingsValue != null)
 			{
 				return lSettingsValue.Value.ToString();
@@ -1497,13 +1497,13 @@ namespace Gartetix.GartetixX.Data
 
 			//Check EmployeeLongNameJson
 
-			if (!Settings.Any(s => s.SettingCategory == "EmpLongName"))
+			if (!Settings.Any(s => s.SettingGroup == "EmpLongName"))
 			{
 				CreateEmpLongNameSetting("#NormTi|BoldTi|NoTi", "#NormFN|BoldFN|NoFN", "#NormLN|BoldLN|NoLN", "#NormPT|BoldPT|NoPT");
 			}
 
 			//Check LetterSalutJson
-			if (!Settings.Any(s => s.SettingCategory == "LetterSalut"))
+			if (!Settings.Any(s => s.SettingGroup == "LetterSalut"))
 			{
 				CreateLetterSalutSetting(ProLocalization.resMan.GetString("LetterSalutationDefaultMale"), ProLocalization.resMan.GetString("LetterSalutationDefaultFemale"), ProLocalization.resMan.GetString("LetterSalutationDefaultNeutral"), ProLocalization.resMan.GetString("LetterSalutationDefaultUnknown"));
 			}
@@ -1575,7 +1575,7 @@ namespace Gartetix.GartetixX.Data
 			}
 
 			//Check for email loginhint form size
-			if (!Settings.Any(s => s.SettingGroup == "EmailClient_User_Login"))
+			if (!Settings.Any(s => s.SettingName == "EmailClient_User_Login"))
 			{
 				AddOrUpdateSetting(new Setting()
 				{

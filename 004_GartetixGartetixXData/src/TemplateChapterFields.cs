@@ -76,7 +76,7 @@ public class TemplateChapterFields : TemplateFieldsBase
             }
             else if ("[ChapterCompleteWithoutBrackets]" == expressionString)
             {
-                result = "xrLabelParticipantContentRow_ParticipantFunctionShort";
+                result = "xrLabelChapter_ChapterCompleteWithoutBrackets";
             }
         }
 

@@ -38,8 +38,8 @@ public class TemplateReportCoreDataFields : TemplateFieldsBase
     private const string TemplateControlName_Report_MeetingTimeFrom = "xrLabelCoreData_Report_MeetingTimeFrom";
     private const string TemplateControlName_Report_MeetingTimeTill = "xrLabelCoreData_Report_MeetingTimeTill";
     private const string TemplateControlName_Report_MeetingLeader_Short = "xrLabelCoreData_Report_MeetingLeader_Short";
-    private const string TemplateControlName_Report_MeetingLeader_Long = "xrtLabelCoreData_Report_MeetingLeader_Long";
-    private const string TemplateControlName_Report_MeetingLeader_Abbr = "xrtLabelCoreData_Report_MeetingLeader_Abbr";
+    private const string TemplateControlName_Report_MeetingLeader_Long = "xrLabelCoreData_Report_MeetingLeader_Long";
+    private const string TemplateControlName_Report_MeetingLeader_Abbr = "xrLabelCoreData_Report_MeetingLeader_Abbr";
     private const string TemplateControlName_Report_Author_Short = "xrLabelCoreData_Report_Author_Short";
     private const string TemplateControlName_Report_Author_Long = "xrLabelCoreData_Report_Author_Long";
     private const string TemplateControlName_Report_Author_Abbr = "xrLabelCoreData_Report_Author_Abbr";
