@@ -1,6 +1,4 @@
-using Gartetix.GartetixX.Attributes;
 using Gartetix.GartetixX.Log;
-using Gartetix.Translations;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

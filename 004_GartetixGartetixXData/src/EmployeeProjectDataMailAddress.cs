@@ -1,4 +1,3 @@
-using Gartetix.GartetixX.RightsManager;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -49,10 +48,10 @@ namespace Gartetix.GartetixX.Data {
             // aDefaultFlag is taken as a parameter but IsDefault is always set to false here.
             return new EmployeeProjectDataMailAddress() {
                 CreatedBy = null,
-                CreatedByID = UserEnvironment.CurrentUser.UserID,
+                CreatedByID = RightsManager.UserEnvironment.CurrentUser.UserID,
                 CreationDate = DateTime.Now,
                 LastModifiedBy = null,
-                LastModifiedByID = UserEnvironment.CurrentUser.UserID,
+                LastModifiedByID = RightsManager.UserEnvironment.CurrentUser.UserID,
                 Type = aType,
                 Address = aAddress,
                 EmployeeProjectDataID = aEmployeeProjectDataID,

@@ -1,4 +1,3 @@
-using Gartetix.GartetixX.RightsManager;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -48,10 +47,10 @@ namespace Gartetix.GartetixX.Data {
             // come from the static current user, not a passed environment.
             return new EmployeeProjectDataTelephone() {
                 CreatedBy = null,
-                CreatedByID = UserEnvironment.CurrentUser.UserID,
+                CreatedByID = RightsManager.UserEnvironment.CurrentUser.UserID,
                 CreationDate = DateTime.Now,
                 LastModifiedBy = null,
-                LastModifiedByID = UserEnvironment.CurrentUser.UserID,
+                LastModifiedByID = RightsManager.UserEnvironment.CurrentUser.UserID,
                 Type = aType,
                 Number = aNumber,
                 EmployeeProjectDataID = anEmployeeProjectDataID,

@@ -1,4 +1,3 @@
-using Gartetix.GartetixX.RightsManager;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 

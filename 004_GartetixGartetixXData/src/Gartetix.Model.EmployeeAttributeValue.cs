@@ -1,8 +1,4 @@
 using Newtonsoft.Json;
-using Gartetix.Controls;
-using Gartetix.DevX;
-using Gartetix.Localization;
-using Gartetix.Localization.Dialogs.FloCollectDialog;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;

@@ -1,9 +1,4 @@
 using Newtonsoft.Json;
-using Gartetix.Controls;
-using Gartetix.DevX;
-using Gartetix.Localization;
-using Gartetix.Markup;
-using Gartetix.Types;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -1,7 +1,3 @@
-using GartetixXCaches;
-using ClosedXML.Excel;
-using GartetixXtools;
-using Microsoft.Data.SqlClient;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -127,10 +127,10 @@ public class LicenceCoreData
     /// This method generates a licence string that includes the GartetixX application name, the current culture-specific
     /// string, and the full licence string or the licence customer name if the full licence string is empty.
     /// </remarks>
-    public string GetMandatoryLicenceString(System.Globalization.CultureInfo aCultureInfo, bool aAddApplicationFamily = true)
+    public string GetMandatoryLicenceString(System.Globalization.CultureInfo aCultureInfo, bool leadingTextNeeded = true)
     {
         // Builds "GartetixX<suffix> <localized licence label>: <licence>", e.g. "GartetixX Portal
-        // <label>: <FullLicenceString>" for the Online family. aAddApplicationFamily is not read
+        // <label>: <FullLicenceString>" for the Online family. leadingTextNeeded is not read
         // here, so the suffix depends only on the current application family.
         string lReturn = String.Empty;
 

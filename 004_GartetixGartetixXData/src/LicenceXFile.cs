@@ -1,6 +1,5 @@
 using System;
 using Gartetix.GartetixX.Constants;
-using Coop.Constants;
 using Gartetix.GartetixX.Log;
 using static Gartetix.GartetixX.Log.ErrorLogger;
 

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Gartetix.GartetixX.Constants;
-using Gartetix.GartetixX.CustomizingsAndSettings;
 using Gartetix.GartetixX.Tools;
 using GartetixX.CoreDataHelper;
 using System;

@@ -88,7 +88,7 @@ public class PinturaPin
             .Select(item => int.Parse(item))
             .ToArray();
 
-        return Color.FromArgb(lColors[0], lColors[1], lColors[2]);
+        return System.Drawing.Color.FromArgb(lColors[0], lColors[1], lColors[2]);
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using DevExpress.Drawing;
-using Gartetix.GartetixX.CustomizingsAndSettings;
 using Gartetix.GartetixX.Localization;
 using System;
 using System.Collections.Generic;

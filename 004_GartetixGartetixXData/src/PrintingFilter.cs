@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Coop.Constants;
 using Gartetix.GartetixX.Constants;
 
 namespace Gartetix.GartetixX.Data;

@@ -1,6 +1,4 @@
 using Gartetix.GartetixX.Constants;
-using Gartetix.GartetixX.Environment;
-using Gartetix.GartetixX.Exceptions;
 using Gartetix.GartetixX.Log;
 using System;
 using System.ComponentModel.DataAnnotations;

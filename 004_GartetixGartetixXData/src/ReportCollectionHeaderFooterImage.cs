@@ -4,7 +4,6 @@ using System.Data.Entity;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
-using Gartetix.Controls;
 #endregion
 
 namespace Gartetix.GartetixX.Data

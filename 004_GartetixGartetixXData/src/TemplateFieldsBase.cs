@@ -1,6 +1,5 @@
 using System.Globalization;
 using DevExpress.XtraReports.UI;
-using Gartetix.GartetixX.XtraReport;
 
 namespace Gartetix.GartetixX.Data
 {

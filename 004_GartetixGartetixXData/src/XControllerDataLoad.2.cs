@@ -1,9 +1,4 @@
-using DevExpress.ClipboardSource.SpreadsheetML;
 using DevExpress.Utils.Extensions;
-using Gartetix.ConstantsAndTypes;
-using Gartetix.CSDataLoadElements;
-using Gartetix.EntityConstants;
-using Gartetix.IntuitivePlus;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;

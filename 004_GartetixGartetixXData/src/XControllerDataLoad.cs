@@ -8,7 +8,7 @@ namespace Gartetix.GartetixX.Data;
 /// <summary>
 /// Controller for reading different project layers from the database.
 /// </summary>
-public static class XControllerDataLoad
+public static partial class XControllerDataLoad
 {
     /// <summary>
     /// Builds raw SQL listing the projects the user may see (aCheckIsEnabled false) or edit (true),
@@ -60,7 +60,7 @@ public static class XControllerDataLoad
         if (aExcludedProjectIds != null && aExcludedProjectIds.Any())
         {
             qry.Append($"ProjectID not in (");
-            qry.Append(string.Join(',', aExcludedProjectIds));
+            qry.Append(string.Join(",", aExcludedProjectIds));
             qry.Append($") and ");
         }
         // Opens the group that joins the included ids and the rights test. The included ids are
@@ -70,7 +70,7 @@ public static class XControllerDataLoad
         if (aIncludedProjectIds != null && aIncludedProjectIds.Any())
         {
             qry.Append($"ProjectID in (");
-            qry.Append(string.Join(',', aIncludedProjectIds));
+            qry.Append(string.Join(",", aIncludedProjectIds));
             qry.Append($") or ");
         }
         // Rights resolve in layers. An explicit own right of 1 grants access. If the user's own

@@ -1,5 +1,4 @@
 using Gartetix.GartetixX.Constants;
-using Gartetix.GartetixX.Environments;
 using System;
 using System.Data.Entity.SqlServer;
 using System.Linq;

@@ -3,9 +3,7 @@ using System.Data.Common;
 using System.Data.Entity;
 using System.Linq;
 using Gartetix.GartetixX.Crypto;
-using Gartetix.GartetixX.Data.Helpers;
 using Gartetix.GartetixX.Log;
-using Gartetix.GartetixX.xSync;
 
 namespace Gartetix.GartetixX.Data
 {
@@ -15,7 +13,7 @@ namespace Gartetix.GartetixX.Data
     /// </summary>
     public enum TemplateType
     {
-        NoneSelected, Chapter, Participant, HeaderAndFooter,ReportCoreData
+        NoneSelected, Chapter, Participant, HeaderAndFooter,ReportCoreData, ReportItemChain, AddressExport
     }
 
     public static partial class XControllerSave

@@ -1,4 +1,3 @@
-using Gartetix.Cache;
 using Gartetix.GartetixX.Constants;
 using Gartetix.GartetixX.EntityLogging;
 using Gartetix.GartetixX.Log;
@@ -9,7 +8,6 @@ using System.Data;
 using System.Data.Entity;
 using System.Data.Entity.Migrations;
 using System.Linq;
-using System.Threading.Channels;
 
 namespace Gartetix.GartetixX.Data
 {

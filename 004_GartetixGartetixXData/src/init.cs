@@ -7,6 +7,11 @@ namespace Gartetix.GartetixX.Data
     [System.CodeDom.Compiler.GeneratedCodeAttribute("EntityFramework.Migrations", "6.1.3-40302")]
     public sealed partial class init : DbMigration, IMigrationMetadata
     {
+        /// <summary>
+        /// The resources
+        /// </summary>
+        private readonly System.Resources.ResourceManager Resources = new System.Resources.ResourceManager(typeof(init));
+
         public override void Up()
         {
             CreateTable(
@@ -428,5 +433,10 @@ namespace Gartetix.GartetixX.Data
             DropTable("dbo.CDMultiLang");
             DropTable("dbo.CD");
         }
+        string IMigrationMetadata.Id => "000000000000000_init";
+
+        string IMigrationMetadata.Source => null;
+
+        string IMigrationMetadata.Target => Resources.GetString ("Target");
     }
 }

@@ -5,6 +5,11 @@ namespace Gartetix.GartetixX.Data
     using System.Data.Entity.Migrations.Infrastructure;
     
     public sealed partial class migration_27 : DbMigration, IMigrationMetadata {
+        /// <summary>
+        /// The resources
+        /// </summary>
+        private readonly System.Resources.ResourceManager Resources = new System.Resources.ResourceManager(typeof(migration_27));
+
         
         public override void Up() {
             // The column is nullable, so existing HelpMaster rows get null SHELPNAME values.
@@ -20,5 +25,10 @@ namespace Gartetix.GartetixX.Data
             AddColumn("dbo.HelpMaster", "IENTRYID", c => c.Int(nullable: false));
             DropColumn("dbo.HelpMaster", "SHELPNAME");
         }
+        string IMigrationMetadata.Id => "000000000000027_migration_27";
+
+        string IMigrationMetadata.Source => null;
+
+        string IMigrationMetadata.Target => Resources.GetString ("Target");
     }
 }

@@ -7,6 +7,11 @@ namespace Gartetix.GartetixX.Data
     [System.CodeDom.Compiler.GeneratedCode("EntityFramework.Migrations", "6.1.3-40302")]
     public sealed partial class migration_3 : DbMigration, IMigrationMetadata
     {
+        /// <summary>
+        /// The resources
+        /// </summary>
+        private readonly System.Resources.ResourceManager Resources = new System.Resources.ResourceManager(typeof(migration_3));
+
         public override void Up()
         {
             AddColumn("dbo.tand_gro_tool", "os_handler_id", c => c.Int(nullable: false));
@@ -32,5 +37,10 @@ namespace Gartetix.GartetixX.Data
             DropColumn("dbo.tand_gro_tool", "os_coop_id");
             DropColumn("dbo.tand_gro_tool", "os_handler_id");
         }
+        string IMigrationMetadata.Id => "000000000000003_migration_3";
+
+        string IMigrationMetadata.Source => null;
+
+        string IMigrationMetadata.Target => Resources.GetString ("Target");
     }
 }

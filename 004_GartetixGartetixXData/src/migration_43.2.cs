@@ -2,7 +2,7 @@ namespace Gartetix.GartetixX.Data
 {
     using System.Data.Entity.Migrations;
     
-    public partial class migration_43 : DbMigration
+    public partial class migration_43_2 : DbMigration
     {
         /// <summary>
         /// Only names change here, so the rows and data types stay as they are.

@@ -7,11 +7,11 @@ using System.Resources;
 namespace Gartetix.GartetixX.Data
 {
     [GeneratedCode("EntityFramework.Migrations", "6.4.4")]
-    public sealed partial class migration_43 : DbMigration, IMigrationMetadata
+    public sealed partial class migration_43_3 : DbMigration, IMigrationMetadata
     {
         #region IMigrationMetadata
 
-        private readonly ResourceManager Resources = new(typeof(migration_43));
+        private readonly ResourceManager Resources = new(typeof(migration_43_3));
 
         string IMigrationMetadata.Id
         {

@@ -6,8 +6,13 @@ namespace Gartetix.GartetixX.Data
     using System.Data.Entity.Migrations;
     using System.Data.Entity.Migrations.Infrastructure;
     
-    public sealed partial class migration_43 : DbMigration, IMigrationMetadata
+    public sealed partial class migration_43_4 : DbMigration, IMigrationMetadata
     {
+        /// <summary>
+        /// The resources
+        /// </summary>
+        private readonly System.Resources.ResourceManager Resources = new System.Resources.ResourceManager(typeof(migration_43_4));
+
         /// <summary>
         /// Adds the audit columns to dbo.Audit. Down removes the same twelve columns in reverse
         /// order, so a rollback leaves the table as it was before this step.
@@ -48,5 +53,10 @@ namespace Gartetix.GartetixX.Data
             DropColumn("dbo.Audit", "AccessTime");
             DropColumn("dbo.Audit", "ActionID");
         }
+        string IMigrationMetadata.Id => "000000000000043_migration_43_4";
+
+        string IMigrationMetadata.Source => null;
+
+        string IMigrationMetadata.Target => Resources.GetString ("Target");
     }
 }

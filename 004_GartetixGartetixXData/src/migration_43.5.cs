@@ -4,7 +4,7 @@ namespace Gartetix.GartetixX.Data
     using System.Data.Entity.Migrations;
     
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("EntityFramework.Migrations", "6.4.4")]
-    public sealed partial class migration_43 : DbMigration
+    public sealed partial class migration_43_5 : DbMigration
     {
         /// <summary>
         /// TotalInvoice and all one hundred Cost columns are non-nullable doubles with no default.

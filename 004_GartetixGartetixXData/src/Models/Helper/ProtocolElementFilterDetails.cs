@@ -1,6 +1,4 @@
-using Gartetix.GartetixX.Data.EntityClasses;
 using Gartetix.GartetixX.Log;
-using Gartetix.GartetixX.VariableStorageProvider;
 using System;
 using System.Collections.Generic;
 using System.Linq;
