@@ -67,7 +67,7 @@ namespace DevExpress.XtraEditors.Repository
 
         public event ChangingEventHandler EditValueChanging;
 
-        /// <summary>Raised while the data source is replaced outside BeginUpdate/EndUpdate, and at EndUpdate.</summary>
+        /// <summary>Raised when the data source or its members change outside BeginUpdate/EndUpdate, and at EndUpdate.</summary>
         internal event System.EventHandler PropertiesChanged;
 
         public void BeginUpdate() { _updating++; }
@@ -106,8 +106,19 @@ namespace DevExpress.XtraEditors.Repository
             set { _dataSource = value; OnPropertiesChanged(); }
         }
 
-        public string ValueMember { get; set; }
-        public string DisplayMember { get; set; }
+        string _valueMember, _displayMember;
+
+        public string ValueMember
+        {
+            get { return _valueMember; }
+            set { _valueMember = value; OnPropertiesChanged(); }
+        }
+
+        public string DisplayMember
+        {
+            get { return _displayMember; }
+            set { _displayMember = value; OnPropertiesChanged(); }
+        }
 
         /// <summary>Reads ValueMember and DisplayMember (the value when no display member is set) of every row by reflection.</summary>
         internal override IEnumerable<KeyValuePair<object, string>> GetItems()

@@ -7,6 +7,7 @@ namespace DevExpress.XtraRichEdit
     using System.Collections.Generic;
     using System.Drawing;
     using System.Net;
+    using System.Text;
     using System.Text.RegularExpressions;
     using System.Windows.Forms;
     using DevExpress.Utils;
@@ -72,34 +73,36 @@ namespace DevExpress.XtraRichEdit
             return RtfPipe.Rtf.ToHtml(GetRtf(aBox));
         }
 
-        /// <summary>Loads HTML as text with bold, italic and underline; block tags and br end a line.</summary>
+        /// <summary>Loads HTML as text with bold, italic and underline (written as RTF); block tags and br end a line.</summary>
         internal static void SetHtml(RichTextBox aBox, string aHtml)
         {
-            aBox.Clear();
             var body = Regex.Match(aHtml ?? "", "<body[^>]*>(.*)</body>", RegexOptions.Singleline | RegexOptions.IgnoreCase);
             string html = body.Success ? body.Groups[1].Value : aHtml ?? "";
-            var open = new Dictionary<string, int> { { "b", 0 }, { "i", 0 }, { "u", 0 } };
+            var rtf = new StringBuilder(@"{\rtf1\ansi ");
+            var marks = new Dictionary<string, string[]> { { "b", new[] { @"\b ", @"\b0 " } }, { "strong", new[] { @"\b ", @"\b0 " } }, { "i", new[] { @"\i ", @"\i0 " } }, { "em", new[] { @"\i ", @"\i0 " } }, { "u", new[] { @"\ul ", @"\ulnone " } } };
+            bool lineStart = true;
             foreach (Match m in Regex.Matches(html, @"<(/?)(\w+)[^>]*>|([^<]+)"))
             {
                 string tag = m.Groups[2].Value.ToLowerInvariant();
                 bool closing = m.Groups[1].Value == "/";
-                if (tag == "strong") tag = "b";
-                if (tag == "em") tag = "i";
-                if (open.ContainsKey(tag))
-                    open[tag] += closing ? -1 : 1;
+                if (marks.ContainsKey(tag))
+                    rtf.Append(marks[tag][closing ? 1 : 0]);
                 else if (tag == "br" || (closing && (tag == "p" || tag == "div" || tag == "li" || tag.StartsWith("h"))))
-                    aBox.AppendText("\n");
+                {
+                    rtf.Append(@"\par ");
+                    lineStart = true;
+                }
                 else if (m.Groups[3].Success)
                 {
                     string text = WebUtility.HtmlDecode(Regex.Replace(m.Groups[3].Value, @"\s+", " "));
-                    if (text.Trim().Length == 0 && aBox.TextLength == 0)
-                        continue;
-                    FontStyle style = (open["b"] > 0 ? FontStyle.Bold : 0) | (open["i"] > 0 ? FontStyle.Italic : 0) | (open["u"] > 0 ? FontStyle.Underline : 0);
-                    aBox.Select(aBox.TextLength, 0);
-                    aBox.SelectionFont = new Font(aBox.Font, style);
-                    aBox.SelectedText = text;
+                    if (lineStart)
+                        text = text.TrimStart();
+                    lineStart &= text.Length == 0;
+                    foreach (char c in text)
+                        rtf.Append(c == '\\' || c == '{' || c == '}' ? "\\" + c : c < 128 ? c.ToString() : @"\u" + (short)c + "?");
                 }
             }
+            aBox.Rtf = rtf.Append("}").ToString();
         }
     }
 
@@ -273,6 +276,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using System.Drawing;
     using System.Windows.Forms;
 
@@ -306,6 +310,15 @@ namespace DevExpress.XtraRichEdit.API.Native
 
     public abstract class CharacterPropertiesBase
     {
+        /// <summary>The values as read at BeginUpdate.</summary>
+        internal object Original;
+
+        /// <summary>True when a property was set to another value since BeginUpdate.</summary>
+        internal static bool Changed(object properties, object original)
+        {
+            return properties.GetType().GetProperties().Any(p => !Equals(p.GetValue(properties), p.GetValue(original)));
+        }
+
         public abstract string FontName { get; set; }
         public abstract float? FontSize { get; set; }
     }
@@ -316,6 +329,7 @@ namespace DevExpress.XtraRichEdit.API.Native
         internal int Start, Length;
         public override string FontName { get; set; }
         public override float? FontSize { get; set; }
+        internal CharacterProperties MemberwiseCopy() { return (CharacterProperties)MemberwiseClone(); }
         public Color? BackColor { get; set; }
         public bool? Bold { get; set; }
         public Color? ForeColor { get; set; }
@@ -336,6 +350,8 @@ namespace DevExpress.XtraRichEdit.API.Native
     public class ParagraphProperties
     {
         internal int Start, Length;
+        internal ParagraphProperties Original;
+        internal object MemberwiseCopy() { return MemberwiseClone(); }
         public ParagraphAlignment? Alignment { get; set; }
         public Color? BackColor { get; set; }
         public float? FirstLineIndent { get; set; }
@@ -478,12 +494,13 @@ namespace DevExpress.XtraRichEdit.API.Native
                 p.Subscript = _box.SelectionCharOffset < 0;
                 p.Superscript = _box.SelectionCharOffset > 0;
             });
+            p.Original = p.MemberwiseCopy();
             return p;
         }
 
         public void EndUpdateCharacters(CharacterProperties p)
         {
-            if (p == null)
+            if (p == null || !CharacterPropertiesBase.Changed(p, p.Original))
                 return;
             OnRange(p.Start, p.Length, () =>
             {
@@ -516,12 +533,13 @@ namespace DevExpress.XtraRichEdit.API.Native
                 p.FirstLineIndentType = hanging > 0 ? ParagraphFirstLineIndent.Hanging : hanging < 0 ? ParagraphFirstLineIndent.Indented : ParagraphFirstLineIndent.None;
                 p.RightIndent = _box.SelectionRightIndent;
             });
+            p.Original = (ParagraphProperties)p.MemberwiseCopy();
             return p;
         }
 
         public void EndUpdateParagraphs(ParagraphProperties p)
         {
-            if (p == null)
+            if (p == null || !CharacterPropertiesBase.Changed(p, p.Original))
                 return;
             OnRange(p.Start, p.Length, () =>
             {
