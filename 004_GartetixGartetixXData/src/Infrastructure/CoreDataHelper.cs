@@ -1,0 +1,10 @@
+namespace GartetixX.CoreDataHelper
+{
+    /// <summary>
+    /// Which control a fold panel shows.
+    /// </summary>
+    public enum FoldPanelControlType
+    {
+        NoneVisible
+    }
+}
