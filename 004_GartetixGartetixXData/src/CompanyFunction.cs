@@ -108,13 +108,13 @@ namespace Gartetix.GartetixX.Data
                             // No matching function in the target project, so the source function
                             // is copied and moved there before it is linked.
                             lTargetFunction = Function.DeepCopy(aEnvironment, aContext, lSourceCompanyFunction.FunctionID, aApplyDisabledFlags);
-                            lTargetFunction.ProjectID = aTargetProjectId;
                         }
 
                         // Guards against Function.DeepCopy returning null; in that case the
                         // returned assignment stays empty.
                         if (lTargetFunction != null)
                         {
+                            lTargetFunction.ProjectID = aTargetProjectId;
                             lVal.IsDefault = lSourceCompanyFunction.IsDefault;
                             lVal.Function = lTargetFunction;
 

@@ -45,7 +45,6 @@ namespace Gartetix.GartetixX.Data {
         /// <param name="aDefaultFlag">default indicator.</param>
         /// <returns>EmployeeProjectDataMailAddress Entity</returns>
         public static EmployeeProjectDataMailAddress CreateAddress(EmailAddressType aType, string aAddress, int aEmployeeProjectDataID, bool aDefaultFlag) {
-            // aDefaultFlag is taken as a parameter but IsDefault is always set to false here.
             return new EmployeeProjectDataMailAddress() {
                 CreatedBy = null,
                 CreatedByID = RightsManager.UserEnvironment.CurrentUser.UserID,
@@ -55,7 +54,7 @@ namespace Gartetix.GartetixX.Data {
                 Type = aType,
                 Address = aAddress,
                 EmployeeProjectDataID = aEmployeeProjectDataID,
-                IsDefault = false
+                IsDefault = aDefaultFlag
             };
         }
 

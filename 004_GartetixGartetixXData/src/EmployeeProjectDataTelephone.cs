@@ -43,8 +43,7 @@ namespace Gartetix.GartetixX.Data {
         /// <param name="aDefaultFlag">default indicator.</param>
         /// <returns>EmployeeProjectDataTelephone Entity</returns>
         public static EmployeeProjectDataTelephone CreateNumber(PhoneNumberType aType, string aNumber, int anEmployeeProjectDataID, bool aDefaultFlag) {
-            // aDefaultFlag is taken as a parameter but IsDefault is always set to false; audit IDs
-            // come from the static current user, not a passed environment.
+            // Audit IDs come from the static current user, not a passed environment.
             return new EmployeeProjectDataTelephone() {
                 CreatedBy = null,
                 CreatedByID = RightsManager.UserEnvironment.CurrentUser.UserID,
@@ -54,7 +53,7 @@ namespace Gartetix.GartetixX.Data {
                 Type = aType,
                 Number = aNumber,
                 EmployeeProjectDataID = anEmployeeProjectDataID,
-                IsDefault = false
+                IsDefault = aDefaultFlag
             };
         }
 

@@ -43,8 +43,7 @@ namespace Gartetix.GartetixX.Data {
         /// <param name="aDefaultFlag">default indicator.</param>
         /// <returns>EmployeeTelephone Entity</returns>
         public static EmployeeTelephone CreateNumber(PhoneNumberType aType, string aNumber, int anEmployeeID, bool aDefaultFlag) {
-            // Unlike the EmployeeProjectData variants, this one applies aDefaultFlag to IsDefault;
-            // creator and modifier come from the static current user.
+            // Creator and modifier come from the static current user.
             return new EmployeeTelephone() {
                 CreatedBy = null,
                 CreatedByID = RightsManager.UserEnvironment.CurrentUser.UserID,

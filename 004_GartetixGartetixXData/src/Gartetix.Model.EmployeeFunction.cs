@@ -49,12 +49,11 @@ namespace Gartetix.GartetixX.Data
                 return _employee;
             }
 
-			// Checks _employeeID, not the assigned object, so assigning an Employee clears project
-			// data only when the key is already set.
+			// Assigning an Employee clears the project data link.
 			set
 			{
                 _employee = value;
-                if (_employeeID != null)
+                if (value != null)
                 {
                     _employeeProjectData = null;
                     _employeeProjectDataID = null;
@@ -152,16 +151,16 @@ namespace Gartetix.GartetixX.Data
                         Function lDestFunction = aContext.Functions.FirstOrDefault(s => s.ProjectID == aTargetProjectId && s.FunctionShort == lSourceFunction.FunctionShort);
                         if (lDestFunction == null)
                         {
-                            // Copied without a project argument; the project is assigned right
-                            // after.
+                            // Copied without a project argument; the project is assigned in the
+                            // guard below.
                             lDestFunction = Function.DeepCopy(aEnvironment, aContext, lSourceEmployeeFunction.FunctionID, aApplyDisabledFlags);
-                            lDestFunction.ProjectID = aTargetProjectId;
                         }
 
                         // Stays non-null unless Function.DeepCopy returns null, in which case the
                         // copy keeps default values.
                         if (lDestFunction != null)
                         {
+                            lDestFunction.ProjectID = aTargetProjectId;
                             lTargetEmployeeFunction.IsDefault = lSourceEmployeeFunction.IsDefault;
                             lTargetEmployeeFunction.Function = lDestFunction;
                             lTargetEmployeeFunction.SortingNumber = lSourceEmployeeFunction.SortingNumber;

@@ -116,9 +116,8 @@ public class ProtocolElementActionRequest
     public ProtocolElementActionRequest CreateSingularRequest(ProtocolElementAction aAction)
     {
         // Lowest only fills the required argument and is overwritten by the initializer with this
-        // Priority. Context is not passed, so the new request's Context is null. Value is the same
-        // reference.
-        return new(this.Element, aAction, this.Value, ProtocolViewActionPriority.Lowest)
+        // Priority. Value is the same reference.
+        return new(this.Element, aAction, this.Value, ProtocolViewActionPriority.Lowest, this.Context)
         {
             Priority = this.Priority,
             SubElementId = this.SubElementId
