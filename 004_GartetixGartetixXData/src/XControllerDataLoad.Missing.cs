@@ -100,7 +100,7 @@ namespace Gartetix.GartetixX.Data
         /// Loads into aContext the participants an address book of the project offers: the
         /// company and employee project data of project aProjectId with their companies and
         /// employees, the groups of the project and of the given reports, and the participants
-        /// of those reports. Deleted rows are left out unless aIncludeDeleted.
+        /// of those reports. Deleted project data are left out unless aIncludeDeleted.
         /// </summary>
         /// <returns>False if loading failed.</returns>
         public static bool LoadAllViableCompanyAndEmployeeProjectDatasFromContext(CurrentUserEnvironment aEnvironment, int aProjectId, Entities aContext,
@@ -115,7 +115,7 @@ namespace Gartetix.GartetixX.Data
                 aContext.EmployeeProjectData.Include(s => s.Employee).Include(s => s.CompanyProjectData)
                     .Where(s => s.ProjectID == aProjectId && (aIncludeDeleted || !s.IsDeleted)).Load();
                 aContext.EmployeeProjectDataGroups
-                    .Where(s => (s.ProjectID == aProjectId || (s.ReportID.HasValue && lReportIds.Contains(s.ReportID.Value))) && (aIncludeDeleted || !s.IsDeleted)).Load();
+                    .Where(s => s.ProjectID == aProjectId || (s.ReportID.HasValue && lReportIds.Contains(s.ReportID.Value))).Load();
                 aContext.ParticipantMailingItems
                     .Where(s => lReportIds.Contains(s.ReportID)).Load();
             }
