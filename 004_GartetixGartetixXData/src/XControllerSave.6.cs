@@ -21,7 +21,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
 using Timer = System.Timers.Timer;
-using GartetixX;
 using System.Diagnostics.Eventing.Reader;
 using Gartetix.GartetixX.Data.UnsavedChanges;
 using Gartetix.GartetixX.Data;
