@@ -43,6 +43,11 @@ namespace Gartetix.GartetixX.Tools.Controlls.RichText
             List<Tuple<string, string>> fpTextBlocks;
             using (Entities fpContext = CurrentState.GetDefaultEntities(false))
             {
+                // Without a configured database the list stays empty.
+                if (fpContext == null)
+                {
+                    return;
+                }
                 fpTextBlocks = fpContext.TextBlockTemplates
                     .OrderBy(s => s.TextBlockTemplateName)
                     .Select(s => new { s.TextBlockTemplateName, s.ContentRTF })
