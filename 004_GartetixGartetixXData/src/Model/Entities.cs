@@ -147,8 +147,7 @@ namespace Gartetix.GartetixX.Data
             // A comment is read by many users, a user reads many comments.
             modelBuilder.Entity<User>()
                 .HasMany(s => s.AlreadyReadReportItemComments)
-                .WithMany()
-                .Map(m => m.ToTable("UserReadReportItemComments").MapLeftKey("UserID").MapRightKey("ReportItemCommentID"));
+                .WithMany();
 
             base.OnModelCreating(modelBuilder);
         }
