@@ -7,18 +7,18 @@ using System.IO;
 namespace Gartetix.GartetixX.Log
 {
     /// <summary>
-    /// Severity of a log entry. The callers use several spellings of the same levels; each
-    /// spelling is its own member, ordered from the least to the most severe.
+    /// Severity of a log entry, from the least to the most severe. ERROR and eError are other
+    /// spellings of Error, INFO of Information.
     /// </summary>
     public enum ErrorLogLevel
     {
         Debug,
         Information,
-        INFO,
+        INFO = Information,
         Warning,
         Error,
-        ERROR,
-        eError,
+        ERROR = Error,
+        eError = Error,
         Exception,
         SEVERE,
         Critical,
