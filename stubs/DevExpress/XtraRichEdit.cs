@@ -227,18 +227,6 @@ namespace DevExpress.XtraRichEdit
             set { RichTextContent.SetRtf(_box, value); }
         }
 
-        public string HtmlText
-        {
-            get { return RichTextContent.GetHtml(_box); }
-            set { RichTextContent.SetHtml(_box, value); }
-        }
-
-        public string Text
-        {
-            get { return _box.Text; }
-            set { _box.Text = value; }
-        }
-
         public void Dispose()
         {
             _box.Dispose();

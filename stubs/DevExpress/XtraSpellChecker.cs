@@ -21,8 +21,6 @@ namespace DevExpress.XtraSpellChecker
     public interface ISpellCheckerDictionary
     {
         CultureInfo Culture { get; }
-        bool Loaded { get; }
-        void Load();
         bool FindWord(string word);
     }
 
@@ -41,17 +39,12 @@ namespace DevExpress.XtraSpellChecker
         public string DictionaryPath { get; }
         public string GrammarPath { get; }
         public CultureInfo Culture { get; }
-        public bool Loaded { get { return _words != null; } }
 
-        public void Load()
-        {
-            _words = WordList.CreateFromFiles(DictionaryPath, GrammarPath);
-        }
-
+        /// <summary>Loads the files on the first look-up.</summary>
         public bool FindWord(string word)
         {
-            if (!Loaded)
-                Load();
+            if (_words == null)
+                _words = WordList.CreateFromFiles(DictionaryPath, GrammarPath);
             return _words.Check(word);
         }
     }
@@ -69,17 +62,12 @@ namespace DevExpress.XtraSpellChecker
 
         public string DictionaryPath { get; }
         public CultureInfo Culture { get; }
-        public bool Loaded { get { return _words != null; } }
 
-        public void Load()
-        {
-            _words = new HashSet<string>(File.Exists(DictionaryPath) ? File.ReadAllLines(DictionaryPath).Where(s => s.Trim().Length > 0).Select(s => s.Trim()) : Enumerable.Empty<string>(), StringComparer.CurrentCultureIgnoreCase);
-        }
-
+        /// <summary>Reads the file (none yet: no words) on the first look-up.</summary>
         public bool FindWord(string word)
         {
-            if (!Loaded)
-                Load();
+            if (_words == null)
+                _words = new HashSet<string>(File.Exists(DictionaryPath) ? File.ReadAllLines(DictionaryPath).Select(s => s.Trim()).Where(s => s.Length > 0) : Enumerable.Empty<string>(), StringComparer.CurrentCultureIgnoreCase);
             return _words.Contains(word);
         }
     }

@@ -10,7 +10,6 @@ using DevExpress.XtraRichEdit;
 using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraSpellChecker;
 using Gartetix.GartetixX.Controls;
-using Gartetix.GartetixX.Data;
 using Gartetix.GartetixX.Localization;
 using Xunit;
 
@@ -28,7 +27,8 @@ namespace Controls.Tests
 
         static EditorOnForm()
         {
-            SettingsManager.LoadLocalisedLanguageDictionary(new[] { "de", "en" });
+            // As SettingsManager.LoadLocalisedLanguageDictionary leaves them for a host whose language.xml offers de and en.
+            ProLocalization.LocalizedLanguagesNames = new Dictionary<string, string> { { "de", "Deutsch" }, { "en", "English" } };
             DictionaryManager.CustomDictionaryPath = Path.Combine(Path.GetTempPath(), "controls-tests-" + Guid.NewGuid().ToString("N"), "CustomDictionary.dic");
         }
 
@@ -201,6 +201,8 @@ namespace Controls.Tests
             {
                 var editor = f.Editor;
                 var spellChecker = f.SpellChecker;
+                Directory.CreateDirectory(Path.GetDirectoryName(DictionaryManager.CustomDictionaryPath));
+                File.WriteAllText(DictionaryManager.CustomDictionaryPath, "Gartetix\n");
                 Assert.True(editor.AutomaticSpellCheck);
                 editor.AutomaticSpellCheck = false;
                 Assert.Equal(SpellCheckMode.OnDemand, spellChecker.SpellCheckMode);
@@ -209,6 +211,7 @@ namespace Controls.Tests
                 Assert.Equal("de", spellChecker.Culture.Name);
                 Assert.False(spellChecker.IsMisspelledWord("Haus", spellChecker.Culture));
                 Assert.True(spellChecker.IsMisspelledWord("Hauss", spellChecker.Culture));
+                Assert.False(spellChecker.IsMisspelledWord("Gartetix", spellChecker.Culture));
 
                 // a culture without a language entry is ignored; with text present the "only if empty" call keeps the culture
                 editor.SetNewSpellCheckCulture("xx", false);
