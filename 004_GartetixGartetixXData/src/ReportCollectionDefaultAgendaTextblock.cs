@@ -93,7 +93,6 @@ namespace Gartetix.GartetixX.Data
                     // Matched by exact name within the target project; if several templates share
                     // that name, the first one returned is used.
                     var lTargetTextblockTemplate = aContext.TextBlockTemplates
-                        .AsNoTracking()
                         .FirstOrDefault(s => s.ProjectID == aTargetProjectId && s.TextBlockTemplateName == lSourceDefaultTextblock.TextBlockTemplate.TextBlockTemplateName);
 
                     // A missing template with that name aborts the whole copy through the catch

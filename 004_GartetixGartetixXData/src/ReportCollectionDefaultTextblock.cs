@@ -70,7 +70,6 @@ namespace Gartetix.GartetixX.Data
                     // Matched by exact name within the target project; if several templates share
                     // that name, the first one returned is used.
                     var lTargetTextblockTemplate = aContext.TextBlockTemplates
-                        .AsNoTracking()
                         .FirstOrDefault(s => s.ProjectID == aTargetProjectId && s.TextBlockTemplateName == lSourceDefaultTextblock.TextBlockTemplate.TextBlockTemplateName);
 
                     // With no template of that name in the target project, the copy fails and the
