@@ -195,23 +195,17 @@ namespace Gartetix.GartetixX.Controls
 
         private void InitializeLanguage()
         {
-            this.ribbonPageHome.Text = LocalizedCaption("RichTextEditorRibbon_PageHome", this.ribbonPageHome.Text);
-            this.clipboardRibbonPageGroup1.Text = LocalizedCaption("RichTextEditorRibbon_GroupClipboard", this.clipboardRibbonPageGroup1.Text);
-            this.fontRibbonPageGroup1.Text = LocalizedCaption("RichTextEditorRibbon_GroupFont", this.fontRibbonPageGroup1.Text);
-            this.ribbonPageGroupParagraph.Text = LocalizedCaption("RichTextEditorRibbon_GroupParagraph", this.ribbonPageGroupParagraph.Text);
-            this.toggleBulletedListItem1.Caption = LocalizedCaption("RichTextEditorRibbon_BulletedList", this.toggleBulletedListItem1.Caption);
-            this.barCheckItemDeactivateLists.Caption = LocalizedCaption("RichTextEditorRibbon_DeactivateLists", this.barCheckItemDeactivateLists.Caption);
-            this.ribbonPageGroupLanguage.Text = LocalizedCaption("RichTextEditorRibbon_GroupLanguage", this.ribbonPageGroupLanguage.Text);
+            this.ribbonPageHome.Text = ProLocalization.resMan.GetString("RichTextEditorRibbon_PageHome");
+            this.clipboardRibbonPageGroup1.Text = ProLocalization.resMan.GetString("RichTextEditorRibbon_GroupClipboard");
+            this.fontRibbonPageGroup1.Text = ProLocalization.resMan.GetString("RichTextEditorRibbon_GroupFont");
+            this.ribbonPageGroupParagraph.Text = ProLocalization.resMan.GetString("RichTextEditorRibbon_GroupParagraph");
+            this.toggleBulletedListItem1.Caption = ProLocalization.resMan.GetString("RichTextEditorRibbon_BulletedList");
+            this.barCheckItemDeactivateLists.Caption = ProLocalization.resMan.GetString("RichTextEditorRibbon_DeactivateLists");
+            this.ribbonPageGroupLanguage.Text = ProLocalization.resMan.GetString("RichTextEditorRibbon_GroupLanguage");
             this.barEditItemLanguage.Caption = this.ribbonPageGroupLanguage.Text;
-            this.ribbonPageGroupTextBlock.Text = LocalizedCaption("RichTextEditorRibbon_GroupTextBlocks", this.ribbonPageGroupTextBlock.Text);
-            this.barButtonItemTextBlocks.Caption = LocalizedCaption("RichTextEditorRibbon_InsertTextBlock", this.barButtonItemTextBlocks.Caption);
-            this.barEditItemInsertTextBlockTemplates.Caption = LocalizedCaption("RichTextEditorRibbon_InsertTemplate", this.barEditItemInsertTextBlockTemplates.Caption);
-        }
-
-        /// <summary>The caption for the current UI culture; the designer caption when the resources lack the key.</summary>
-        private static string LocalizedCaption(string aKey, string aDesignerCaption)
-        {
-            return ProLocalization.resMan.GetString(aKey) ?? aDesignerCaption;
+            this.ribbonPageGroupTextBlock.Text = ProLocalization.resMan.GetString("RichTextEditorRibbon_GroupTextBlocks");
+            this.barButtonItemTextBlocks.Caption = ProLocalization.resMan.GetString("RichTextEditorRibbon_InsertTextBlock");
+            this.barEditItemInsertTextBlockTemplates.Caption = ProLocalization.resMan.GetString("RichTextEditorRibbon_InsertTemplate");
         }
 
         #region Event Handlers

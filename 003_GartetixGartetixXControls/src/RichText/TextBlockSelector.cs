@@ -29,7 +29,7 @@ namespace Gartetix.GartetixX.Tools.Controlls.RichText
             this.listBoxTextBlocks.DisplayMember = "Item1";
             this.listBoxTextBlocks.DoubleClick += (s, e) => InsertSelectedTextBlock();
             this.buttonInsert.Dock = DockStyle.Bottom;
-            this.buttonInsert.Text = ProLocalization.resMan.GetString("TextBlockSelector_Insert") ?? "Insert";
+            this.buttonInsert.Text = ProLocalization.resMan.GetString("TextBlockSelector_Insert");
             this.buttonInsert.Click += (s, e) => InsertSelectedTextBlock();
             this.Controls.Add(this.listBoxTextBlocks);
             this.Controls.Add(this.buttonInsert);
