@@ -21,15 +21,15 @@ namespace Data.Tests
     /// error log, and the process-wide state the settings jobs change put back afterwards.</summary>
     public abstract class SettingsTestBase : IDisposable
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "settings-jobs-" + Guid.NewGuid().ToString("N"));
+        protected readonly string Folder = Path.Combine(Path.GetTempPath(), "settings-jobs-" + Guid.NewGuid().ToString("N"));
         private readonly CultureInfo _culture = Thread.CurrentThread.CurrentCulture, _uiCulture = Thread.CurrentThread.CurrentUICulture;
         private readonly LogListener _listener = new LogListener();
         protected readonly Entities Context;
 
         protected SettingsTestBase()
         {
-            Directory.CreateDirectory(_folder);
-            AppDomain.CurrentDomain.SetData("DataDirectory", _folder);
+            Directory.CreateDirectory(Folder);
+            AppDomain.CurrentDomain.SetData("DataDirectory", Folder);
             Context = CurrentState.GetDefaultEntities(false);
             SQLiteSchemaCreator.CreateDatabase(Context);
             SettingsManager.InitializeSettings(Context, true);
@@ -44,17 +44,17 @@ namespace Data.Tests
 
         /// <summary>Runs a job in an application domain set up as a program's own: its base directory ends in a
         /// separator, which SettingsManager joins the language-file paths to (the domain xunit makes under Mono has
-        /// none), with the test configuration and this test's database. The job must capture nothing; it returns
-        /// what the test asserts on.</summary>
-        protected string InProgramDomain(Func<string> aJob)
+        /// none), with the test configuration (or the one given) and this test's database. The job must capture
+        /// nothing; it returns what the test asserts on.</summary>
+        protected string InProgramDomain(Func<string> aJob, string aConfigurationFile = null)
         {
             var lSetup = new AppDomainSetup
             {
                 ApplicationBase = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/",
-                ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile
+                ConfigurationFile = aConfigurationFile ?? AppDomain.CurrentDomain.SetupInformation.ConfigurationFile
             };
             AppDomain lDomain = AppDomain.CreateDomain("program", null, lSetup);
-            lDomain.SetData("DataDirectory", _folder);
+            lDomain.SetData("DataDirectory", Folder);
             lDomain.SetData("job", aJob);
             lDomain.DoCallBack(RunJob);
             string lResult = (string)lDomain.GetData("result");
@@ -92,7 +92,7 @@ namespace Data.Tests
             ProLocalization.TTController.Active = true;
             Context.Dispose();
             SQLiteConnection.ClearAllPools();
-            Directory.Delete(_folder, true);
+            Directory.Delete(Folder, true);
         }
 
         private sealed class LogListener : TraceListener
