@@ -11,6 +11,7 @@ namespace Gartetix.GartetixX.Controls
     using DevExpress.XtraRichEdit.API.Native;
     using DevExpress.XtraRichEdit.UI;
     using DevExpress.XtraSpellChecker;
+    using Gartetix.GartetixX.Constants;
     using Gartetix.GartetixX.Localization;
     using Gartetix.GartetixX.Log;
     using Gartetix.GartetixX.Tools;
