@@ -25,6 +25,7 @@ namespace Gartetix.GartetixX.Printing
     private ReportCollectionSetting _setting = null;
     private CurrentUserEnvironment _environment = null;
     private bool _protocolView = false;
+    private string _commentLayoutText = null;
     private System.ComponentModel.IContainer components = null;
     private DevExpress.XtraReports.UI.DetailBand Detail;
     private DevExpress.XtraReports.UI.TopMarginBand TopMargin;
@@ -413,10 +414,16 @@ namespace Gartetix.GartetixX.Printing
     {
       DevExpress.XtraReports.UI.XRLabel lSender = (DevExpress.XtraReports.UI.XRLabel)sender;
       var lRowItem = this.DetailReportParticipants.GetCurrentRow();
+      // A text set here stays on the control for the next rows, so the layout text is kept and put back.
+      this._commentLayoutText ??= lSender.Text;
       if (lRowItem != null && ((ParticipantMailingItem)lRowItem).SubstituteEmployeeProjectData != null)
       {
         lSender.Text = String.Format("{0}: {1}", ProLocalization.resMan.GetString("SubstitutedBy", _setting.CultureInfoForPrinting),
           ((ParticipantMailingItem)lRowItem).SubstituteEmployeeProjectData.EmployeeShort);
+      }
+      else
+      {
+        lSender.Text = this._commentLayoutText;
       }
     }
 

@@ -27,7 +27,7 @@ namespace Printing.Tests
                 });
             Participant("Meier", Gender.Male, 1, true);
             Participant("Adam", Gender.Unknown, 1, true);
-            Participant("Schulz", Gender.Female, 2, false, lSubstitute.EmployeeProjectDataID);
+            Participant("Baum", Gender.Female, 1, false, lSubstitute.EmployeeProjectDataID);
             _participants = Context.ParticipantMailingItems.Include(s => s.SubstituteEmployeeProjectData).ToList();
             Setting.Font_ParticipantMailing_FontName = "Arial";
             Setting.Font_ParticipantMailing_Size = 9;
@@ -63,10 +63,11 @@ namespace Printing.Tests
             Assert.Equal(new Dictionary<string, string> { ["xrLabelParticipantHeaderRow_ShortName"] = "Kürzel", ["xrLabelParticipantHeaderRow_Present"] = "Anwesend" }, lReport.TableRowHeaderTexts);
             Assert.Equal(11, lReport.FindControl("xrLabelParticipantHeaderRow_HeaderText", false).Font.Size);
             // Sorted by sorting number, then short name; the salutation follows the gender.
-            Assert.Equal(new[] { "Adam", "Hr. Meier", "Fr. Schulz" }, Printed(lReport, "xrLabelParticipantContentRow_ShortName"));
-            Assert.Equal(new[] { "-", "-", "vertreten durch: XY" }, Printed(lReport, "xrLabelParticipantContentRow_Comment"));
+            Assert.Equal(new[] { "Adam", "Fr. Baum", "Hr. Meier" }, Printed(lReport, "xrLabelParticipantContentRow_ShortName"));
+            // A row without a substitute prints the layout's comment again after a row with one.
+            Assert.Equal(new[] { "-", "vertreten durch: XY", "-" }, Printed(lReport, "xrLabelParticipantContentRow_Comment"));
             var lBullets = lReport.PrintingSystem.Document.Bricks.Where(s => s.ControlName == "xrLabelParticipantContentRow_Present").Select(s => s.Image).ToArray();
-            Assert.Equal(new[] { ReportPaintingTools.gIcon_SmallBulletCircleFilled, ReportPaintingTools.gIcon_SmallBulletCircleFilled, ReportPaintingTools.gIcon_SmallBulletCircleEmpty }, lBullets);
+            Assert.Equal(new[] { ReportPaintingTools.gIcon_SmallBulletCircleFilled, ReportPaintingTools.gIcon_SmallBulletCircleEmpty, ReportPaintingTools.gIcon_SmallBulletCircleFilled }, lBullets);
             DXFont lNameFont = lReport.PrintingSystem.Document.Bricks.First(s => s.ControlName == "xrLabelParticipantContentRow_ShortName").Font;
             Assert.Equal(("Arial", 9f), (lNameFont.Name, lNameFont.Size));
         }
@@ -84,8 +85,8 @@ namespace Printing.Tests
                     + "</Control></Control>"))
             });
 
-            Assert.Equal(new[] { "Adam", "Meier", "Schulz" }, Printed(lReport, "xrLabelName"));
-            Assert.Equal(new[] { "⚫", "⚫", "⚪" }, Printed(lReport, "xrLabelParticipantContentRow_Present"));
+            Assert.Equal(new[] { "Adam", "Baum", "Meier" }, Printed(lReport, "xrLabelName"));
+            Assert.Equal(new[] { "⚫", "⚪", "⚫" }, Printed(lReport, "xrLabelParticipantContentRow_Present"));
             DXFont lBulletFont = lReport.FindControl("xrLabelParticipantContentRow_Present", false).Font;
             Assert.Equal(("Arial Unicode MS", 8f, DXFontStyle.Bold), (lBulletFont.Name, lBulletFont.Size, lBulletFont.Style));
         }
