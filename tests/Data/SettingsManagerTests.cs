@@ -90,6 +90,7 @@ namespace Data.Tests
             Thread.CurrentThread.CurrentUICulture = _uiCulture;
             RightsManager.UserEnvironment = null;
             ProLocalization.TTController.Active = true;
+            StringTools.LongNameSetting = null;
             Context.Dispose();
             SQLiteConnection.ClearAllPools();
             Directory.Delete(Folder, true);
