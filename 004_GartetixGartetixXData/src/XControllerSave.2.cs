@@ -409,11 +409,10 @@ namespace Gartetix.GartetixX.Data
                     if (aReportItemShort != null && aReportItemShort.Length > ReportItem.Restriction_ReportItemShort_MaxLength)
                     {
                         string LReportItemShort = aReportItemShort;
-                        // Substring keeps MaxLength - 1 characters, not MaxLength. For example,
-                        // with a maximum of 50, a 60-character input is stored as its first 49
-                        // characters. An input of exactly MaxLength is not over the limit and is
-                        // kept whole.
-                        aReportItemShort = aReportItemShort.Substring(0, ReportItem.Restriction_ReportItemShort_MaxLength - 1);
+                        // Substring keeps MaxLength characters. For example, with a maximum of 50,
+                        // a 60-character input is stored as its first 50 characters. An input of
+                        // exactly MaxLength is not over the limit and is kept whole.
+                        aReportItemShort = aReportItemShort.Substring(0, ReportItem.Restriction_ReportItemShort_MaxLength);
                         // The warning records both the full input and the trimmed text, so the
                         // discarded part can be recovered from the log.
                         aEnvironment.Log(Gartetix.GartetixX.Log.ErrorLogLevel.Warning, "XControllerSave.SaveReportItemShort",

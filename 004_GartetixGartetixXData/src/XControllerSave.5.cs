@@ -389,7 +389,7 @@ namespace Gartetix.GartetixX.Data
                 }
             }
 
-            if (aStatus != Status_LicenceCoreSave.NoErrors)
+            if (aStatus == Status_LicenceCoreSave.NoErrors)
                 aStatus =Status_LicenceCoreSave.Successfull;
 
             return true;
@@ -478,6 +478,22 @@ namespace Gartetix.GartetixX.Data
                                 s.TemplateChapterID == aTemplateId);
                         else
                             aContext.Entry((TemplateChapter)aTemplate).Reload();
+                        break;
+
+                    case TemplateType.ReportItemChain:
+                        // Same lookup pattern, keyed on TemplateReportItemChainID.
+                        if (aContext.ChangeTracker.Entries<TemplateReportItemChain>()
+                                .Any(s => s.Entity.TemplateReportItemChainID == aTemplateId))
+                        {
+                            aTemplate = aContext.ChangeTracker.Entries<TemplateReportItemChain>()
+                                .FirstOrDefault(s => s.Entity.TemplateReportItemChainID == aTemplateId).Entity;
+                        }
+
+                        if (aTemplate == null)
+                            aTemplate = aContext.TemplateReportItemChains.FirstOrDefault(s =>
+                                s.TemplateReportItemChainID == aTemplateId);
+                        else
+                            aContext.Entry((TemplateReportItemChain)aTemplate).Reload();
                         break;
 
                     // NoneSelected is rejected like an unknown value. The status is set before

@@ -63,7 +63,7 @@ namespace Gartetix.GartetixX.Data
 
         #endregion
         /// <summary>
-        /// Saves a header/footer, core data, participant or chapter template inside a transaction.
+        /// Saves a header/footer, core data, participant, chapter or report item chain template inside a transaction.
         /// Returns false on any failure and leaves the cause in aStatus. aSavedTemplate receives
         /// the tracked entity that was written.
         /// </summary>
@@ -157,6 +157,10 @@ namespace Gartetix.GartetixX.Data
                             case TemplateType.Chapter:
                                 aSavedTemplate = new TemplateChapter();
                                 aContext.TemplateChapters.Add((TemplateChapter)aSavedTemplate);
+                                break;
+                            case TemplateType.ReportItemChain:
+                                aSavedTemplate = new TemplateReportItemChain();
+                                aContext.TemplateReportItemChains.Add((TemplateReportItemChain)aSavedTemplate);
                                 break;
                         }
 

@@ -17,8 +17,8 @@ namespace Gartetix.GartetixX.Data
         /// Copies the deferred and resubmission items of earlier reports in the chain into report
         /// aReportId and returns false if anything failed; on failure aStatus is
         /// Error_Unspecified_ToPhenix and the exception is logged, not rethrown to the caller. Only
-        /// the report with no successor receives items. aReportItemIdsToLoad filters the copy only
-        /// when some loaded item is a sub item and the list is non-empty. With aUseTransaction the
+        /// the report with no successor receives items. aReportItemIdsToLoad filters the copy when
+        /// the list is non-empty. With aUseTransaction the
         /// whole run commits or rolls back as one unit; without it, every SaveChanges inside the
         /// loop persists on its own, so a failure part way leaves the items saved so far in place.
         /// </summary>
@@ -58,8 +58,7 @@ namespace Gartetix.GartetixX.Data
                     var lItemsToLoad = XControllerDataLoad.GetDeferredOrResubmissionItemsInReportChain(aEnvironment, aContext, lTargetReport, true);
 
                     // An item that already has a successor was carried forward before; it is
-                    // flagged Reactivated here but still stays in the list, so whether it is
-                    // copied again is decided by the code that follows, not by this loop.
+                    // flagged Reactivated here and the copy loop below skips it.
                     foreach (var lReportItem in lItemsToLoad)
                     {
                         if (aContext.ReportItems.Any(s => s.PredecessorID == lReportItem.ReportItemID))
@@ -71,9 +70,7 @@ namespace Gartetix.GartetixX.Data
 
                     if (lItemsToLoad != null)
                     {
-                        // All copying sits inside this check: if no loaded item is a sub item,
-                        // nothing at all is added, top-level items included.
-                        if (lItemsToLoad.Any(s => s._IsSubReportItem))
+                        if (lItemsToLoad.Any())
                         {
                             if (aReportItemIdsToLoad != null && aReportItemIdsToLoad.Any())
                             {
@@ -82,8 +79,8 @@ namespace Gartetix.GartetixX.Data
 
                             // Builds the processing order: sub items first by creation date, then
                             // any fetched replacement parents, then the whole filtered list again.
-                            // Because sub items appear in both the first and last batch, they are
-                            // visited twice.
+                            // Sub items appear in both the first and last batch; the copy loop
+                            // skips an item already copied (Reactivated).
                             var lOrderedSubReportItems = new List<ReportItem>();
                             if (lItemsToLoad.Any(s => s.ParentReportItemID.HasValue))
                             {
@@ -122,12 +119,10 @@ namespace Gartetix.GartetixX.Data
 
 
                                     var lMissingParentIds = new List<int>();
-                                    // This checks every loaded item, not only sub items, and calls
-                                    // ParentReportItemID.Value on each, so a top-level item in
-                                    // lItemsToLoad throws here.
-                                    if (lItemsToLoad.Any(s => !lAllParentItemIds.Contains(s.ParentReportItemID.Value) || (s.RootID.HasValue && !lAllParentItemIds.Contains(s.RootID.Value))))
+                                    // This checks every loaded item, not only sub items.
+                                    if (lItemsToLoad.Any(s => (s.ParentReportItemID.HasValue && !lAllParentItemIds.Contains(s.ParentReportItemID.Value)) || (s.RootID.HasValue && !lAllParentItemIds.Contains(s.RootID.Value))))
                                     {
-                                        var lInvalidparentIds = new HashSet<ReportItem>(lItemsToLoad.Where(s => !lAllParentItemIds.Contains(s.ParentReportItemID.Value) || (s.RootID.HasValue && !lAllParentItemIds.Contains(s.RootID.Value))).Select(s => s));
+                                        var lInvalidparentIds = new HashSet<ReportItem>(lItemsToLoad.Where(s => (s.ParentReportItemID.HasValue && !lAllParentItemIds.Contains(s.ParentReportItemID.Value)) || (s.RootID.HasValue && !lAllParentItemIds.Contains(s.RootID.Value))).Select(s => s));
                                         if (lInvalidparentIds.Any(s => s.ParentReportItemID.HasValue))
                                         {
                                             lMissingParentIds.AddRange(lInvalidparentIds.Where(s => s.ParentReportItemID.HasValue).Select(s => s.ParentReportItemID.Value));
@@ -184,12 +179,13 @@ namespace Gartetix.GartetixX.Data
                             }
                             else
                             {
-                                // Only sub items reach this branch's result, and since no sub item
-                                // has a parent value in this branch, the list ends up empty.
-                                lOrderedSubReportItems.AddRange(lItemsToLoad.Where(s => s.ParentReportItemID.HasValue).OrderBy(x => x.CreationDate));
+                                // No item is a sub item here: all are taken by creation date.
+                                lOrderedSubReportItems.AddRange(lItemsToLoad.OrderBy(x => x.CreationDate));
                             }
 
-                            lItemsToLoad = lOrderedSubReportItems;
+                            // Top-level items are copied before sub items, so a sub item finds
+                            // the copy of its parent in the target report.
+                            lItemsToLoad = lOrderedSubReportItems.OrderBy(s => s._IsSubReportItem).ToList();
 
                             // Fetched once per run; every copied item that is not Resubmission
                             // gets this open status.
@@ -199,6 +195,9 @@ namespace Gartetix.GartetixX.Data
                             {
                                 try
                                 {
+                                    if (lItemToLoad.Reactivated)
+                                        continue;
+
                                     ReportItem lNewParentItem = null;
                                     if (lItemToLoad._IsSubReportItem)
                                     {

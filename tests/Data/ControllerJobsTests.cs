@@ -1,0 +1,427 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Data.SQLite;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using Gartetix.GartetixX.Crypto;
+using Gartetix.GartetixX.Data;
+using SQLite.Stubs;
+using Xunit;
+
+namespace Data.Tests
+{
+    /// <summary>Each test gets a database of its own on the SQLite stand-in, with a signed-in user.</summary>
+    public abstract class ControllerDatabase : IDisposable
+    {
+        protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "controller-" + Guid.NewGuid().ToString("N"));
+        protected readonly CurrentUserEnvironment Environment = new CurrentUserEnvironment();
+
+        protected ControllerDatabase()
+        {
+            Directory.CreateDirectory(DataFolder);
+            AppDomain.CurrentDomain.SetData("DataDirectory", DataFolder);
+            using (var lContext = Open())
+            {
+                SQLiteSchemaCreator.CreateDatabase(lContext);
+                Environment.CurrentUser = lContext.Users.Add(new User { UserName = "tester" });
+                lContext.SaveChanges();
+            }
+            RightsManager.UserEnvironment = Environment;
+        }
+
+        protected static Entities Open() => CurrentState.GetDefaultEntities(false);
+
+        protected void Grant(Entities aContext, int aUserId, int? aProjectId, bool? aVisible, int? aReportCollectionId = null, bool aDefault = false)
+        {
+            aContext.UserRightsSets.Add(new UserRightsSet { UserID = aUserId, ProjectID = aProjectId, ReportCollectionID = aReportCollectionId,
+                IsVisible = aVisible, IsEnabled = aVisible, IsDefaultProject = aDefault, CreationDate = DateTime.Now });
+            aContext.SaveChanges();
+        }
+
+        public void Dispose()
+        {
+            SQLiteConnection.ClearAllPools();
+            Directory.Delete(DataFolder, true);
+        }
+    }
+
+    /// <summary>Issue 8, jobs 1-10: loading and saving through XControllerDataLoad / XControllerSave.</summary>
+    public class ControllerJobsTests : ControllerDatabase
+    {
+        private Project _project;
+        private ReportCollection _collection;
+        private Chapter _chapter;
+        private Report _first, _second;
+        private ReportItemStatus _open, _deferred, _resubmission;
+
+        /// <summary>A project with a folder, a collection, a chapter, the item statuses and two reports, the second following the first.</summary>
+        private void CreateChain(Entities aContext)
+        {
+            _project = aContext.Projects.Add(new Project { ProjectShort = "P", CreationDate = DateTime.Now });
+            var lFolder = aContext.Folders.Add(new Folder { Project = _project, CreationDate = DateTime.Now });
+            _collection = aContext.ReportCollections.Add(new ReportCollection { Folder = lFolder, CollectionShort = "RC", CreationDate = DateTime.Now });
+            _collection.ReportCollectionSetting = new ReportCollectionSetting { CreationDate = DateTime.Now };
+            _chapter = aContext.Chapters.Add(new Chapter { ReportCollection = _collection, ChapterShort = "1", CreationDate = DateTime.Now });
+            Func<ReportItemStatusType, ReportItemStatus> lStatus = t => aContext.ReportItemStatus.Add(new ReportItemStatus { ReportCollection = _collection, StatusType = t, CreationDate = DateTime.Now });
+            _open = lStatus(ReportItemStatusType.Open);
+            _deferred = lStatus(ReportItemStatusType.Deferred);
+            _resubmission = lStatus(ReportItemStatusType.Resubmission);
+            _first = aContext.Reports.Add(new Report { ReportCollection = _collection, ReportCode = "001", CreationDate = DateTime.Now });
+            aContext.SaveChanges();
+            _second = aContext.Reports.Add(new Report { ReportCollection = _collection, ReportCode = "002", PredecessorID = _first.ReportID, CreationDate = DateTime.Now });
+            aContext.SaveChanges();
+        }
+
+        private ReportItem AddItem(Entities aContext, Report aReport, string aCode, ReportItemStatus aStatus, ReportItem aParent = null)
+        {
+            var lItem = aContext.ReportItems.Add(new ReportItem { Report = aReport, Chapter = _chapter, ItemStatus = aStatus, ReportItemCode = aCode,
+                ReportItemShort = aCode, IsRoot = true, ParentReportItem = aParent, DeferredUntil = DateTime.Today, CreationDate = DateTime.Now });
+            aContext.SaveChanges();
+            return lItem;
+        }
+
+        [SQLiteFact]
+        public void ProjectsByRights_OwnRightThenGroupThenDefaultProject()
+        {
+            using (var lContext = Open())
+            {
+                var lUser = lContext.Users.Find(Environment.CurrentUserId);
+                var lGroup = lContext.Users.Add(new User { UserName = "group" });
+                lUser.UserGroups.Add(lGroup);
+                var p = Enumerable.Range(1, 5).Select(i => lContext.Projects.Add(new Project { ProjectShort = "P" + i, CreationDate = DateTime.Now })).ToList();
+                p[4].IsArchived = true;
+                lContext.SaveChanges();
+                int u = lUser.UserID;
+                Grant(lContext, u, p[0].ProjectID, true);
+                Grant(lContext, u, p[1].ProjectID, null);            // own right undecided: the group decides
+                Grant(lContext, lGroup.UserID, p[1].ProjectID, true);
+                Grant(lContext, u, p[2].ProjectID, false);           // own refusal beats the group's grant
+                Grant(lContext, lGroup.UserID, p[2].ProjectID, true);
+                Grant(lContext, u, p[4].ProjectID, true);            // archived
+                Func<object, string> lShorts = o => string.Join(",", ((IEnumerable<ProjectCoreData>)o).Select(s => s.ProjectShort).OrderBy(s => s));
+
+                var lIds = (List<int>)XControllerDataLoad.GetProjectComponentsByRightsAsList<int>(Environment, lContext, u, false);
+                Assert.Equal(new[] { p[0].ProjectID, p[1].ProjectID }, lIds.OrderBy(i => i));
+                Assert.Equal("P2,P3,P5", lShorts(XControllerDataLoad.GetProjectComponentsByRightsAsList<ProjectCoreData>(Environment, lContext, u, true,
+                    aIncludedProjectIds: new[] { p[2].ProjectID }, aExcludedProjectIds: new[] { p[0].ProjectID }, aShowArchived: true)));
+                Assert.Equal(new[] { p[4] }, XControllerDataLoad.GetProjectsByRightsButNotSureIfNeeded(lContext, u, true, p[0].ProjectID));
+
+                // A default-project right opens every project the user and the groups have no row for.
+                Grant(lContext, u, null, true, aDefault: true);
+                Assert.Equal(new[] { "P1", "P2", "P4" }, ((List<Project>)XControllerDataLoad.GetProjectComponentsByRightsAsList<Project>(Environment, lContext, u, false)).Select(s => s.ProjectShort).OrderBy(s => s));
+
+                Assert.Null(XControllerDataLoad.GetProjectComponentsByRightsAsList<string>(Environment, lContext, u, false));
+                Assert.Null(XControllerDataLoad.GetProjectComponentsByRightsAsList<int>(Environment, lContext, 0, false));
+            }
+        }
+
+        [SQLiteFact]
+        public void ProjectTreeAndLayers_LoadWhatTheUserMaySee()
+        {
+            int lSubId;
+            using (var lContext = Open())
+            {
+                CreateChain(lContext);
+                var lParent = AddItem(lContext, _first, "1", _open);
+                lSubId = AddItem(lContext, _first, "1.1", _open, lParent).ReportItemID;
+                var lHidden = lContext.ReportCollections.Add(new ReportCollection { FolderID = _collection.FolderID, CollectionShort = "Hidden", CreationDate = DateTime.Now });
+                var lAuthor = lContext.CompanyProjectData.Add(new CompanyProjectData { Project = _project, CompanyShort = "Author", Company = new Company { CreationDate = DateTime.Now }, CreationDate = DateTime.Now });
+                lContext.SaveChanges();
+                _project.ProjectAuthor = lAuthor;
+                lContext.SaveChanges();
+                Grant(lContext, Environment.CurrentUserId, _project.ProjectID, true);
+                Grant(lContext, Environment.CurrentUserId, _project.ProjectID, false, lHidden.ReportCollectionID);
+            }
+
+            using (var lContext = Open())
+            {
+                var lProject = XControllerDataLoad.LoadAllLayersProject(Environment, lContext, _project.ProjectID);
+                var lCollection = lProject.Folders.Single().ReportCollections.Single();
+                Assert.Equal("RC", lCollection.CollectionShort);
+                Assert.Equal(new[] { "1", "1.1" }, lCollection.Chapters.Single().ReportItems.Select(s => s.ReportItemCode).OrderBy(s => s));
+
+                var lReports = XControllerDataLoad.LoadLayerReports(lContext, _collection.ReportCollectionID);
+                Assert.Equal(new[] { "001", "002" }, lReports.Select(s => s.ReportCode));
+                Assert.NotNull(lReports[0].ReportCollection.ReportCollectionSetting);
+                Assert.Equal(2, XControllerDataLoad.LoadLayerReportChapters(lContext, _collection.ReportCollectionID, 0).Single().ReportItems.Count);
+
+                Assert.Equal(lSubId, XControllerDataLoad.LoadLayerReportItems(lContext, _first.ReportID, true).First().ChildReportItems.Single().ReportItemID);
+                Assert.Equal("1", XControllerDataLoad.LoadLayerReportItems(lContext, _first.ReportID, false).Single().ReportItemCode);
+
+                Assert.True(XControllerDataLoad.GetProjectWithAllLayers(Environment, _project.ProjectID, lContext, out Project lWithAddresses));
+                Assert.NotNull(lWithAddresses.ProjectAuthor.Company);
+                Assert.False(XControllerDataLoad.GetProjectWithAllLayers(Environment, -1, lContext, out Project lNone));
+                Assert.Null(lNone);
+
+                var lCollections = XControllerDataLoad.GetReportCollections(_project.ProjectID, lContext, true, true);
+                Assert.Equal(2, lCollections.Single(s => s.CollectionShort == "RC").Reports.Count);
+                Assert.Empty(XControllerDataLoad.GetReportCollections(-1, lContext, true, true));
+            }
+            var lDisposed = Open();
+            lDisposed.Dispose();
+            Assert.Null(XControllerDataLoad.GetReportCollections(_project.ProjectID, lDisposed, false, false));
+        }
+
+        [SQLiteFact]
+        public void DeferredAndResubmittedTopLevelItems_AreCarriedIntoTheNewestReportOnce()
+        {
+            using (var lContext = Open())
+            {
+                CreateChain(lContext);
+                var lDeferred = AddItem(lContext, _first, "1", _deferred);
+                lDeferred.InvolvedEntities.Add(new InvolvedEntity { DueDateIsToBe = DateTime.Today, CreationDate = DateTime.Now });
+                AddItem(lContext, _first, "2", _resubmission);
+                AddItem(lContext, _first, "3", _open);
+
+                Assert.True(XControllerSave.HandleDeferredAndResubmissionReportItems(Environment, _second.ReportID, lContext, out List<ReportItem> lAdded, out Status_ReportItemSaving lStatus));
+                Assert.Equal(new[] { "1", "2" }, lAdded.Select(s => s.ReportItemCode).OrderBy(s => s));
+                Assert.True(lDeferred.Reactivated);
+                Assert.True(XControllerSave.HandleDeferredAndResubmissionReportItems(Environment, _second.ReportID, lContext, out lAdded, out lStatus));
+                Assert.Empty(lAdded);
+                // the first report is not last in its chain: nothing goes into it
+                Assert.True(XControllerSave.HandleDeferredAndResubmissionReportItems(Environment, _first.ReportID, lContext, out lAdded, out lStatus));
+                Assert.Empty(lAdded);
+            }
+
+            using (var lContext = Open())
+            {
+                var lCopies = lContext.ReportItems.Include(s => s.ItemStatus).Include(s => s.InvolvedEntities).Where(s => s.ReportID == _second.ReportID).OrderBy(s => s.ReportItemCode).ToList();
+                Assert.Equal(2, lCopies.Count);
+                Assert.Equal(ReportItemStatusType.Open, lCopies[0].ItemStatus.StatusType);
+                Assert.Null(lCopies[0].DeferredUntil);
+                Assert.Equal(DateTime.Today, lCopies[0].InvolvedEntities.Single().DueDateIsToBe);
+                Assert.Equal(ReportItemStatusType.Resubmission, lCopies[1].ItemStatus.StatusType);
+                Assert.All(lCopies, s => Assert.False(s.IsRoot));
+                Assert.Equal(lCopies.Select(s => s.PredecessorID), lCopies.Select(s => s.RootID));
+                Assert.Equal(2, lContext.ReportItemLogs.Count());
+            }
+        }
+
+        [SQLiteFact]
+        public void DeferredItemWithSubItem_SubItemIsCarriedUnderTheCopyOfItsParent()
+        {
+            using (var lContext = Open())
+            {
+                CreateChain(lContext);
+                var lParent = AddItem(lContext, _first, "1", _deferred);
+                AddItem(lContext, _first, "1.1", _deferred, lParent);
+
+                Assert.True(XControllerSave.HandleDeferredAndResubmissionReportItems(Environment, _second.ReportID, lContext, out List<ReportItem> lAdded, out Status_ReportItemSaving lStatus, aUseTransaction: true));
+                Assert.Equal(2, lAdded.Count);
+            }
+
+            using (var lContext = Open())
+            {
+                var lCopies = lContext.ReportItems.Where(s => s.ReportID == _second.ReportID).OrderBy(s => s.ReportItemCode).ToList();
+                Assert.Equal(new[] { "1", "1.1" }, lCopies.Select(s => s.ReportItemCode));
+                Assert.Equal(lCopies[0].ReportItemID, lCopies[1].ParentReportItemID);
+            }
+        }
+
+        [SQLiteFact]
+        public void ReportItemTexts_ShortIsCutToMaxLength_NoteIsLoggedAtTheRoot()
+        {
+            using (var lContext = Open())
+            {
+                CreateChain(lContext);
+                int lId = AddItem(lContext, _first, "1", _open).ReportItemID;
+                string lLong = new string('x', ReportItem.Restriction_ReportItemShort_MaxLength + 10);
+
+                Assert.True(XControllerSave.SaveReportItemShort(Environment, lId, lContext, lLong, out Status_ReportItemSaving lStatus));
+                Assert.Equal(Status_ReportItemSaving.Successfull, lStatus);
+                Assert.True(XControllerSave.SaveReportItemInternalNote(Environment, lId, lContext, "{\\rtf1 note}", "note", out lStatus));
+                Assert.False(XControllerSave.SaveReportItemShort(Environment, -1, lContext, "x", out lStatus));
+                Assert.Equal(Status_ReportItemSaving.Error_Unspecified_ToPhenix, lStatus);
+
+                using (var lOther = Open())
+                {
+                    var lItem = lOther.ReportItems.Include(s => s.ReportItemLogs).Single(s => s.ReportItemID == lId);
+                    Assert.Equal(lLong.Substring(0, ReportItem.Restriction_ReportItemShort_MaxLength), lItem.ReportItemShort);
+                    Assert.Equal("note", lItem.ReportItemComment);
+                    Assert.Equal("note", lItem.ReportItemLogs.Single().EntityChangeTo);
+                }
+            }
+        }
+
+        [SQLiteFact]
+        public async Task PanelHeights_ElevenAreWrittenAtOnce_TheRestAfterTheDelay()
+        {
+            using (var lContext = Open())
+            {
+                CreateChain(lContext);
+                var lIds = Enumerable.Range(1, 12).Select(i => AddItem(lContext, _first, i.ToString(), _open).ReportItemID).ToList();
+                Func<int, float> lStored = id => { using (var c = Open()) return c.ReportItems.Single(s => s.ReportItemID == id).EstimatedFoldPanelHeight; };
+
+                Assert.True(XControllerSave.UpdateReportItemEstimatedPanelHeight(Environment, new Dictionary<int, float> { { lIds[0], 7f }, { -1, 8f } }, out Status_ReportItemSaving lStatus, lContext));
+                Assert.Equal(7f, lStored(lIds[0]));
+
+                foreach (int lId in lIds.Take(11))
+                {
+                    XControllerSave.CollectReportItemEstimatedPanelHeight(Environment, lId, new SizeF(10, 100 + lId), lContext);
+                }
+                Assert.Equal(100f + lIds[10], lStored(lIds[10]));
+                XControllerSave.CollectReportItemEstimatedPanelHeight(Environment, lIds[11], new SizeF(10, 300), lContext);
+                Assert.Equal(0f, lStored(lIds[11]));
+
+                for (int i = 0; i < 150 && lStored(lIds[11]) == 0f; i++)
+                {
+                    await Task.Delay(100);
+                }
+                Assert.Equal(300f, lStored(lIds[11]));
+            }
+        }
+
+        [SQLiteFact]
+        public void RefreshAndClean_DropPendingChanges()
+        {
+            using (var lContext = Open())
+            {
+                CreateChain(lContext);
+                var lTemplate = lContext.TemplateReportItemChains.Add(new TemplateReportItemChain { TemplateShort = "chain", CreationDate = DateTime.Now });
+                lContext.SaveChanges();
+
+                _collection.CollectionShort = "edited";
+                _collection.ReportCollectionSetting.LastModifiedDate = DateTime.Today;
+                Assert.True(XControllerSave.RefreshReportCollectionFromContext(Environment, _collection.ReportCollectionID, lContext, out ReportCollection lCollection, out Status_ReportCollectionSaving lStatus));
+                Assert.Same(_collection, lCollection);
+                Assert.Equal("RC", lCollection.CollectionShort);
+                Assert.Null(lCollection.ReportCollectionSetting.LastModifiedDate);
+                Assert.False(XControllerSave.RefreshReportCollectionFromContext(Environment, -1, lContext, out lCollection, out lStatus));
+                Assert.Equal(Status_ReportCollectionSaving.Error_ReportCollectionNotFound, lStatus);
+
+                lTemplate.TemplateShort = "edited";
+                Assert.True(XControllerSave.RefreshTemplateFromContext(Environment, lTemplate.TemplateID, TemplateType.ReportItemChain, lContext, out TemplateXBase lRefreshed, out Status_TemplateSaving lTemplateStatus));
+                Assert.Equal("chain", lRefreshed.TemplateShort);
+                Assert.False(XControllerSave.RefreshTemplateFromContext(Environment, -1, TemplateType.Chapter, lContext, out lRefreshed, out lTemplateStatus));
+                Assert.Equal(Status_TemplateSaving.Error_TemplateNotFound, lTemplateStatus);
+                Assert.False(XControllerSave.RefreshTemplateFromContext(Environment, lTemplate.TemplateID, TemplateType.NoneSelected, lContext, out lRefreshed, out lTemplateStatus));
+                Assert.Equal(Status_TemplateSaving.Error_TemplateTypeNotRecognized, lTemplateStatus);
+
+                _first.ReportSubject = "edited";
+                lContext.Reports.Add(new Report { ReportCollectionID = _collection.ReportCollectionID, ReportCode = "003", CreationDate = DateTime.Now });
+                XControllerSave.CleanContextOfResidue(lContext);
+                Assert.Equal(0, lContext.SaveChanges());
+                Assert.Equal(2, lContext.Reports.Count());
+            }
+        }
+
+        [SQLiteFact]
+        public void SaveMigSettings_CreatesTheThirteenSettingsThenUpdatesThem()
+        {
+            using (var lContext = Open())
+            {
+                Func<bool> lSave = () => XControllerSave.SaveMigSettings(Environment, lContext, "k.mdb", "kt", "s.mdb", "st", "g.mdb", "gt", 1, 2, 3, new DateTime(2024, 1, 1), "skk", "ok", "default");
+                Assert.True(lSave());
+                Assert.Equal(13, lContext.Settings.Count(s => s.SettingName.StartsWith("MIG")));
+                lContext.Settings.Single(s => s.SettingName == "MIGSettingFilePath_Kontakte").Value = "old";
+                lContext.SaveChanges();
+
+                Assert.True(lSave());
+                using (var lOther = Open())
+                {
+                    Assert.Equal(13, lOther.Settings.Count());
+                    Assert.Equal("k.mdb", lOther.Settings.Single(s => s.SettingName == "MIGSettingFilePath_Kontakte").Value);
+                    Assert.Equal("3", lOther.Settings.Single(s => s.SettingName == "MIGSettingDefaultId_GrunddatenProject").Value);
+                }
+            }
+        }
+
+        /// <summary>Saves the licence core data in an application domain whose configuration holds a pass phrase, as a configured program does.</summary>
+        public sealed class ConfiguredProgram : MarshalByRefObject
+        {
+            public string SaveLicence(string aDataDirectory, int aUserId, int aDays)
+            {
+                AppDomain.CurrentDomain.SetData("DataDirectory", aDataDirectory);
+                using (var lContext = Open())
+                {
+                    var lEnvironment = new CurrentUserEnvironment { CurrentUser = lContext.Users.Find(aUserId) };
+                    bool lSaved = XControllerSave.SaveAndUpdateLicenceCoreData(lEnvironment, new LicenceCoreData { LicenceNumber = "L-1", LicenceDays = aDays,
+                        MaxAvailableLicences = 5, MaxAvailableReadOnlyLicences = 2 }, lContext, out Status_LicenceCoreSave lStatus);
+                    return lSaved + " " + lStatus;
+                }
+            }
+        }
+
+        [SQLiteFact]
+        public void LicenceCoreData_StoredEncryptedUnderTheConfiguredPassPhrase_FailsWithoutOne()
+        {
+            using (var lContext = Open())
+            {
+                Assert.False(XControllerSave.SaveAndUpdateLicenceCoreData(Environment, new LicenceCoreData { LicenceDays = 30 }, lContext, out Status_LicenceCoreSave lStatus));
+                Assert.Equal(Status_LicenceCoreSave.Error_SettingCreation, lStatus);
+            }
+            using (var lContext = Open())
+            {
+                Assert.Equal(0, lContext.Settings.Count());
+            }
+
+            var lConfiguration = XDocument.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+            lConfiguration.Root.Add(new XElement("appSettings", new XElement("add", new XAttribute("key", "InternalLicencePassPhrase"), new XAttribute("value", "test phrase"))));
+            string lConfigurationFile = Path.Combine(DataFolder, "configured.config");
+            lConfiguration.Save(lConfigurationFile);
+            AppDomain lDomain = AppDomain.CreateDomain("configured", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = lConfigurationFile });
+            try
+            {
+                var lProgram = (ConfiguredProgram)lDomain.CreateInstanceAndUnwrap(typeof(ConfiguredProgram).Assembly.FullName, typeof(ConfiguredProgram).FullName);
+                Assert.Equal("True Successfull", lProgram.SaveLicence(DataFolder, Environment.CurrentUserId, 30));
+                Assert.Equal("True Successfull", lProgram.SaveLicence(DataFolder, Environment.CurrentUserId, 60));
+            }
+            finally
+            {
+                AppDomain.Unload(lDomain);
+            }
+
+            using (var lContext = Open())
+            {
+                var lSettings = lContext.Settings.ToDictionary(s => s.SettingName, s => s.Value);
+                Assert.Equal(6, lSettings.Count);
+                Assert.Equal("L-1", lSettings["LicenceNumber"]);
+                Assert.Equal("60", StringCipher.Decrypt(lSettings["LicenceDays"], "test phrase"));
+                Assert.Equal("2", StringCipher.Decrypt(lSettings["LicenceReadOnlyMaxAvailable"], "test phrase"));
+            }
+        }
+
+        private static void WaitFor(Func<bool> aCondition)
+        {
+            for (int i = 0; i < 100 && !aCondition(); i++)
+            {
+                System.Threading.Thread.Sleep(50);
+            }
+        }
+
+        [SQLiteFact]
+        public void SaveMeasurementPoint_OnlyWhileMeasurementModeIsActive()
+        {
+            Func<int> lPoints = () => { using (var c = Open()) return c.MeasurementPoints.Count(); };
+            XControllerSave.SaveMeasurementPoint(Environment, MeasurementPointType.Default, DateTime.Now, null);
+            WaitFor(() => Environment.SetMeasurementPoints.HasValue);
+            Assert.False(Environment.SetMeasurementPoints);
+            Assert.Equal(0, lPoints());
+
+            var lEnvironment = new CurrentUserEnvironment { CurrentUser = Environment.CurrentUser };
+            using (var lContext = Open())
+            {
+                lContext.Settings.Add(new Setting { SettingName = "MeasurementModeActive", SettingCategory = "MeasurementMode", CreationDate = DateTime.Now });
+                // a point started two days ago and never ended is removed
+                lContext.MeasurementPoints.Add(new MeasurementPoint { MeasurementStart = DateTime.Now.AddDays(-2), MeasurementEnd = DateTime.MaxValue, CreatedByID = lEnvironment.CurrentUserId, CreationDate = DateTime.Now });
+                lContext.SaveChanges();
+            }
+            DateTime lStart = DateTime.Now.AddMinutes(-1);
+            XControllerSave.SaveMeasurementPoint(lEnvironment, MeasurementPointType.Default, lStart, null, aMeasuredEntityId: 5);
+            WaitFor(() => lEnvironment.MeasurementPoints.Any(s => s.MeasurementPointID > 0) && lPoints() == 1);
+            XControllerSave.SaveMeasurementPoint(lEnvironment, MeasurementPointType.Default, null, lStart.AddSeconds(30), aMeasuredEntityId: 5);
+            WaitFor(() => !lEnvironment.MeasurementPoints.Any());
+
+            using (var lContext = Open())
+            {
+                var lPoint = lContext.MeasurementPoints.Single();
+                Assert.Equal(5, lPoint.MeasuredEntityId);
+                Assert.Equal(lStart.AddSeconds(30), lPoint.MeasurementEnd);
+            }
+        }
+    }
+}

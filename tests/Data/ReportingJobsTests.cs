@@ -1,0 +1,45 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Threading.Tasks;
+using Gartetix.GartetixX.Data.Reporting;
+using Xunit;
+
+namespace Data.Tests
+{
+    /// <summary>
+    /// Issue 8, job 11: XControllerReporting.AnalyzeAsync on the SQLite stand-in. Its two main queries are SQL Server (or SQL Server
+    /// Compact) dialect and run only on a SqlConnection/SqlCeConnection; on any other connection they are skipped and the tables
+    /// come back with their derived columns and no rows. The filter pre-queries run through EF on the stand-in.
+    /// </summary>
+    public class ReportingJobsTests : ControllerDatabase
+    {
+        [SQLiteFact]
+        public async Task AnalyzeAsync_CompletesWithItsResultObject_AndWithoutProjectGivesNoTables()
+        {
+            var lHelper = new ReportingHelperModel
+            {
+                Successful = true, FilterEntity_ReportItem = true, FilterEntity_TaskItem = true, FilterProjects = { 1 },
+                ApplyTimeframeFilter = true, TimeframeBeginDate = DateTime.Today.AddDays(-7), TimeframeEndDate = DateTime.Today,
+                ApplyReportItemAttributesFilter = true, AttributesUseAndOr = ReportingAndOr.And,
+                FilterReportItemAttributeOptions = new[] { Tuple.Create((int?)1, 3), Tuple.Create((int?)null, 4) }.ToList(),
+            };
+
+            ReportingHelperModel lResult = await XControllerReporting.AnalyzeAsync(Environment, lHelper, false);
+
+            Assert.Same(lHelper, lResult);
+            Assert.True(lResult.Successful);
+            Assert.Equal(new[] { "RootReportCode", "RootReportID", "ReportAndReportItemCode", "ReportStatusDisplayName", "ReportItemStatusTypeDisplayName",
+                "ReportingCheck", "AdditionalInvolved", "NextDueInvolved", "NextDueDate", "AllInvolved", "AllDueDates" },
+                lResult.FilteredReportItemDataSource.Columns.Cast<DataColumn>().Select(s => s.ColumnName));
+            Assert.Equal(0, lResult.FilteredReportItemDataSource.Rows.Count);
+            Assert.Equal(new[] { "InvolvedShort", "ReportingCheck" }, lResult.FilteredTaskItemDataSource.Columns.Cast<DataColumn>().Select(s => s.ColumnName));
+            Assert.Empty(lResult.ItemAndReportCodes);
+
+            lResult = await XControllerReporting.AnalyzeAsync(Environment, new ReportingHelperModel { Successful = true, FilterEntity_ReportItem = true, FilterEntity_TaskItem = true }, false);
+            Assert.True(lResult.Successful);
+            Assert.Null(lResult.FilteredReportItemDataSource);
+            Assert.Null(lResult.FilteredTaskItemDataSource);
+        }
+    }
+}
