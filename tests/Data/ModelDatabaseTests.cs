@@ -204,6 +204,9 @@ namespace Data.Tests
             Assert.Equal(new[] { lGuest.EmployeeProjectDataID, lHost.EmployeeProjectDataID }, lAllContacts.EmployeeProjectDataForDataBinding.Select(s => s.EmployeeProjectDataID).OrderBy(s => s));
             Assert.Equal("All participants", lParticipants.DisplayName);
             Assert.Empty(new EmployeeProjectDataGroup { GroupShortName = "Board" }.EmployeeProjectDataForDataBinding);
+
+            var lUnsaved = EmployeeProjectDataGroup.AllParticipantsGroup(_environment, 999, _context);
+            Assert.Equal((0, EntityState.Added), (lUnsaved.EmployeeProjectDataGroupID, _context.Entry(lUnsaved).State));
         }
 
         [SQLiteFact]

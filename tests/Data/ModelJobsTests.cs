@@ -14,11 +14,20 @@ using Xunit;
 namespace Data.Tests
 {
     /// <summary>Issue 6: the model's own jobs that need no database.</summary>
-    public class ModelJobsTests
+    public class ModelJobsTests : IDisposable
     {
+        private readonly CultureInfo _uiCulture = CultureInfo.CurrentUICulture;
+
         public ModelJobsTests()
         {
             CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
+        }
+
+        public void Dispose()
+        {
+            CultureInfo.CurrentUICulture = _uiCulture;
+            RightsManager.UserEnvironment = null;
+            RightsManager.CurrentApplicationFamily = GartetixApplicationFamily.GartetixXPhenix;
         }
 
         [Fact]
@@ -79,7 +88,6 @@ namespace Data.Tests
             RightsManager.CurrentApplicationFamily = GartetixApplicationFamily.GartetixXAdmin;
             lLicence.FullLicenceString = " ";
             Assert.Equal("GartetixX Phenix Licence: Acme", lLicence.GetMandatoryLicenceString(CultureInfo.InvariantCulture));
-            RightsManager.CurrentApplicationFamily = GartetixApplicationFamily.GartetixXPhenix;
         }
 
         [Fact]
@@ -200,7 +208,6 @@ namespace Data.Tests
             RightsManager.CurrentApplicationFamily = GartetixApplicationFamily.GartetixXOnline;
             RightsManager.UserEnvironment = new CurrentUserEnvironment { UserProtocollViewZoomFactor = 1.5f };
             Assert.Equal(new Rectangle(88, 21, 24, 24), lObject.ButtonInPlaceBottomRight);
-            RightsManager.CurrentApplicationFamily = GartetixApplicationFamily.GartetixXPhenix;
 
             lObject = new PaintedObject("other", new SizeF(5, 5), PointF.Empty, aAdditionalFont: lFont);
             Assert.Same(lFont, lObject.GetFont(SystemFonts.DefaultFont));
