@@ -7,10 +7,6 @@ namespace DevExpress.DataAccess.ObjectBinding
     /// <summary>A report data source over objects: DataSource is a type (design time) or the objects themselves.</summary>
     public class ObjectDataSource : Component, ISupportInitialize
     {
-        public ObjectDataSource()
-        {
-        }
-
         public ObjectDataSource(IContainer container)
         {
             container?.Add(this);

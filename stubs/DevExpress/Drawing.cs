@@ -16,7 +16,7 @@ namespace DevExpress.Drawing
     }
 
     /// <summary>A font described by name, size in points and style.</summary>
-    public class DXFont : IDisposable
+    public class DXFont
     {
         public DXFont(string name, float size, DXFontStyle style = DXFontStyle.Regular)
         {
@@ -30,20 +30,6 @@ namespace DevExpress.Drawing
         public float Size { get; }
 
         public DXFontStyle Style { get; }
-
-        public bool Bold => (this.Style & DXFontStyle.Bold) != 0;
-
-        public bool Italic => (this.Style & DXFontStyle.Italic) != 0;
-
-        public bool Underline => (this.Style & DXFontStyle.Underline) != 0;
-
-        public bool Strikeout => (this.Style & DXFontStyle.Strikeout) != 0;
-
-        public void Dispose()
-        {
-        }
-
-        public override string ToString() => this.Name + ", " + this.Size + "pt, " + this.Style;
     }
 }
 
@@ -74,8 +60,6 @@ namespace DevExpress.Drawing.Printing
 {
     public enum DXPaperKind
     {
-        Custom = 0,
-        Letter = 1,
-        A4 = 9
+        Custom = 0
     }
 }

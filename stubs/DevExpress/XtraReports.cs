@@ -75,8 +75,6 @@ namespace DevExpress.XtraReports.UI
     {
         private readonly List<ExpressionBinding> _items = new List<ExpressionBinding>();
 
-        public int Count => this._items.Count;
-
         public void Add(ExpressionBinding aBinding) => this._items.Add(aBinding);
 
         public bool Remove(ExpressionBinding aBinding) => this._items.Remove(aBinding);
@@ -89,10 +87,6 @@ namespace DevExpress.XtraReports.UI
     /// <summary>A named style that report controls can share.</summary>
     public class XRControlStyle : IDisposable
     {
-        public string Name { get; set; }
-
-        public DXFont Font { get; set; }
-
         public void Dispose()
         {
         }
@@ -224,10 +218,6 @@ namespace DevExpress.XtraReports.UI
         {
             this._owner = aOwner;
         }
-
-        public int Count => this._items.Count;
-
-        public XRControl this[int index] => this._items[index];
 
         public void Add(XRControl aControl)
         {
@@ -365,8 +355,6 @@ namespace DevExpress.XtraReports.UI
             this._owner = aOwner;
         }
 
-        public int Count => this._items.Count;
-
         /// <summary>The first band of that kind, or null.</summary>
         public Band this[BandKind kind] => this._items.FirstOrDefault(s => s.Kind == kind);
 
@@ -404,8 +392,6 @@ namespace DevExpress.XtraReports.UI
         public BandCollection Bands { get; }
 
         public object DataSource { get; set; }
-
-        public string DataMember { get; set; }
 
         public object GetCurrentRow() => this._currentRow;
 
