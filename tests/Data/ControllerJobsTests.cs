@@ -174,51 +174,69 @@ namespace Data.Tests
                 CreateChain(lContext);
                 var lDeferred = AddItem(lContext, _first, "1", _deferred);
                 lDeferred.InvolvedEntities.Add(new InvolvedEntity { DueDateIsToBe = DateTime.Today, CreationDate = DateTime.Now });
-                AddItem(lContext, _first, "2", _resubmission);
+                int lResubmittedId = AddItem(lContext, _first, "2", _resubmission).ReportItemID;
                 AddItem(lContext, _first, "3", _open);
+                // an item that already has a successor is not carried again
+                var lCarried = AddItem(lContext, _first, "4", _deferred);
+                AddItem(lContext, _second, "4", _open).PredecessorID = lCarried.ReportItemID;
+                lContext.SaveChanges();
 
-                Assert.True(XControllerSave.HandleDeferredAndResubmissionReportItems(Environment, _second.ReportID, lContext, out List<ReportItem> lAdded, out Status_ReportItemSaving lStatus));
-                Assert.Equal(new[] { "1", "2" }, lAdded.Select(s => s.ReportItemCode).OrderBy(s => s));
-                Assert.True(lDeferred.Reactivated);
+                Assert.True(XControllerSave.HandleDeferredAndResubmissionReportItems(Environment, _second.ReportID, lContext, out List<ReportItem> lAdded, out Status_ReportItemSaving lStatus, new List<int> { lResubmittedId }));
+                Assert.Equal("2", lAdded.Single().ReportItemCode);
+                Assert.True(XControllerSave.HandleDeferredAndResubmissionReportItems(Environment, _second.ReportID, lContext, out lAdded, out lStatus));
+                Assert.Equal("1", lAdded.Single().ReportItemCode);
+                Assert.True(lDeferred.Reactivated && lCarried.Reactivated);
                 Assert.True(XControllerSave.HandleDeferredAndResubmissionReportItems(Environment, _second.ReportID, lContext, out lAdded, out lStatus));
                 Assert.Empty(lAdded);
                 // the first report is not last in its chain: nothing goes into it
                 Assert.True(XControllerSave.HandleDeferredAndResubmissionReportItems(Environment, _first.ReportID, lContext, out lAdded, out lStatus));
                 Assert.Empty(lAdded);
+                Assert.False(XControllerSave.HandleDeferredAndResubmissionReportItems(Environment, -1, lContext, out lAdded, out lStatus));
+                Assert.Equal(Status_ReportItemSaving.Error_Unspecified_ToPhenix, lStatus);
             }
 
             using (var lContext = Open())
             {
                 var lCopies = lContext.ReportItems.Include(s => s.ItemStatus).Include(s => s.InvolvedEntities).Where(s => s.ReportID == _second.ReportID).OrderBy(s => s.ReportItemCode).ToList();
-                Assert.Equal(2, lCopies.Count);
+                Assert.Equal(new[] { "1", "2", "4" }, lCopies.Select(s => s.ReportItemCode));
                 Assert.Equal(ReportItemStatusType.Open, lCopies[0].ItemStatus.StatusType);
                 Assert.Null(lCopies[0].DeferredUntil);
                 Assert.Equal(DateTime.Today, lCopies[0].InvolvedEntities.Single().DueDateIsToBe);
                 Assert.Equal(ReportItemStatusType.Resubmission, lCopies[1].ItemStatus.StatusType);
-                Assert.All(lCopies, s => Assert.False(s.IsRoot));
-                Assert.Equal(lCopies.Select(s => s.PredecessorID), lCopies.Select(s => s.RootID));
+                Assert.False(lCopies[0].IsRoot || lCopies[1].IsRoot);
+                Assert.Equal(lCopies.Take(2).Select(s => s.PredecessorID), lCopies.Take(2).Select(s => s.RootID));
                 Assert.Equal(2, lContext.ReportItemLogs.Count());
             }
         }
 
         [SQLiteFact]
-        public void DeferredItemWithSubItem_SubItemIsCarriedUnderTheCopyOfItsParent()
+        public void DeferredSubItems_AreCarriedUnderTheCopyOfTheirParent()
         {
+            int lCarriedParentId;
             using (var lContext = Open())
             {
                 CreateChain(lContext);
                 var lParent = AddItem(lContext, _first, "1", _deferred);
                 AddItem(lContext, _first, "1.1", _deferred, lParent);
+                // an open parent was carried into the new report before; its deferred sub item follows it
+                var lOpenParent = AddItem(lContext, _first, "2", _open);
+                AddItem(lContext, _first, "2.1", _deferred, lOpenParent);
+                var lCarriedParent = AddItem(lContext, _second, "2", _open);
+                lCarriedParent.IsRoot = false;
+                lCarriedParent.RootID = lCarriedParent.PredecessorID = lOpenParent.ReportItemID;
+                lContext.SaveChanges();
+                lCarriedParentId = lCarriedParent.ReportItemID;
 
                 Assert.True(XControllerSave.HandleDeferredAndResubmissionReportItems(Environment, _second.ReportID, lContext, out List<ReportItem> lAdded, out Status_ReportItemSaving lStatus, aUseTransaction: true));
-                Assert.Equal(2, lAdded.Count);
+                Assert.Equal(3, lAdded.Count);
             }
 
             using (var lContext = Open())
             {
                 var lCopies = lContext.ReportItems.Where(s => s.ReportID == _second.ReportID).OrderBy(s => s.ReportItemCode).ToList();
-                Assert.Equal(new[] { "1", "1.1" }, lCopies.Select(s => s.ReportItemCode));
+                Assert.Equal(new[] { "1", "1.1", "2", "2.1" }, lCopies.Select(s => s.ReportItemCode));
                 Assert.Equal(lCopies[0].ReportItemID, lCopies[1].ParentReportItemID);
+                Assert.Equal(lCarriedParentId, lCopies[3].ParentReportItemID);
             }
         }
 
@@ -273,6 +291,10 @@ namespace Data.Tests
                 }
                 Assert.Equal(300f, lStored(lIds[11]));
             }
+            var lDisposed = Open();
+            lDisposed.Dispose();
+            Assert.False(XControllerSave.UpdateReportItemEstimatedPanelHeight(Environment, new Dictionary<int, float> { { 1, 1f } }, out Status_ReportItemSaving lFailed, lDisposed));
+            Assert.Equal(Status_ReportItemSaving.Error_Unspecified_ToPhenix, lFailed);
         }
 
         [SQLiteFact]
@@ -382,6 +404,42 @@ namespace Data.Tests
                 Assert.Equal("L-1", lSettings["LicenceNumber"]);
                 Assert.Equal("60", StringCipher.Decrypt(lSettings["LicenceDays"], "test phrase"));
                 Assert.Equal("2", StringCipher.Decrypt(lSettings["LicenceReadOnlyMaxAvailable"], "test phrase"));
+            }
+        }
+
+        [SQLiteFact]
+        public void SaveTemplateX_CreatesAndUpdatesEachTemplateType()
+        {
+            var lTypes = new Dictionary<Type, TemplateType> { { typeof(TemplateHeaderFooter), TemplateType.HeaderAndFooter }, { typeof(TemplateReportCoreData), TemplateType.ReportCoreData },
+                { typeof(TemplateParticipant), TemplateType.Participant }, { typeof(TemplateChapter), TemplateType.Chapter }, { typeof(TemplateReportItemChain), TemplateType.ReportItemChain } };
+            foreach (Type lType in lTypes.Keys)
+            {
+                var lTemplate = (TemplateXBase)Activator.CreateInstance(lType);
+                lTemplate.TemplateShort = "new";
+                TemplateXBase lSaved;
+                Status_TemplateSaving lStatus;
+                using (var lContext = Open())
+                {
+                    Assert.True(XControllerSave.SaveTemplateX(Environment, lTemplate, lContext, out lSaved, out lStatus), lType.Name);
+                    Assert.Equal(Status_TemplateSaving.Successfull, lStatus);
+                }
+                // the caller edits its detached copy and saves it again
+                lSaved.TemplateShort = "edited";
+                using (var lContext = Open())
+                {
+                    Assert.True(XControllerSave.SaveTemplateX(Environment, lSaved, lContext, out TemplateXBase lUpdated, out lStatus), lType.Name);
+                    Assert.NotSame(lSaved, lUpdated);
+                }
+                using (var lContext = Open())
+                {
+                    Assert.True(XControllerSave.RefreshTemplateFromContext(Environment, lSaved.TemplateID, lTypes[lType], lContext, out TemplateXBase lStored, out lStatus));
+                    Assert.Equal("edited", lStored.TemplateShort);
+                }
+            }
+            using (var lContext = Open())
+            {
+                Assert.False(XControllerSave.SaveTemplateX(Environment, new TemplateChapter { TemplateChapterID = 999 }, lContext, out TemplateXBase lSaved, out Status_TemplateSaving lStatus));
+                Assert.Equal(Status_TemplateSaving.Error_TemplateNotFound, lStatus);
             }
         }
 

@@ -23,6 +23,8 @@ namespace Data.Tests
                 ApplyTimeframeFilter = true, TimeframeBeginDate = DateTime.Today.AddDays(-7), TimeframeEndDate = DateTime.Today,
                 ApplyReportItemAttributesFilter = true, AttributesUseAndOr = ReportingAndOr.And,
                 FilterReportItemAttributeOptions = new[] { Tuple.Create((int?)1, 3), Tuple.Create((int?)null, 4) }.ToList(),
+                ApplyReportItemFlatAttributesFilter = true, FilterReportItemFlatAttributes = new[] { Tuple.Create((int?)1, 5) }.ToList(), FilterReportItemAttributeValues = { "it's" },
+                ApplyReportItemInvolvedAttributesFilter = true, FilterInvolvedAttributes = new[] { Tuple.Create((int?)1, 6) }.ToList(), FilterInvolvedAttributeValues = { "x" },
             };
 
             ReportingHelperModel lResult = await XControllerReporting.AnalyzeAsync(Environment, lHelper, false);
