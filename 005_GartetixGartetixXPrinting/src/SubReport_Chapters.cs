@@ -9,41 +9,33 @@ namespace Gartetix.GartetixX.Printing
   /// of the chapter template and binds the chapter fields. Without a chapter template the title
   /// prints in a single label bound to [ChapterComplete].
   /// </summary>
-  public class SubReport_Chapters : DevExpress.XtraReports.UI.XtraReport
+  public class SubReport_Chapters : SubReportBase
   {
-    private CurrentUserEnvironment _environment = null;
     private RichEditDocumentServer _richEditDocumentServer = null;
     private TemplateChapter _templateChapter = null;
     private TemplateReportItemChain _templateReportItemChain = null;
     private Chapter _chapter = null;
     private Report _report = null;
     private bool _isSubChapter = false;
-    private float _width = 0;
     private PrintType _printType = PrintType.Undefined;
-    private ReportCollectionSetting _setting = null;
     private bool _printChapterTitle = true;
     private bool _startNewPage = false;
     private bool _printEmptyAreas = false;
     private bool _prepareForProtocollView = false;
     private int _chapterId = 0;
-    private DevExpress.XtraReports.UI.DetailBand Detail;
 
     public SubReport_Chapters(CurrentUserEnvironment aEnvironment, RichEditDocumentServer aRichEditDocumentServer, TemplateChapter aTemplateChapter, TemplateReportItemChain aTemplateReportItemChain,
       Chapter aChapter, Report aReport, bool aIsSubChapter, float aWidth, PrintType aPrintType, ReportCollectionSetting aSetting, bool aPrintChapterTitle, bool aStartNewPage,
       bool aPrintEmptyAreas, bool aPrepareForProtocollView, int aChapterId)
+      : base(aEnvironment, aSetting, (int)aWidth)
     {
-      InitializeComponent();
-
-      this._environment = aEnvironment;
       this._richEditDocumentServer = aRichEditDocumentServer;
       this._templateChapter = aTemplateChapter;
       this._templateReportItemChain = aTemplateReportItemChain;
       this._chapter = aChapter;
       this._report = aReport;
       this._isSubChapter = aIsSubChapter;
-      this._width = aWidth;
       this._printType = aPrintType;
-      this._setting = aSetting;
       this._printChapterTitle = aPrintChapterTitle;
       this._startNewPage = aStartNewPage;
       this._printEmptyAreas = aPrintEmptyAreas;
@@ -59,10 +51,9 @@ namespace Gartetix.GartetixX.Printing
     /// </summary>
     public bool PrepareSubReport(Entities aContext, out Status_PrintEngine aStatus, bool aLoadChapter)
     {
-      aStatus = Status_PrintEngine.NoError;
-
-      try
+      return this.Prepare(out aStatus, Status_PrintEngine.ErrorLoadingTemplate, "Error while loading ChapterTemplate from TemplateId: " + this._templateChapter?.TemplateID, () =>
       {
+        int lPageWidth = this.PageWidth;
         if (aLoadChapter || this._chapter == null)
         {
           this._chapter = aContext.Chapters.FirstOrDefault(s => s.ChapterID == this._chapterId);
@@ -71,17 +62,12 @@ namespace Gartetix.GartetixX.Printing
         if (this._chapter == null)
         {
           this._environment.Log(Log.ErrorLogLevel.eError, this, "Chapter not found for ChapterId: " + this._chapterId);
-          aStatus = Status_PrintEngine.ErrorGettingContentDataTable;
-          return false;
+          return Status_PrintEngine.ErrorGettingContentDataTable;
         }
 
         if (this._templateChapter != null)
         {
-          SubReportLayout.LoadTemplateLayout(this, this._templateChapter.TemplateXML);
-          if (!this._templateChapter.IsPhenixTemplate)
-          {
-            SubReportLayout.LocalizeReport(this, this._setting);
-          }
+          this.LoadTemplate(this._templateChapter);
         }
         else
         {
@@ -93,33 +79,9 @@ namespace Gartetix.GartetixX.Printing
 
         this.Detail.Visible = this._printChapterTitle && !this._setting.DoNotPrintChapterTitle;
         this.DataSource = new List<TemplateChapterFields> { new TemplateChapterFields(this._chapter, this._prepareForProtocollView, this._setting.CultureInfoForPrinting) };
-        this.PageWidth = (int)this._width;
-      }
-      catch (Exception)
-      {
-        this._environment.Log(Log.ErrorLogLevel.eError, this, "Error while loading ChapterTemplate from TemplateId: " + this._templateChapter?.TemplateID);
-        aStatus = Status_PrintEngine.ErrorLoadingTemplate;
-        throw;
-      }
-
-      return true;
-    }
-
-    private void InitializeComponent()
-    {
-      this.Detail = new DevExpress.XtraReports.UI.DetailBand();
-      ((System.ComponentModel.ISupportInitialize)(this)).BeginInit();
-      this.Detail.Dpi = 254F;
-      this.Detail.Name = "Detail";
-      this.Bands.AddRange(new DevExpress.XtraReports.UI.Band[] {
-            this.Detail});
-      this.Dpi = 254F;
-      this.Margins = new DevExpress.Drawing.DXMargins(0F, 0F, 0F, 0F);
-      this.PageHeight = 2794;
-      this.PageWidth = 720;
-      this.PaperKind = DevExpress.Drawing.Printing.DXPaperKind.Custom;
-      this.ReportUnit = DevExpress.XtraReports.UI.ReportUnit.TenthsOfAMillimeter;
-      ((System.ComponentModel.ISupportInitialize)(this)).EndInit();
+        this.PageWidth = lPageWidth;
+        return Status_PrintEngine.NoError;
+      });
     }
   }
 }

@@ -10,22 +10,18 @@ namespace Gartetix.GartetixX.Printing
   /// header of the item chain. Call PrepareSubReport before printing. It loads the layout of the
   /// item chain template and binds one TemplateReportItemChainFields row per item.
   /// </summary>
-  public class SubReport_ReportItemChains : DevExpress.XtraReports.UI.XtraReport
+  public class SubReport_ReportItemChains : SubReportBase
   {
-    private CurrentUserEnvironment _environment = null;
     private RichEditDocumentServer _richEditDocumentServer = null;
     private TemplateReportItemChain _template = null;
     private List<ReportItem> _reportItems = null;
     private XRReportReportItemType _reportItemType = XRReportReportItemType.XRReportReportItem;
     private Report _originReport = null;
     private bool _prepareForProtocollView = false;
-    private float _width = 0;
     private PrintType _printType = PrintType.Undefined;
-    private ReportCollectionSetting _setting = null;
     private bool _printItemContent = true;
     private bool _showEmptyAttributes = false;
     private DevExpress.XtraReports.UI.ReportHeaderBand ReportHeader;
-    private DevExpress.XtraReports.UI.DetailBand Detail;
 
     /// <summary>
     /// aReportItems null gives the header of the chain only.
@@ -33,21 +29,21 @@ namespace Gartetix.GartetixX.Printing
     public SubReport_ReportItemChains(CurrentUserEnvironment aEnvironment, RichEditDocumentServer aRichEditDocumentServer, TemplateReportItemChain aTemplate, List<ReportItem> aReportItems,
       XRReportReportItemType aReportItemType, Report aOriginReport, bool aPrepareForProtocollView, float aWidth, PrintType aPrintType, ReportCollectionSetting aSetting,
       bool aPrintItemContent, bool aShowEmptyAttributes)
+      : base(aEnvironment, aSetting, (int)aWidth)
     {
-      InitializeComponent();
-
-      this._environment = aEnvironment;
       this._richEditDocumentServer = aRichEditDocumentServer;
       this._template = aTemplate;
       this._reportItems = aReportItems;
       this._reportItemType = aReportItemType;
       this._originReport = aOriginReport;
       this._prepareForProtocollView = aPrepareForProtocollView;
-      this._width = aWidth;
       this._printType = aPrintType;
-      this._setting = aSetting;
       this._printItemContent = aPrintItemContent;
       this._showEmptyAttributes = aShowEmptyAttributes;
+      this.ReportHeader = new DevExpress.XtraReports.UI.ReportHeaderBand();
+      this.ReportHeader.Dpi = 254F;
+      this.ReportHeader.Name = "ReportHeader";
+      this.Bands.Add(this.ReportHeader);
     }
 
     /// <summary>
@@ -58,15 +54,10 @@ namespace Gartetix.GartetixX.Printing
     /// </summary>
     public bool PrepareSubReport(out Status_PrintEngine aStatus)
     {
-      aStatus = Status_PrintEngine.NoError;
-
-      try
+      return this.Prepare(out aStatus, Status_PrintEngine.ErrorLoadingTemplate, "Error while loading ReportItemChainTemplate from TemplateId: " + this._template?.TemplateID, () =>
       {
-        SubReportLayout.LoadTemplateLayout(this, this._template.TemplateXML);
-        if (!this._template.IsPhenixTemplate)
-        {
-          SubReportLayout.LocalizeReport(this, this._setting);
-        }
+        int lPageWidth = this.PageWidth;
+        this.LoadTemplate(this._template);
 
         DXFont lShortAndCodeFont = null;
         if (this._reportItemType == XRReportReportItemType.SubReport && !String.IsNullOrWhiteSpace(this._setting.Font_SubItem_ShortAndCode_FontName))
@@ -87,16 +78,9 @@ namespace Gartetix.GartetixX.Printing
         this.ReportHeader.Visible = this._reportItems == null;
         this.Detail.Visible = this._reportItems != null;
         this.DataSource = lRows;
-        this.PageWidth = (int)this._width;
-      }
-      catch (Exception)
-      {
-        this._environment.Log(Log.ErrorLogLevel.eError, this, "Error while loading ReportItemChainTemplate from TemplateId: " + this._template?.TemplateID);
-        aStatus = Status_PrintEngine.ErrorLoadingTemplate;
-        throw;
-      }
-
-      return true;
+        this.PageWidth = lPageWidth;
+        return Status_PrintEngine.NoError;
+      });
     }
 
     /// <summary>
@@ -120,27 +104,6 @@ namespace Gartetix.GartetixX.Printing
 
         this.HandleItemControls(lControl.Controls, aFields, aShortAndCodeFont);
       }
-    }
-
-    private void InitializeComponent()
-    {
-      this.ReportHeader = new DevExpress.XtraReports.UI.ReportHeaderBand();
-      this.Detail = new DevExpress.XtraReports.UI.DetailBand();
-      ((System.ComponentModel.ISupportInitialize)(this)).BeginInit();
-      this.ReportHeader.Dpi = 254F;
-      this.ReportHeader.Name = "ReportHeader";
-      this.Detail.Dpi = 254F;
-      this.Detail.Name = "Detail";
-      this.Bands.AddRange(new DevExpress.XtraReports.UI.Band[] {
-            this.ReportHeader,
-            this.Detail});
-      this.Dpi = 254F;
-      this.Margins = new DevExpress.Drawing.DXMargins(0F, 0F, 0F, 0F);
-      this.PageHeight = 2794;
-      this.PageWidth = 1760;
-      this.PaperKind = DevExpress.Drawing.Printing.DXPaperKind.Custom;
-      this.ReportUnit = DevExpress.XtraReports.UI.ReportUnit.TenthsOfAMillimeter;
-      ((System.ComponentModel.ISupportInitialize)(this)).EndInit();
     }
   }
 }

@@ -10,38 +10,30 @@ namespace Gartetix.GartetixX.Printing
   /// Text block area of a report: the default text blocks of the report's collection at one
   /// position, each printed as rich text. Call PrepareSubReport before printing.
   /// </summary>
-  public class SubReport_TextblockArea : DevExpress.XtraReports.UI.XtraReport
+  public class SubReport_TextblockArea : SubReportBase
   {
-    private CurrentUserEnvironment _environment = null;
     private Report _report = null;
     private TextblockPosition _position;
     private bool _printEmptyAreas = false;
-    private ReportCollectionSetting _setting = null;
     private float _leftOffset = 0;
     private float _topOffset = 0;
-    private float _width = 0;
     private RichEditDocumentServer _richEditDocumentServer = null;
     private ReportCollection _collection = null;
     private bool _prepareForProtocollView = false;
-    private DevExpress.XtraReports.UI.DetailBand Detail;
 
     /// <summary>
-    /// The offsets are the left and top margins; a width of 0 keeps the page width. aCollection, when given, is the collection whose text
-    /// blocks are printed; otherwise the report's collection is used.
+    /// The offsets are the left and top margins; a width of 0 keeps the page width. aCollection,
+    /// when given, is the collection whose text blocks are printed; otherwise the report's.
     /// </summary>
     public SubReport_TextblockArea(CurrentUserEnvironment aEnvironment, Report aReport, TextblockPosition aPosition, bool aPrintEmptyAreas, ReportCollectionSetting aSetting,
       float aLeftOffset, float aTopOffset, float aWidth, RichEditDocumentServer aRichEditDocumentServer, ReportCollection aCollection, bool aPrepareForProtocollView = false)
+      : base(aEnvironment, aSetting, aWidth > 0 ? (int)aWidth : 1760)
     {
-      InitializeComponent();
-
-      this._environment = aEnvironment;
       this._report = aReport;
       this._position = aPosition;
       this._printEmptyAreas = aPrintEmptyAreas;
-      this._setting = aSetting;
       this._leftOffset = aLeftOffset;
       this._topOffset = aTopOffset;
-      this._width = aWidth;
       this._richEditDocumentServer = aRichEditDocumentServer;
       this._collection = aCollection;
       this._prepareForProtocollView = aPrepareForProtocollView;
@@ -56,9 +48,7 @@ namespace Gartetix.GartetixX.Printing
     /// </summary>
     public bool PrepareSubReport(Entities aContext, out Status_PrintEngine aStatus, List<ReportCollectionDefaultTextblock> aTextblocks, DXFont aFont)
     {
-      aStatus = Status_PrintEngine.NoError;
-
-      try
+      return this.Prepare(out aStatus, Status_PrintEngine.ErrorGettingContentDataTable, "Error while loading the " + this._position + " text blocks of ReportId: " + this._report?.ReportID, () =>
       {
         int lCollectionId = this._collection != null ? this._collection.ReportCollectionID : this._report.ReportCollectionID;
         List<ReportCollectionDefaultTextblock> lTextblocks = aTextblocks ?? aContext.ReportCollectionDefaultTextblocks.Include(s => s.TextBlockTemplate)
@@ -87,36 +77,8 @@ namespace Gartetix.GartetixX.Printing
 
         this.Detail.Visible = lTextblocks.Any() || this._printEmptyAreas;
         this.Margins = new DXMargins(this._leftOffset, 0F, this._topOffset, 0F);
-        if (this._width > 0)
-        {
-          this.PageWidth = (int)this._width;
-        }
-      }
-      catch (Exception)
-      {
-        this._environment.Log(Log.ErrorLogLevel.eError, this, "Error while loading the " + this._position + " text blocks of ReportId: " + this._report?.ReportID);
-        aStatus = Status_PrintEngine.ErrorGettingContentDataTable;
-        throw;
-      }
-
-      return true;
-    }
-
-    private void InitializeComponent()
-    {
-      this.Detail = new DevExpress.XtraReports.UI.DetailBand();
-      ((System.ComponentModel.ISupportInitialize)(this)).BeginInit();
-      this.Detail.Dpi = 254F;
-      this.Detail.Name = "Detail";
-      this.Bands.AddRange(new DevExpress.XtraReports.UI.Band[] {
-            this.Detail});
-      this.Dpi = 254F;
-      this.Margins = new DevExpress.Drawing.DXMargins(0F, 0F, 0F, 0F);
-      this.PageHeight = 2794;
-      this.PageWidth = 1760;
-      this.PaperKind = DevExpress.Drawing.Printing.DXPaperKind.Custom;
-      this.ReportUnit = DevExpress.XtraReports.UI.ReportUnit.TenthsOfAMillimeter;
-      ((System.ComponentModel.ISupportInitialize)(this)).EndInit();
+        return Status_PrintEngine.NoError;
+      });
     }
   }
 }

@@ -29,26 +29,12 @@ namespace DevExpress.XtraPrinting
         Tile
     }
 
+    /// <summary>Padding of a control in the given dpi; the stand-in lays nothing out, so it keeps no value.</summary>
     public struct PaddingInfo
     {
         public PaddingInfo(int left, int right, int top, int bottom, float dpi)
         {
-            this.Left = left;
-            this.Right = right;
-            this.Top = top;
-            this.Bottom = bottom;
-            this.Dpi = dpi;
         }
-
-        public int Left { get; set; }
-
-        public int Right { get; set; }
-
-        public int Top { get; set; }
-
-        public int Bottom { get; set; }
-
-        public float Dpi { get; set; }
     }
 
     public class PrintingSystemBase

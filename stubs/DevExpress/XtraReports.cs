@@ -27,8 +27,6 @@ namespace DevExpress.XtraReports.UI
         BottomMargin,
         ReportHeader,
         ReportFooter,
-        PageHeader,
-        PageFooter,
         Detail,
         DetailReport
     }
@@ -294,7 +292,12 @@ namespace DevExpress.XtraReports.UI
 
     public abstract class Band : XRControl
     {
-        public abstract BandKind Kind { get; }
+        protected Band(BandKind aKind)
+        {
+            this.Kind = aKind;
+        }
+
+        public BandKind Kind { get; }
 
         internal virtual void PrintBand(object aRow, List<PrintedBrick> aBricks)
         {
@@ -310,40 +313,15 @@ namespace DevExpress.XtraReports.UI
         }
     }
 
-    public class DetailBand : Band
-    {
-        public override BandKind Kind => BandKind.Detail;
-    }
+    public class DetailBand : Band { public DetailBand() : base(BandKind.Detail) { } }
 
-    public class TopMarginBand : Band
-    {
-        public override BandKind Kind => BandKind.TopMargin;
-    }
+    public class TopMarginBand : Band { public TopMarginBand() : base(BandKind.TopMargin) { } }
 
-    public class BottomMarginBand : Band
-    {
-        public override BandKind Kind => BandKind.BottomMargin;
-    }
+    public class BottomMarginBand : Band { public BottomMarginBand() : base(BandKind.BottomMargin) { } }
 
-    public class ReportHeaderBand : Band
-    {
-        public override BandKind Kind => BandKind.ReportHeader;
-    }
+    public class ReportHeaderBand : Band { public ReportHeaderBand() : base(BandKind.ReportHeader) { } }
 
-    public class ReportFooterBand : Band
-    {
-        public override BandKind Kind => BandKind.ReportFooter;
-    }
-
-    public class PageHeaderBand : Band
-    {
-        public override BandKind Kind => BandKind.PageHeader;
-    }
-
-    public class PageFooterBand : Band
-    {
-        public override BandKind Kind => BandKind.PageFooter;
-    }
+    public class ReportFooterBand : Band { public ReportFooterBand() : base(BandKind.ReportFooter) { } }
 
     public class BandCollection : IEnumerable<Band>
     {
@@ -384,7 +362,8 @@ namespace DevExpress.XtraReports.UI
     {
         private object _currentRow;
 
-        protected XtraReportBase()
+        protected XtraReportBase(BandKind aKind)
+            : base(aKind)
         {
             this.Bands = new BandCollection(this);
         }
@@ -436,7 +415,7 @@ namespace DevExpress.XtraReports.UI
             }
 
             this._currentRow = lRows.FirstOrDefault();
-            foreach (BandKind lKind in new[] { BandKind.TopMargin, BandKind.ReportHeader, BandKind.PageHeader })
+            foreach (BandKind lKind in new[] { BandKind.TopMargin, BandKind.ReportHeader })
             {
                 this.Bands.Where(s => s.Kind == lKind).ToList().ForEach(s => s.PrintBand(this._currentRow, aBricks));
             }
@@ -455,7 +434,7 @@ namespace DevExpress.XtraReports.UI
                 }
             }
 
-            foreach (BandKind lKind in new[] { BandKind.ReportFooter, BandKind.PageFooter, BandKind.BottomMargin })
+            foreach (BandKind lKind in new[] { BandKind.ReportFooter, BandKind.BottomMargin })
             {
                 this.Bands.Where(s => s.Kind == lKind).ToList().ForEach(s => s.PrintBand(this._currentRow, aBricks));
             }
@@ -464,7 +443,10 @@ namespace DevExpress.XtraReports.UI
 
     public class DetailReportBand : XtraReportBase
     {
-        public override BandKind Kind => BandKind.DetailReport;
+        public DetailReportBand()
+            : base(BandKind.DetailReport)
+        {
+        }
 
         public int Level { get; set; }
     }
@@ -473,6 +455,7 @@ namespace DevExpress.XtraReports.UI
     public class XtraReport : XtraReportBase, ISupportInitialize
     {
         public XtraReport()
+            : base(BandKind.DetailReport)
         {
             this.Dpi = 100f;
             this.PageWidth = 850;
@@ -480,8 +463,6 @@ namespace DevExpress.XtraReports.UI
             this.ComponentStorage = new ComponentStorage();
             this.PrintingSystem = new PrintingSystemBase();
         }
-
-        public override BandKind Kind => BandKind.DetailReport;
 
         public int PageWidth { get; set; }
 
@@ -577,8 +558,6 @@ namespace DevExpress.XtraReports.UI
                 case BandKind.BottomMargin: return new BottomMarginBand();
                 case BandKind.ReportHeader: return new ReportHeaderBand();
                 case BandKind.ReportFooter: return new ReportFooterBand();
-                case BandKind.PageHeader: return new PageHeaderBand();
-                case BandKind.PageFooter: return new PageFooterBand();
                 case BandKind.DetailReport: return new DetailReportBand();
                 default: return new DetailBand();
             }
