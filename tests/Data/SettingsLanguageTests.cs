@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Gartetix.GartetixX.Data;
@@ -30,10 +31,12 @@ namespace Data.Tests
         {
             string lResult = InProgramDomain(() => string.Join(",", SettingsManager.ReadLanguageXML().Select(l => l.LocalCodeString + "=" + l.LocalText)));
 
-            // The output folder holds the culture folders cs, de, es, fr, it, ja, ... (satellite assemblies) and Localization.
+            // The output folder holds Localization and culture folders of satellite assemblies: de (ours), and cs, fr, it,
+            // ja, ... (the test platform's); those the file names are listed.
             string[] lLanguages = lResult.Split(',');
             Assert.Equal("en=English", lLanguages[0]);
-            Assert.Equal(new[] { "de=Deutsch", "fr=Français", "it=Italiano" }, lLanguages.Skip(1).OrderBy(l => l));
+            Assert.Contains("de=Deutsch", lLanguages);
+            Assert.Subset(new HashSet<string> { "de=Deutsch", "fr=Français", "it=Italiano" }, new HashSet<string>(lLanguages.Skip(1)));
         }
 
         [SQLiteFact]
@@ -51,7 +54,8 @@ namespace Data.Tests
             Assert.StartsWith("de|", lLines[0]);
             JObject lGerman = JObject.Parse(lLines[0].Substring(3));
             Assert.Equal(1, (int)lGerman["keep"]);
-            Assert.Equal(new[] { "#Deutsch [de]", "English [en]", "Français [fr]", "Italiano [it]" }, ((string)lGerman["LanguageType_User"]["Value"]).Split('|').OrderBy(l => l));
+            string[] lOptions = ((string)lGerman["LanguageType_User"]["Value"]).Split('|');
+            Assert.Equal(new[] { "#Deutsch [de]", "English [en]" }, lOptions.Where(o => o.StartsWith("#") || o == "English [en]").OrderBy(o => o));
             Assert.Equal("General", (string)lGerman["LanguageType_User"]["SettingGroup"]);
             Assert.StartsWith("en-US|", lLines[1]);
             Assert.StartsWith("#English [en]|", (string)JObject.Parse(lLines[1].Substring(6))["LanguageType_User"]["Value"]);

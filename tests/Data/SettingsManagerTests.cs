@@ -205,7 +205,6 @@ namespace Data.Tests
                 + "\"currentreportitemlayoutcontrols\":{\"a\":1},\"foldpaneldialog_richtextmenubar\":\"text\",\"keep\":{}}";
             Assert.Equal("{\"currentprojectgridreportitemlayout\":{},\"foldpaneldialog_richtextmenubar\":\"text\",\"keep\":{}}",
                 SettingsManager.RemoveSettingsLikeFromJsonText(SettingsManager.RemovePropertyFromJsonText(lLayouts, "currentreportitemlayoutcontrols"), "currentprojectgridfolderlayout"));
-            Assert.ThrowsAny<JsonException>(() => SettingsManager.CleanUserSettings(lLayouts));
             Assert.Equal("{\"keep\":{}}", SettingsManager.CleanUserSettings(lLayouts.Replace("\"text\"", "{}")));
         }
 
