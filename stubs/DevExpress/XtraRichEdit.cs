@@ -5,7 +5,6 @@ namespace DevExpress.XtraRichEdit
 {
     using System;
     using System.Collections.Generic;
-    using System.Drawing;
     using System.Net;
     using System.Text;
     using System.Text.RegularExpressions;
@@ -14,7 +13,7 @@ namespace DevExpress.XtraRichEdit
     using DevExpress.XtraRichEdit.API.Native;
     using DevExpress.XtraSpellChecker;
 
-    public enum RichEditViewType { PrintLayout, Draft, Simple }
+    public enum RichEditViewType { Draft, Simple }
 
     public class RichEditView
     {
@@ -35,10 +34,6 @@ namespace DevExpress.XtraRichEdit
 
     public class PopupMenuShowingEventArgs : EventArgs
     {
-        public PopupMenuShowingEventArgs(ContextMenuStrip menu) { Menu = menu; }
-
-        /// <summary>The menu about to be shown; set to null to show none.</summary>
-        public ContextMenuStrip Menu { get; set; }
     }
 
     public delegate void PopupMenuShowingEventHandler(object sender, PopupMenuShowingEventArgs e);
@@ -130,9 +125,8 @@ namespace DevExpress.XtraRichEdit
                 OnMouseUp(e);
                 if (e.Button == MouseButtons.Right)
                 {
-                    var args = new PopupMenuShowingEventArgs(_menu);
-                    PopupMenuShowing?.Invoke(this, args);
-                    args.Menu?.Show(_box, e.Location);
+                    PopupMenuShowing?.Invoke(this, new PopupMenuShowingEventArgs());
+                    _menu.Show(_box, e.Location);
                 }
             };
             // A removed shortcut is not handled by the editor; a form with KeyPreview has already seen it.
@@ -145,7 +139,7 @@ namespace DevExpress.XtraRichEdit
 
         public Document Document { get; }
         public RichEditView ActiveView { get; }
-        public RichEditViewType ActiveViewType { get; set; } = RichEditViewType.PrintLayout;
+        public RichEditViewType ActiveViewType { get; set; }
         public RichEditAppearance Appearance { get; } = new RichEditAppearance();
         public ISpellChecker SpellChecker { get; set; }
 
@@ -170,7 +164,6 @@ namespace DevExpress.XtraRichEdit
         public override string Text
         {
             get { return _box.Text; }
-            set { Load(() => _box.Text = value); }
         }
 
         /// <summary>Replaces the content and raises ContentChanged once (the text box raises nothing for RTF).</summary>
@@ -268,18 +261,17 @@ namespace DevExpress.XtraRichEdit.API.Native
     using System.Drawing;
     using System.Windows.Forms;
 
-    public enum StrikeoutType { None, Single, Double }
+    public enum StrikeoutType { None, Single }
     public enum UnderlineType { None, Single }
-    public enum ParagraphAlignment { Left, Right, Center, Justify }
+    public enum ParagraphAlignment { Left, Right, Center }
     public enum ParagraphFirstLineIndent { None, Indented, Hanging }
-    public enum ParagraphLineSpacing { Single, Sesquialteral, Double, Multiple, Exactly, AtLeast }
+    public enum ParagraphLineSpacing { }
 
     public class DocumentPosition
     {
         readonly int _position;
         internal DocumentPosition(int position) { _position = position; }
         public int ToInt() { return _position; }
-        public override string ToString() { return _position.ToString(); }
     }
 
     public class DocumentRange
