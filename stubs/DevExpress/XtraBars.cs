@@ -12,8 +12,6 @@ namespace DevExpress.XtraBars
 
     public class ItemClickEventArgs : EventArgs
     {
-        public ItemClickEventArgs(BarItem item) { Item = item; }
-        public BarItem Item { get; }
     }
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
@@ -52,7 +50,7 @@ namespace DevExpress.XtraBars
 
         protected virtual void OnClick()
         {
-            ItemClick?.Invoke(this, new ItemClickEventArgs(this));
+            ItemClick?.Invoke(this, new ItemClickEventArgs());
         }
 
         /// <summary>The item as the ribbon shows it.</summary>
@@ -117,7 +115,7 @@ namespace DevExpress.XtraBars
                     return;
                 _checked = value;
                 UpdateToolItem();
-                CheckedChanged?.Invoke(this, new ItemClickEventArgs(this));
+                CheckedChanged?.Invoke(this, new ItemClickEventArgs());
             }
         }
 
@@ -178,7 +176,7 @@ namespace DevExpress.XtraBars
         /// <summary>A choice of the user: the editor's EditValueChanging handlers may cancel it.</summary>
         void ChangeEditValueByUser(object value)
         {
-            if (Edit == null || Edit.RaiseEditValueChanging(EditValue, value))
+            if (Edit == null || Edit.RaiseEditValueChanging(value))
                 EditValue = value;
             else
                 UpdateToolItem();

@@ -15,14 +15,10 @@ namespace DevExpress.XtraEditors.Controls
 
     public class LookUpColumnInfo
     {
+        /// <summary>The bar item's box shows the editor's DisplayMember, not columns: field and caption are not kept.</summary>
         public LookUpColumnInfo(string fieldName, string caption)
         {
-            FieldName = fieldName;
-            Caption = caption;
         }
-
-        public string FieldName { get; set; }
-        public string Caption { get; set; }
     }
 
     public class LookUpColumnInfoCollection : CollectionBase, IEnumerable<LookUpColumnInfo>
@@ -41,14 +37,12 @@ namespace DevExpress.XtraEditors.Controls
 
     public class ChangingEventArgs : CancelEventArgs
     {
-        public ChangingEventArgs(object oldValue, object newValue)
+        public ChangingEventArgs(object newValue)
         {
-            OldValue = oldValue;
             NewValue = newValue;
         }
 
-        public object OldValue { get; }
-        public object NewValue { get; set; }
+        public object NewValue { get; }
     }
 
     public delegate void ChangingEventHandler(object sender, ChangingEventArgs e);
@@ -85,9 +79,9 @@ namespace DevExpress.XtraEditors.Repository
         }
 
         /// <summary>Asks the EditValueChanging handlers; false when one of them cancels.</summary>
-        internal bool RaiseEditValueChanging(object oldValue, object newValue)
+        internal bool RaiseEditValueChanging(object newValue)
         {
-            var args = new ChangingEventArgs(oldValue, newValue);
+            var args = new ChangingEventArgs(newValue);
             EditValueChanging?.Invoke(this, args);
             return !args.Cancel;
         }
