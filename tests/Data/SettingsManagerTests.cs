@@ -235,23 +235,26 @@ namespace Data.Tests
         [SQLiteFact]
         public void CheckUserSettingsOnStartUp_AddsTheMissingDefaults_KeepsTheOthers()
         {
+            SettingsManager.AddOrUpdateSetting(NewSetting("UserApp", "General", "Stored", "1"));
             string lResult = InProgramDomain(() =>
             {
+                // A program's first read of the settings cache loads it from the database.
+                string lCached = SettingsManager.Settings.Single().SettingName;
                 string lJson = SettingsManager.UpdateJSonSettingString(new Setting { SettingName = "SkinStyle_User", Value = "Skin1|#Skin2" }, null);
                 lJson = SettingsManager.AddPropertyToJsonText(lJson, "currentprojectgridreportlayout_1", new JObject());
                 bool lDone = SettingsManager.CheckUserSettingsOnStartUp(lJson, out string lNew);
-                return lDone + "|" + Thread.CurrentThread.CurrentUICulture.Name + "|" + lNew;
+                return lCached + "|" + lDone + "|" + Thread.CurrentThread.CurrentUICulture.Name + "|" + lNew;
             });
 
-            Assert.StartsWith("True|en-US|", lResult);
-            JObject lSettings = JObject.Parse(lResult.Substring(11));
+            Assert.StartsWith("Stored|True|en-US|", lResult);
+            JObject lSettings = JObject.Parse(lResult.Substring(18));
             Assert.Equal(new[] { "SkinStyle_User", "LanguageType_User", "ToolTipShow_User", "AutoSpellCheck_User", "OpenReportItemInProtocollView_User",
                 "EmailClient_User", "ProtocollViewZoomFactor_User", "PV2_FlyoutPanel_CloseOnOuterClick_User" }, lSettings.Properties().Select(p => p.Name));
             Assert.Equal("Skin1|#Skin2", (string)lSettings["SkinStyle_User"]["Value"]);
             Assert.StartsWith("#English [en]|", (string)lSettings["LanguageType_User"]["Value"]);
             Assert.Equal("#NoClient|MicrosoftOutlook|IBMLotusNotes|Groupwise|WindowsLive|EMLFile", (string)lSettings["EmailClient_User"]["Value"]);
             Assert.Equal("1", (string)lSettings["ProtocollViewZoomFactor_User"]["Value"]);
-            Assert.Equal("LanguageType_Admin", StoredSettings().Single().SettingName);
+            Assert.Equal(new[] { "LanguageType_Admin", "Stored" }, StoredSettings().Select(s => s.SettingName).OrderBy(s => s));
         }
 
         [SQLiteFact]
