@@ -153,6 +153,12 @@ namespace Data.Tests
             SettingsManager.AddOrUpdateSetting(lRenamed);
             Assert.Equal(new[] { "A2", "B" }, StoredSettings().Select(s => s.SettingName).OrderBy(s => s));
             Assert.Equal("3", SettingsManager.GetSettingsValueAsString("Emailing", "General", "A2", null));
+
+            // A row without a database id (as the dialog tree builds them) is not deleted; a caller's context stays open.
+            SettingsManager.DeleteSetting(new Setting { SettingName = "A2" }, Context);
+            SettingsManager.DeleteSetting(SettingsManager.Settings.Single(s => s.SettingName == "B"), Context);
+            Assert.Equal("A2", Context.Settings.Single().SettingName);
+            Assert.Equal("A2", SettingsManager.Settings.Single().SettingName);
         }
 
         [SQLiteFact]
