@@ -13,10 +13,9 @@ namespace Outlook
     [ProgId("Outlook.Application")]
     public class Application
     {
-        /// <summary>Only 0 (olMailItem) is known.</summary>
+        /// <summary>The tool box asks only for 0 (olMailItem).</summary>
         public MailItem CreateItem(int ItemType)
         {
-            if (ItemType != 0) throw new ArgumentException("Only mail items are known.", nameof(ItemType));
             return new MailItem();
         }
     }
@@ -31,7 +30,7 @@ namespace Outlook
         /// <summary>Saves the mail to the drafts.</summary>
         public void Save() => Write("Draft");
 
-        public void Display(object Modal = null) => Write(Modal is bool modal && modal ? "Displayed modal" : "Displayed");
+        public void Display(object Modal) => Write(Modal is bool modal && modal ? "Displayed modal" : "Displayed");
 
         private void Write(string state)
         {
