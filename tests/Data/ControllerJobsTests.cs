@@ -92,29 +92,29 @@ namespace Data.Tests
                 var lUser = lContext.Users.Find(Environment.CurrentUserId);
                 var lGroup = lContext.Users.Add(new User { UserName = "group" });
                 lUser.UserGroups.Add(lGroup);
-                var p = Enumerable.Range(1, 5).Select(i => lContext.Projects.Add(new Project { ProjectShort = "P" + i, CreationDate = DateTime.Now })).ToList();
-                p[4].IsArchived = true;
+                var lProjects = Enumerable.Range(1, 5).Select(i => lContext.Projects.Add(new Project { ProjectShort = "P" + i, CreationDate = DateTime.Now })).ToList();
+                lProjects[4].IsArchived = true;
                 lContext.SaveChanges();
-                int u = lUser.UserID;
-                Grant(lContext, u, p[0].ProjectID, true);
-                Grant(lContext, u, p[1].ProjectID, null);            // own right undecided: the group decides
-                Grant(lContext, lGroup.UserID, p[1].ProjectID, true);
-                Grant(lContext, u, p[2].ProjectID, false);           // own refusal beats the group's grant
-                Grant(lContext, lGroup.UserID, p[2].ProjectID, true);
-                Grant(lContext, u, p[4].ProjectID, true);            // archived
+                int lUserId = lUser.UserID;
+                Grant(lContext, lUserId, lProjects[0].ProjectID, true);
+                Grant(lContext, lUserId, lProjects[1].ProjectID, null);            // own right undecided: the group decides
+                Grant(lContext, lGroup.UserID, lProjects[1].ProjectID, true);
+                Grant(lContext, lUserId, lProjects[2].ProjectID, false);           // own refusal beats the group's grant
+                Grant(lContext, lGroup.UserID, lProjects[2].ProjectID, true);
+                Grant(lContext, lUserId, lProjects[4].ProjectID, true);            // archived
                 Func<object, string> lShorts = o => string.Join(",", ((IEnumerable<ProjectCoreData>)o).Select(s => s.ProjectShort).OrderBy(s => s));
 
-                var lIds = (List<int>)XControllerDataLoad.GetProjectComponentsByRightsAsList<int>(Environment, lContext, u, false);
-                Assert.Equal(new[] { p[0].ProjectID, p[1].ProjectID }, lIds.OrderBy(i => i));
-                Assert.Equal("P2,P3,P5", lShorts(XControllerDataLoad.GetProjectComponentsByRightsAsList<ProjectCoreData>(Environment, lContext, u, true,
-                    aIncludedProjectIds: new[] { p[2].ProjectID }, aExcludedProjectIds: new[] { p[0].ProjectID }, aShowArchived: true)));
-                Assert.Equal(new[] { p[4] }, XControllerDataLoad.GetProjectsByRightsButNotSureIfNeeded(lContext, u, true, p[0].ProjectID));
+                var lIds = (List<int>)XControllerDataLoad.GetProjectComponentsByRightsAsList<int>(Environment, lContext, lUserId, false);
+                Assert.Equal(new[] { lProjects[0].ProjectID, lProjects[1].ProjectID }, lIds.OrderBy(i => i));
+                Assert.Equal("P2,P3,P5", lShorts(XControllerDataLoad.GetProjectComponentsByRightsAsList<ProjectCoreData>(Environment, lContext, lUserId, true,
+                    aIncludedProjectIds: new[] { lProjects[2].ProjectID }, aExcludedProjectIds: new[] { lProjects[0].ProjectID }, aShowArchived: true)));
+                Assert.Equal(new[] { lProjects[4] }, XControllerDataLoad.GetProjectsByRightsButNotSureIfNeeded(lContext, lUserId, true, lProjects[0].ProjectID));
 
                 // A default-project right opens every project the user and the groups have no row for.
-                Grant(lContext, u, null, true, aDefault: true);
-                Assert.Equal(new[] { "P1", "P2", "P4" }, ((List<Project>)XControllerDataLoad.GetProjectComponentsByRightsAsList<Project>(Environment, lContext, u, false)).Select(s => s.ProjectShort).OrderBy(s => s));
+                Grant(lContext, lUserId, null, true, aDefault: true);
+                Assert.Equal(new[] { "P1", "P2", "P4" }, ((List<Project>)XControllerDataLoad.GetProjectComponentsByRightsAsList<Project>(Environment, lContext, lUserId, false)).Select(s => s.ProjectShort).OrderBy(s => s));
 
-                Assert.Null(XControllerDataLoad.GetProjectComponentsByRightsAsList<string>(Environment, lContext, u, false));
+                Assert.Null(XControllerDataLoad.GetProjectComponentsByRightsAsList<string>(Environment, lContext, lUserId, false));
                 Assert.Null(XControllerDataLoad.GetProjectComponentsByRightsAsList<int>(Environment, lContext, 0, false));
             }
         }
@@ -272,7 +272,7 @@ namespace Data.Tests
             {
                 CreateChain(lContext);
                 var lIds = Enumerable.Range(1, 12).Select(i => AddItem(lContext, _first, i.ToString(), _open).ReportItemID).ToList();
-                Func<int, float> lStored = id => { using (var c = Open()) return c.ReportItems.Single(s => s.ReportItemID == id).EstimatedFoldPanelHeight; };
+                Func<int, float> lStored = id => { using (var lCheck = Open()) return lCheck.ReportItems.Single(s => s.ReportItemID == id).EstimatedFoldPanelHeight; };
 
                 Assert.True(XControllerSave.UpdateReportItemEstimatedPanelHeight(Environment, new Dictionary<int, float> { { lIds[0], 7f }, { -1, 8f } }, out Status_ReportItemSaving lStatus, lContext));
                 Assert.Equal(7f, lStored(lIds[0]));
@@ -454,7 +454,7 @@ namespace Data.Tests
         [SQLiteFact]
         public void SaveMeasurementPoint_OnlyWhileMeasurementModeIsActive()
         {
-            Func<int> lPoints = () => { using (var c = Open()) return c.MeasurementPoints.Count(); };
+            Func<int> lPoints = () => { using (var lCheck = Open()) return lCheck.MeasurementPoints.Count(); };
             XControllerSave.SaveMeasurementPoint(Environment, MeasurementPointType.Default, DateTime.Now, null);
             WaitFor(() => Environment.SetMeasurementPoints.HasValue);
             Assert.False(Environment.SetMeasurementPoints);
