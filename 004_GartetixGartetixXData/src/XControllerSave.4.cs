@@ -92,10 +92,10 @@ namespace Gartetix.GartetixX.Data
                 // stored as given.
                 aSetting.Value = aKontaktePath;
 
-                aEnvironment.Log(Gartetix.GartetixX.Log.ErrorLogLevel.Warning, "XControllerSave.SaveMigSettings()", string.Format("Setting KontaktePath-Setting to {0}", aSetting), null);
+                aEnvironment.Log(Gartetix.GartetixX.Log.ErrorLogLevel.Warning, "XControllerSave.SaveMigSettings()", string.Format("Setting KontaktePath-Setting to {0}", aKontaktePath), null);
                 // The work log entry is recorded through the same context, under the current user
                 // id.
-                WorkLogger.Instance.Log(aEnvironment, aContext, WorkLogModule.Setting, WorkLogMethod.Edit, string.Format("KontaktePath-Setting set to {0}", aSetting), aEnvironment.CurrentUserId, true);
+                WorkLogger.Instance.Log(aEnvironment, aContext, WorkLogModule.Setting, WorkLogMethod.Edit, string.Format("KontaktePath-Setting set to {0}", aKontaktePath), aEnvironment.CurrentUserId, true);
             }
 
             // KontakteTable

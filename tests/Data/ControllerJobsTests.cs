@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Data.SQLite;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -342,7 +343,18 @@ namespace Data.Tests
                 lContext.Settings.Single(s => s.SettingName == "MIGSettingFilePath_Kontakte").Value = "old";
                 lContext.SaveChanges();
 
-                Assert.True(lSave());
+                var lLog = new StringWriter();
+                var lListener = new TextWriterTraceListener(lLog);
+                Trace.Listeners.Add(lListener);
+                try
+                {
+                    Assert.True(lSave());
+                }
+                finally
+                {
+                    Trace.Listeners.Remove(lListener);
+                }
+                Assert.Contains("Setting KontaktePath-Setting to k.mdb", lLog.ToString());
                 using (var lOther = Open())
                 {
                     Assert.Equal(13, lOther.Settings.Count());
