@@ -18,7 +18,6 @@ namespace SQLite.Stubs
         public SQLiteConfiguration()
         {
             SetProviderFactory(ProviderInvariantName, SQLiteFactory.Instance);
-            SetProviderFactory("System.Data.SQLite.EF6", SQLiteProviderFactory.Instance);
             SetProviderServices(ProviderInvariantName, (DbProviderServices)SQLiteProviderFactory.Instance.GetService(typeof(DbProviderServices)));
             SetProviderFactoryResolver(new SQLiteProviderFactoryResolver());
         }
