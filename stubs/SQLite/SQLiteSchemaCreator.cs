@@ -2,7 +2,6 @@
 // creates them in the SQLite file from the store model of the context itself (tables, columns with the provider's
 // SQLite types, primary keys, autoincrement identity keys, foreign keys), so schema and model can't drift apart.
 using System.Collections.Generic;
-using System.Data;
 using System.Data.Entity;
 using System.Data.Entity.Core.Metadata.Edm;
 using System.Data.Entity.Infrastructure;
@@ -19,11 +18,7 @@ namespace SQLite.Stubs
         public static void CreateDatabase(DbContext context)
         {
             var connection = context.Database.Connection;
-            bool wasOpen = connection.State == ConnectionState.Open;
-            if (!wasOpen)
-            {
-                connection.Open();
-            }
+            connection.Open();
             try
             {
                 using (var transaction = connection.BeginTransaction())
@@ -42,10 +37,7 @@ namespace SQLite.Stubs
             }
             finally
             {
-                if (!wasOpen)
-                {
-                    connection.Close();
-                }
+                connection.Close();
             }
         }
 
