@@ -428,12 +428,10 @@ namespace DevExpress.XtraRichEdit.API.Native
             return new DocumentRange(start, length);
         }
 
-        public DocumentRange InsertRtfText(DocumentPosition pos, string rtfText)
+        public void InsertRtfText(DocumentPosition pos, string rtfText)
         {
-            int start = pos.ToInt();
-            _box.Select(start, 0);
+            _box.Select(pos.ToInt(), 0);
             _box.SelectedRtf = rtfText;
-            return new DocumentRange(start, _box.SelectionStart - start);
         }
 
         /// <summary>Selects the range for the action and restores the selection afterwards.</summary>
