@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
-using DevExpress.Printing;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 using Gartetix.GartetixX.Data;

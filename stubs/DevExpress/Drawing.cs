@@ -31,28 +31,13 @@ namespace DevExpress.Drawing
 
         public DXFontStyle Style { get; }
     }
-}
 
-namespace DevExpress.Drawing
-{
-    /// <summary>Page margins (left, right, top, bottom) in report units.</summary>
+    /// <summary>Page margins (left, right, top, bottom) in report units; the stand-in lays nothing out, so it keeps no value.</summary>
     public class DXMargins
     {
         public DXMargins(float left, float right, float top, float bottom)
         {
-            this.Left = left;
-            this.Right = right;
-            this.Top = top;
-            this.Bottom = bottom;
         }
-
-        public float Left { get; set; }
-
-        public float Right { get; set; }
-
-        public float Top { get; set; }
-
-        public float Bottom { get; set; }
     }
 }
 

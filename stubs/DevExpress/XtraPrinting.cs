@@ -8,25 +8,12 @@ namespace DevExpress.XtraPrinting
 {
     public enum TextAlignment
     {
-        TopLeft,
-        TopCenter,
-        TopRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        BottomLeft,
-        BottomCenter,
-        BottomRight
+        TopLeft
     }
 
     public enum ImageSizeMode
     {
-        Normal,
-        StretchImage,
-        AutoSize,
-        ZoomImage,
-        Squeeze,
-        Tile
+        Squeeze
     }
 
     /// <summary>Padding of a control in the given dpi; the stand-in lays nothing out, so it keeps no value.</summary>
@@ -77,13 +64,5 @@ namespace DevExpress.XtraPrinting
         public DXFont Font { get; }
 
         public System.Drawing.Image Image { get; }
-    }
-}
-
-namespace DevExpress.Printing
-{
-    // XControllerXtraReportLoad.cs has "using DevExpress.Printing;"; the namespace holds this marker only.
-    internal static class PrintingNamespace
-    {
     }
 }

@@ -33,9 +33,7 @@ namespace DevExpress.XtraReports.UI
 
     public enum ReportUnit
     {
-        HundredthsOfAnInch,
-        TenthsOfAMillimeter,
-        Pixels
+        TenthsOfAMillimeter
     }
 
     /// <summary>Binds a control property to an expression, evaluated on an event.</summary>
@@ -47,26 +45,21 @@ namespace DevExpress.XtraReports.UI
             this.Expression = expression;
         }
 
-        public string PropertyName { get; set; }
+        public string PropertyName { get; }
 
-        public string Expression { get; set; }
+        public string Expression { get; }
     }
 
-    /// <summary>An expression binding with the event it is evaluated on ("BeforePrint" by default).</summary>
+    /// <summary>An expression binding with the event it is evaluated on.</summary>
     public class ExpressionBinding : BasicExpressionBinding
     {
-        public ExpressionBinding(string propertyName, string expression)
-            : this("BeforePrint", propertyName, expression)
-        {
-        }
-
         public ExpressionBinding(string eventName, string propertyName, string expression)
             : base(propertyName, expression)
         {
             this.EventName = eventName;
         }
 
-        public string EventName { get; set; }
+        public string EventName { get; }
     }
 
     public class ExpressionBindingCollection : IEnumerable<ExpressionBinding>

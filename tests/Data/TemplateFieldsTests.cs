@@ -34,7 +34,7 @@ namespace Data.Tests
 
         private static string Control(TemplateFieldsBase aFields, string aExpression)
         {
-            return aFields.SetTemplateControlNameByExpression(aExpression == null ? null : new ExpressionBinding("Text", aExpression));
+            return aFields.SetTemplateControlNameByExpression(aExpression == null ? null : new ExpressionBinding("BeforePrint", "Text", aExpression));
         }
 
         private static Report NewReport()
