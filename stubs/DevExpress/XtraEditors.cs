@@ -9,8 +9,6 @@ namespace DevExpress.XtraEditors
 
 namespace DevExpress.XtraEditors.Controls
 {
-    using System.Collections;
-    using System.Collections.Generic;
     using System.ComponentModel;
 
     public class LookUpColumnInfo
@@ -21,18 +19,8 @@ namespace DevExpress.XtraEditors.Controls
         }
     }
 
-    public class LookUpColumnInfoCollection : CollectionBase, IEnumerable<LookUpColumnInfo>
+    public class LookUpColumnInfoCollection : System.Collections.ObjectModel.Collection<LookUpColumnInfo>
     {
-        public int Add(LookUpColumnInfo column)
-        {
-            return List.Add(column);
-        }
-
-        IEnumerator<LookUpColumnInfo> IEnumerable<LookUpColumnInfo>.GetEnumerator()
-        {
-            foreach (LookUpColumnInfo column in List)
-                yield return column;
-        }
     }
 
     public class ChangingEventArgs : CancelEventArgs
