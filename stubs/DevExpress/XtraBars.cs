@@ -260,7 +260,6 @@ namespace DevExpress.XtraBars
 
 namespace DevExpress.XtraBars.Ribbon
 {
-    using System;
     using System.ComponentModel;
     using System.Windows.Forms;
 
