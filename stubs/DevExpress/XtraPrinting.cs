@@ -2,7 +2,6 @@
 // DevExpress is not served by NuGet; this file holds only the members the GartetixX code calls, plus the
 // printed-controls list that the stand-in's CreateDocument fills instead of rendering pages.
 using System.Collections.Generic;
-using DevExpress.Drawing;
 
 namespace DevExpress.XtraPrinting
 {
@@ -41,27 +40,19 @@ namespace DevExpress.XtraPrinting
         internal void SetBricks(List<PrintedBrick> aBricks) => this._bricks = aBricks;
     }
 
-    /// <summary>One printed control: its band, name, text (RTF for rich text), font and image as they were printed.</summary>
+    /// <summary>One printed control: its name, text and image as they were printed.</summary>
     public class PrintedBrick
     {
-        internal PrintedBrick(string aBandName, string aControlName, string aText, DXFont aFont, System.Drawing.Image aImage)
+        internal PrintedBrick(string aControlName, string aText, System.Drawing.Image aImage)
         {
-            this.BandName = aBandName;
             this.ControlName = aControlName;
             this.Text = aText;
-            this.Font = aFont;
             this.Image = aImage;
         }
-
-        public string BandName { get; }
 
         public string ControlName { get; }
 
         public string Text { get; }
-
-        public string Rtf { get; internal set; }
-
-        public DXFont Font { get; }
 
         public System.Drawing.Image Image { get; }
     }

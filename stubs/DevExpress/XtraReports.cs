@@ -99,7 +99,7 @@ namespace DevExpress.XtraReports.UI
 
         public string Name { get; set; }
 
-        public virtual string Text { get; set; } = string.Empty;
+        public string Text { get; set; } = string.Empty;
 
         /// <summary>The own font, else the parent's font (as in XtraReports), else Arial 9.75.</summary>
         public DXFont Font
@@ -110,7 +110,7 @@ namespace DevExpress.XtraReports.UI
 
         public bool Visible { get; set; } = true;
 
-        public float Dpi { get; set; } = 100f;
+        public float Dpi { get; set; }
 
         public float HeightF { get; set; }
 
@@ -127,7 +127,7 @@ namespace DevExpress.XtraReports.UI
         public ExpressionBindingCollection ExpressionBindings { get; }
 
         /// <summary>Searches the child controls recursively (and, for reports, the bands).</summary>
-        public virtual XRControl FindControl(string name, bool ignoreCase)
+        public XRControl FindControl(string name, bool ignoreCase)
         {
             foreach (XRControl lChild in this.Children())
             {
@@ -148,56 +148,37 @@ namespace DevExpress.XtraReports.UI
 
         internal virtual IEnumerable<XRControl> Children() => this.Controls;
 
-        /// <summary>Evaluates the BeforePrint bindings on the current row, then raises BeforePrint.</summary>
-        internal bool RaiseBeforePrint(object aRow)
+        /// <summary>
+        /// Evaluates the BeforePrint bindings on the current row into the bound (text) properties, raises BeforePrint and,
+        /// unless cancelled or hidden, records the control (a band records only its controls), then prints the child controls.
+        /// </summary>
+        internal void Print(object aRow, List<PrintedBrick> aBricks)
         {
             foreach (ExpressionBinding lBinding in this.ExpressionBindings.Where(s => s.EventName == "BeforePrint").ToList())
             {
                 object lValue = CriteriaEvaluator.Evaluate(lBinding.Expression, aRow);
-                var lProperty = this.GetType().GetProperty(lBinding.PropertyName);
-                if (lProperty == null || !lProperty.CanWrite)
-                {
-                    this.SetBoundValue(lBinding.PropertyName, lValue);
-                }
-                else if (lProperty.PropertyType == typeof(string))
-                {
-                    lProperty.SetValue(this, Convert.ToString(lValue, CultureInfo.CurrentCulture) ?? string.Empty);
-                }
-                else if (lValue != null && lProperty.PropertyType.IsInstanceOfType(lValue))
-                {
-                    lProperty.SetValue(this, lValue);
-                }
-                else if (lValue != null && lValue is IConvertible)
-                {
-                    lProperty.SetValue(this, Convert.ChangeType(lValue, lProperty.PropertyType, CultureInfo.InvariantCulture));
-                }
+                this.GetType().GetProperty(lBinding.PropertyName).SetValue(this, Convert.ToString(lValue, CultureInfo.CurrentCulture));
             }
 
             var lArgs = new CancelEventArgs();
             this.BeforePrint?.Invoke(this, lArgs);
-            return !lArgs.Cancel && this.Visible;
-        }
-
-        /// <summary>Sets a bound value that needs a conversion (e.g. image bytes); the base sets nothing.</summary>
-        internal virtual void SetBoundValue(string aPropertyName, object aValue)
-        {
-        }
-
-        internal virtual void Print(Band aBand, object aRow, List<PrintedBrick> aBricks)
-        {
-            if (!this.RaiseBeforePrint(aRow))
+            if (lArgs.Cancel || !this.Visible)
             {
                 return;
             }
 
-            aBricks.Add(this.CreateBrick(aBand));
+            if (!(this is Band))
+            {
+                aBricks.Add(this.CreateBrick());
+            }
+
             foreach (XRControl lChild in this.Controls.ToList())
             {
-                lChild.Print(aBand, aRow, aBricks);
+                lChild.Print(aRow, aBricks);
             }
         }
 
-        internal virtual PrintedBrick CreateBrick(Band aBand) => new PrintedBrick(aBand?.Name, this.Name, this.Text, this.Font, null);
+        internal virtual PrintedBrick CreateBrick() => new PrintedBrick(this.Name, this.Text, null);
     }
 
     public class XRControlCollection : IEnumerable<XRControl>
@@ -261,8 +242,6 @@ namespace DevExpress.XtraReports.UI
     public class XRRichText : XRControl
     {
         public string Rtf { get; set; }
-
-        internal override PrintedBrick CreateBrick(Band aBand) => new PrintedBrick(aBand?.Name, this.Name, this.Text, this.Font, null) { Rtf = this.Rtf };
     }
 
     public class XRPictureBox : XRControl
@@ -271,16 +250,7 @@ namespace DevExpress.XtraReports.UI
 
         public ImageSizeMode Sizing { get; set; }
 
-        /// <summary>An expression bound to "ImageSource" may give image bytes.</summary>
-        internal override void SetBoundValue(string aPropertyName, object aValue)
-        {
-            if (aPropertyName == "ImageSource" && aValue is byte[] lBytes && lBytes.Length > 0)
-            {
-                this.Image = System.Drawing.Image.FromStream(new MemoryStream(lBytes));
-            }
-        }
-
-        internal override PrintedBrick CreateBrick(Band aBand) => new PrintedBrick(aBand?.Name, this.Name, this.Text, this.Font, this.Image);
+        internal override PrintedBrick CreateBrick() => new PrintedBrick(this.Name, this.Text, this.Image);
     }
 
     public abstract class Band : XRControl
@@ -291,19 +261,6 @@ namespace DevExpress.XtraReports.UI
         }
 
         public BandKind Kind { get; }
-
-        internal virtual void PrintBand(object aRow, List<PrintedBrick> aBricks)
-        {
-            if (!this.RaiseBeforePrint(aRow))
-            {
-                return;
-            }
-
-            foreach (XRControl lControl in this.Controls.ToList())
-            {
-                lControl.Print(this, aRow, aBricks);
-            }
-        }
     }
 
     public class DetailBand : Band { public DetailBand() : base(BandKind.Detail) { } }
@@ -367,50 +324,24 @@ namespace DevExpress.XtraReports.UI
 
         public object GetCurrentRow() => this._currentRow;
 
-        /// <summary>Reads the column (a property, also "A.B") of the current row; null without a row.</summary>
+        /// <summary>Reads the column (a property) of the current row; null without a row.</summary>
         public object GetCurrentColumnValue(string columnName) => CriteriaEvaluator.ReadField(this._currentRow, columnName);
 
-        internal override IEnumerable<XRControl> Children() => this.Bands.Cast<XRControl>().Concat(this.Controls);
+        internal override IEnumerable<XRControl> Children() => this.Bands;
 
         /// <summary>
-        /// The rows of the data source: an enumerable gives its items, an ObjectDataSource its DataSource (a type alone
-        /// gives the schema only, so no rows), anything else one row; null without a data source.
+        /// Prints the header, one detail pass per row (each followed by the detail reports), then the footer. The rows are
+        /// the data source's items; an ObjectDataSource holds only the type (the schema), so no rows; without a data source
+        /// the bands print once, without a row.
         /// </summary>
-        internal IList<object> GetRows()
+        internal void PrintRows(List<PrintedBrick> aBricks)
         {
-            object lSource = this.DataSource is ObjectDataSource lObjectDataSource ? lObjectDataSource.DataSource : this.DataSource;
-            if (lSource is Type)
-            {
-                return new List<object>();
-            }
-
-            if (lSource == null)
-            {
-                return null;
-            }
-
-            if (lSource is IEnumerable lEnumerable && !(lSource is string))
-            {
-                return lEnumerable.Cast<object>().ToList();
-            }
-
-            return new List<object> { lSource };
-        }
-
-        /// <summary>Prints the header, one detail pass per row (each followed by the detail reports), then the footer.</summary>
-        internal void PrintRows(object aOuterRow, List<PrintedBrick> aBricks)
-        {
-            IList<object> lRows = this.GetRows();
-            if (lRows == null)
-            {
-                // Without a data source of its own the master row stays current.
-                lRows = new List<object> { aOuterRow };
-            }
-
+            List<object> lRows = this.DataSource == null ? new List<object> { null }
+                : this.DataSource is ObjectDataSource ? new List<object>() : ((IEnumerable)this.DataSource).Cast<object>().ToList();
             this._currentRow = lRows.FirstOrDefault();
             foreach (BandKind lKind in new[] { BandKind.TopMargin, BandKind.ReportHeader })
             {
-                this.Bands.Where(s => s.Kind == lKind).ToList().ForEach(s => s.PrintBand(this._currentRow, aBricks));
+                this.Bands.Where(s => s.Kind == lKind).ToList().ForEach(s => s.Print(this._currentRow, aBricks));
             }
 
             foreach (object lRow in lRows)
@@ -418,18 +349,18 @@ namespace DevExpress.XtraReports.UI
                 this._currentRow = lRow;
                 foreach (Band lBand in this.Bands.Where(s => s.Kind == BandKind.Detail).ToList())
                 {
-                    lBand.PrintBand(lRow, aBricks);
+                    lBand.Print(lRow, aBricks);
                 }
 
-                foreach (DetailReportBand lDetailReport in this.Bands.OfType<DetailReportBand>().OrderBy(s => s.Level).ToList())
+                foreach (DetailReportBand lDetailReport in this.Bands.OfType<DetailReportBand>().ToList())
                 {
-                    lDetailReport.PrintRows(lRow, aBricks);
+                    lDetailReport.PrintRows(aBricks);
                 }
             }
 
             foreach (BandKind lKind in new[] { BandKind.ReportFooter, BandKind.BottomMargin })
             {
-                this.Bands.Where(s => s.Kind == lKind).ToList().ForEach(s => s.PrintBand(this._currentRow, aBricks));
+                this.Bands.Where(s => s.Kind == lKind).ToList().ForEach(s => s.Print(this._currentRow, aBricks));
             }
         }
     }
@@ -450,9 +381,6 @@ namespace DevExpress.XtraReports.UI
         public XtraReport()
             : base(BandKind.DetailReport)
         {
-            this.Dpi = 100f;
-            this.PageWidth = 850;
-            this.PageHeight = 1100;
             this.ComponentStorage = new ComponentStorage();
             this.PrintingSystem = new PrintingSystemBase();
         }
@@ -461,7 +389,7 @@ namespace DevExpress.XtraReports.UI
 
         public int PageHeight { get; set; }
 
-        public DXMargins Margins { get; set; } = new DXMargins(0f, 0f, 0f, 0f);
+        public DXMargins Margins { get; set; }
 
         public DXPaperKind PaperKind { get; set; }
 
@@ -483,13 +411,13 @@ namespace DevExpress.XtraReports.UI
         {
         }
 
-        public void LoadLayoutFromXml(Stream stream) => LayoutXml.Load(this, XDocument.Load(stream).Root);
+        public void LoadLayoutFromXml(Stream stream) => LayoutXml.LoadBands(this, XDocument.Load(stream).Root);
 
         /// <summary>Builds the document: walks the data rows, evaluates bindings, raises BeforePrint, records the printed controls.</summary>
         public void CreateDocument()
         {
             var lBricks = new List<PrintedBrick>();
-            this.PrintRows(null, lBricks);
+            this.PrintRows(lBricks);
             this.PrintingSystem.Document.SetBricks(lBricks);
         }
     }
@@ -500,7 +428,7 @@ namespace DevExpress.XtraReports.UI
 
     /// <summary>
     /// The stand-in's plain layout form:
-    /// &lt;Report Name= PageWidth= PageHeight= Dpi=&gt;
+    /// &lt;Report&gt;
     ///   &lt;Band Kind="ReportHeader|Detail|DetailReport|..." Name=&gt; (a DetailReport band holds Band elements)
     ///     &lt;Control Type="Label|Panel|Table|TableRow|TableCell|PictureBox|RichText|PageInfo" Name= Text= Font="Arial;9;Bold"&gt;
     ///       &lt;Binding Event="BeforePrint" Property="Text" Expression="[Field]"/&gt; &lt;Control .../&gt;
@@ -508,21 +436,12 @@ namespace DevExpress.XtraReports.UI
     /// </summary>
     internal static class LayoutXml
     {
-        internal static void Load(XtraReport aReport, XElement aRoot)
-        {
-            aReport.Name = (string)aRoot.Attribute("Name") ?? aReport.Name;
-            aReport.PageWidth = (int?)aRoot.Attribute("PageWidth") ?? aReport.PageWidth;
-            aReport.PageHeight = (int?)aRoot.Attribute("PageHeight") ?? aReport.PageHeight;
-            aReport.Dpi = (float?)aRoot.Attribute("Dpi") ?? aReport.Dpi;
-            LoadBands(aReport, aRoot);
-        }
-
-        private static void LoadBands(XtraReportBase aOwner, XElement aElement)
+        internal static void LoadBands(XtraReportBase aOwner, XElement aElement)
         {
             foreach (XElement lBandElement in aElement.Elements("Band"))
             {
                 var lKind = (BandKind)Enum.Parse(typeof(BandKind), (string)lBandElement.Attribute("Kind"));
-                string lName = (string)lBandElement.Attribute("Name") ?? lKind.ToString();
+                string lName = (string)lBandElement.Attribute("Name");
                 Band lBand = aOwner.Bands[lName];
                 if (lBand == null)
                 {
@@ -532,10 +451,8 @@ namespace DevExpress.XtraReports.UI
                 }
 
                 lBand.Controls.Clear();
-                lBand.HeightF = (float?)lBandElement.Attribute("HeightF") ?? lBand.HeightF;
                 if (lBand is DetailReportBand lDetailReport)
                 {
-                    lDetailReport.Level = (int?)lBandElement.Attribute("Level") ?? lDetailReport.Level;
                     LoadBands(lDetailReport, lBandElement);
                 }
 
@@ -568,11 +485,6 @@ namespace DevExpress.XtraReports.UI
                     string[] lFont = ((string)lControlElement.Attribute("Font")).Split(';');
                     lControl.Font = new DXFont(lFont[0], float.Parse(lFont[1], CultureInfo.InvariantCulture),
                         lFont.Length > 2 ? (DXFontStyle)Enum.Parse(typeof(DXFontStyle), lFont[2]) : DXFontStyle.Regular);
-                }
-
-                if (lControl is XRRichText lRichText)
-                {
-                    lRichText.Rtf = (string)lControlElement.Attribute("Rtf");
                 }
 
                 foreach (XElement lBinding in lControlElement.Elements("Binding"))

@@ -68,7 +68,7 @@ namespace Printing.Tests
             Assert.Equal(new[] { "-", "vertreten durch: XY", "-" }, Printed(lReport, "xrLabelParticipantContentRow_Comment"));
             var lBullets = lReport.PrintingSystem.Document.Bricks.Where(s => s.ControlName == "xrLabelParticipantContentRow_Present").Select(s => s.Image).ToArray();
             Assert.Equal(new[] { ReportPaintingTools.gIcon_SmallBulletCircleFilled, ReportPaintingTools.gIcon_SmallBulletCircleEmpty, ReportPaintingTools.gIcon_SmallBulletCircleFilled }, lBullets);
-            DXFont lNameFont = lReport.PrintingSystem.Document.Bricks.First(s => s.ControlName == "xrLabelParticipantContentRow_ShortName").Font;
+            DXFont lNameFont = lReport.FindControl("xrLabelParticipantContentRow_ShortName", false).Font;
             Assert.Equal(("Arial", 9f), (lNameFont.Name, lNameFont.Size));
         }
 

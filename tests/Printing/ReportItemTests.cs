@@ -50,7 +50,7 @@ namespace Printing.Tests
             Assert.Empty(Printed(lReport, "xrLabelHeaderItem"));
             Assert.Equal(new[] { "7.3" }, Printed(lReport, "xrLabelCode"));
             Assert.Equal(new[] { "Concrete works" }, Printed(lReport, "xrLabelShort"));
-            Assert.Equal(@"{\rtf1\ansi Pour on Monday}", lReport.PrintingSystem.Document.Bricks.Single(s => s.ControlName == "xrRichTextContent").Rtf);
+            Assert.Equal(@"{\rtf1\ansi Pour on Monday}", ((XRRichText)lReport.FindControl("xrRichTextContent", false)).Rtf);
             Assert.Equal("Verdana", lReport.FindControl("xrLabelShort", false).Font.Name);
 
             // A sub item prints in the sub item font.

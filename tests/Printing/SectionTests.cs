@@ -44,7 +44,7 @@ namespace Printing.Tests
 
             Assert.True(XControllerXtraReportLoad.PrepareTextblockAreaXtraReport(Environment, Context, Report, TextblockPosition.Header, Setting, false, out XtraReport lReport, out string lMessage), lMessage);
             Assert.Equal("xrSubreport_TextblockArea", lReport.Name);
-            var lBlock = lReport.PrintingSystem.Document.Bricks.Single();
+            var lBlock = (XRRichText)lReport.FindControl(lReport.PrintingSystem.Document.Bricks.Single().ControlName, false);
             Assert.Equal(("Welcome", @"{\rtf1\ansi Welcome}", "Times New Roman", 11f), (lBlock.Text, lBlock.Rtf, lBlock.Font.Name, lBlock.Font.Size));
         }
 
