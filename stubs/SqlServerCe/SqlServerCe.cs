@@ -1,7 +1,6 @@
 // Stand-in for System.Data.SqlServerCe (Microsoft SQL Server Compact 4.0, a Windows-only native engine not served by NuGet).
 // It holds only the members the GartetixX code calls. There is no engine behind it: opening a connection
 // reports that SQL Server Compact is not available on this platform.
-using System.Data;
 using System.Data.Common;
 
 namespace System.Data.SqlServerCe
