@@ -181,35 +181,45 @@ namespace DevExpress.XtraReports.UI
         internal virtual PrintedBrick CreateBrick() => new PrintedBrick(this.Name, this.Text, null);
     }
 
-    public class XRControlCollection : IEnumerable<XRControl>
+    /// <summary>The child controls or bands of an element; adding one makes the element its parent.</summary>
+    public class XRCollectionBase<T> : IEnumerable<T>
+        where T : XRControl
     {
         private readonly XRControl _owner;
-        private readonly List<XRControl> _items = new List<XRControl>();
+        protected readonly List<T> _items = new List<T>();
 
-        internal XRControlCollection(XRControl aOwner)
+        internal XRCollectionBase(XRControl aOwner)
         {
             this._owner = aOwner;
         }
 
-        public void Add(XRControl aControl)
+        public void Add(T aItem)
         {
-            aControl.Parent = this._owner;
-            this._items.Add(aControl);
+            aItem.Parent = this._owner;
+            this._items.Add(aItem);
         }
 
-        public void AddRange(XRControl[] aControls)
+        public void AddRange(T[] aItems)
         {
-            foreach (XRControl lControl in aControls)
+            foreach (T lItem in aItems)
             {
-                this.Add(lControl);
+                this.Add(lItem);
             }
         }
 
-        public void Clear() => this._items.Clear();
-
-        public IEnumerator<XRControl> GetEnumerator() => this._items.GetEnumerator();
+        public IEnumerator<T> GetEnumerator() => this._items.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => this._items.GetEnumerator();
+    }
+
+    public class XRControlCollection : XRCollectionBase<XRControl>
+    {
+        internal XRControlCollection(XRControl aOwner)
+            : base(aOwner)
+        {
+        }
+
+        public void Clear() => this._items.Clear();
     }
 
     public class XRLabel : XRControl
@@ -273,38 +283,17 @@ namespace DevExpress.XtraReports.UI
 
     public class ReportFooterBand : Band { public ReportFooterBand() : base(BandKind.ReportFooter) { } }
 
-    public class BandCollection : IEnumerable<Band>
+    public class BandCollection : XRCollectionBase<Band>
     {
-        private readonly XtraReportBase _owner;
-        private readonly List<Band> _items = new List<Band>();
-
         internal BandCollection(XtraReportBase aOwner)
+            : base(aOwner)
         {
-            this._owner = aOwner;
         }
 
         /// <summary>The first band of that kind, or null.</summary>
         public Band this[BandKind kind] => this._items.FirstOrDefault(s => s.Kind == kind);
 
         public Band this[string name] => this._items.FirstOrDefault(s => s.Name == name);
-
-        public void Add(Band aBand)
-        {
-            aBand.Parent = this._owner;
-            this._items.Add(aBand);
-        }
-
-        public void AddRange(Band[] aBands)
-        {
-            foreach (Band lBand in aBands)
-            {
-                this.Add(lBand);
-            }
-        }
-
-        public IEnumerator<Band> GetEnumerator() => this._items.GetEnumerator();
-
-        IEnumerator IEnumerable.GetEnumerator() => this._items.GetEnumerator();
     }
 
     /// <summary>The base of reports and detail reports: bands, a data source and the current row.</summary>
@@ -518,13 +507,11 @@ namespace DevExpress.XtraReports.UI
 namespace DevExpress.XtraReports.Expressions
 {
     using System;
-    using System.Collections.Generic;
     using System.Globalization;
 
     /// <summary>
-    /// Evaluates the subset of the XtraReports expression language the GartetixX layouts use:
-    /// [Field] (also [A.B]), 'text' ('' for a quote), numbers, True/False, ?, + (adds numbers, else joins texts),
-    /// == = != &lt;&gt; &lt; &gt; &lt;= &gt;=, And, Or, Not, parentheses, Iif(c1, v1, c2, v2, ..., else) and IsNullOrEmpty(x).
+    /// Evaluates the subset of the XtraReports expression language the GartetixX code and layouts use:
+    /// [Field], 'text', whole numbers, + (joins texts), == (compares numbers, enums among them) and Iif(condition, value, else).
     /// </summary>
     internal sealed class CriteriaEvaluator
     {
@@ -540,13 +527,8 @@ namespace DevExpress.XtraReports.Expressions
 
         internal static object Evaluate(string aExpression, object aRow)
         {
-            if (string.IsNullOrWhiteSpace(aExpression))
-            {
-                return null;
-            }
-
             var lEvaluator = new CriteriaEvaluator(aExpression, aRow);
-            object lValue = lEvaluator.ParseOr();
+            object lValue = lEvaluator.ParseComparison();
             lEvaluator.SkipSpaces();
             if (lEvaluator._position < aExpression.Length)
             {
@@ -556,169 +538,46 @@ namespace DevExpress.XtraReports.Expressions
             return lValue;
         }
 
-        internal static object ReadField(object aRow, string aField)
-        {
-            object lValue = aRow;
-            foreach (string lPart in aField.Split('.'))
-            {
-                if (lValue == null)
-                {
-                    return null;
-                }
-
-                var lProperty = lValue.GetType().GetProperty(lPart);
-                if (lProperty != null)
-                {
-                    lValue = lProperty.GetValue(lValue);
-                    continue;
-                }
-
-                var lField = lValue.GetType().GetField(lPart);
-                lValue = lField?.GetValue(lValue);
-            }
-
-            return lValue;
-        }
-
-        private object ParseOr()
-        {
-            object lLeft = this.ParseAnd();
-            while (this.TakeWord("Or") || this.Take("||"))
-            {
-                object lRight = this.ParseAnd();
-                lLeft = ToBool(lLeft) || ToBool(lRight);
-            }
-
-            return lLeft;
-        }
-
-        private object ParseAnd()
-        {
-            object lLeft = this.ParseComparison();
-            while (this.TakeWord("And") || this.Take("&&"))
-            {
-                object lRight = this.ParseComparison();
-                lLeft = ToBool(lLeft) && ToBool(lRight);
-            }
-
-            return lLeft;
-        }
+        internal static object ReadField(object aRow, string aField) => aRow?.GetType().GetProperty(aField).GetValue(aRow);
 
         private object ParseComparison()
         {
-            object lLeft = this.ParseAdditive();
-            foreach (string lOperator in new[] { "==", "!=", "<>", "<=", ">=", "=", "<", ">" })
+            object lLeft = this.ParseSum();
+            if (this.Take("=="))
             {
-                if (this.Take(lOperator))
-                {
-                    int lCompare = Compare(lLeft, this.ParseAdditive());
-                    switch (lOperator)
-                    {
-                        case "==":
-                        case "=": return lCompare == 0;
-                        case "!=":
-                        case "<>": return lCompare != 0;
-                        case "<=": return lCompare <= 0;
-                        case ">=": return lCompare >= 0;
-                        case "<": return lCompare < 0;
-                        default: return lCompare > 0;
-                    }
-                }
+                return Convert.ToDecimal(lLeft, CultureInfo.InvariantCulture) == Convert.ToDecimal(this.ParseSum(), CultureInfo.InvariantCulture);
             }
 
             return lLeft;
         }
 
-        private object ParseAdditive()
+        private object ParseSum()
         {
-            object lLeft = this.ParseUnary();
-            while (true)
+            object lLeft = this.ParsePrimary();
+            while (this.Take("+"))
             {
-                if (this.Take("+"))
-                {
-                    object lRight = this.ParseUnary();
-                    lLeft = IsNumber(lLeft) && IsNumber(lRight)
-                        ? (object)(Convert.ToDecimal(lLeft) + Convert.ToDecimal(lRight))
-                        : Convert.ToString(lLeft, CultureInfo.CurrentCulture) + Convert.ToString(lRight, CultureInfo.CurrentCulture);
-                }
-                else if (this.Take("-"))
-                {
-                    lLeft = Convert.ToDecimal(lLeft) - Convert.ToDecimal(this.ParseUnary());
-                }
-                else
-                {
-                    return lLeft;
-                }
-            }
-        }
-
-        private object ParseUnary()
-        {
-            if (this.TakeWord("Not") || this.Take("!"))
-            {
-                return !ToBool(this.ParseUnary());
+                lLeft = Convert.ToString(lLeft, CultureInfo.CurrentCulture) + Convert.ToString(this.ParsePrimary(), CultureInfo.CurrentCulture);
             }
 
-            return this.ParsePrimary();
+            return lLeft;
         }
 
         private object ParsePrimary()
         {
             this.SkipSpaces();
-            if (this._position >= this._text.Length)
-            {
-                throw new FormatException("Unexpected end of expression: " + this._text);
-            }
-
             char lChar = this._text[this._position];
-            if (lChar == '(')
+            if (lChar == '[' || lChar == '\'')
             {
-                this._position++;
-                object lValue = this.ParseOr();
-                this.Expect(")");
-                return lValue;
-            }
-
-            if (lChar == '[')
-            {
-                int lEnd = this._text.IndexOf(']', this._position);
-                string lField = this._text.Substring(this._position + 1, lEnd - this._position - 1);
+                int lEnd = this._text.IndexOf(lChar == '[' ? ']' : '\'', this._position + 1);
+                string lContent = this._text.Substring(this._position + 1, lEnd - this._position - 1);
                 this._position = lEnd + 1;
-                return ReadField(this._row, lField);
-            }
-
-            if (lChar == '\'')
-            {
-                var lBuilder = new System.Text.StringBuilder();
-                this._position++;
-                while (true)
-                {
-                    if (this._position >= this._text.Length)
-                    {
-                        throw new FormatException("Unclosed text in expression: " + this._text);
-                    }
-
-                    if (this._text[this._position] == '\'')
-                    {
-                        if (this._position + 1 < this._text.Length && this._text[this._position + 1] == '\'')
-                        {
-                            lBuilder.Append('\'');
-                            this._position += 2;
-                            continue;
-                        }
-
-                        this._position++;
-                        return lBuilder.ToString();
-                    }
-
-                    lBuilder.Append(this._text[this._position++]);
-                }
+                return lChar == '[' ? ReadField(this._row, lContent) : lContent;
             }
 
             if (char.IsDigit(lChar))
             {
                 int lStart = this._position;
-                while (this._position < this._text.Length && (char.IsDigit(this._text[this._position]) || this._text[this._position] == '.'))
+                while (this._position < this._text.Length && char.IsDigit(this._text[this._position]))
                 {
                     this._position++;
                 }
@@ -726,74 +585,15 @@ namespace DevExpress.XtraReports.Expressions
                 return decimal.Parse(this._text.Substring(lStart, this._position - lStart), CultureInfo.InvariantCulture);
             }
 
-            string lWord = this.ReadWord();
-            switch (lWord.ToLowerInvariant())
-            {
-                case "true": return true;
-                case "false": return false;
-                case "?": return null;
-                case "iif": return this.ParseIif();
-                case "isnullorempty":
-                    this.Expect("(");
-                    object lArgument = this.ParseOr();
-                    this.Expect(")");
-                    return string.IsNullOrEmpty(Convert.ToString(lArgument, CultureInfo.CurrentCulture));
-                default:
-                    throw new FormatException("Unknown word '" + lWord + "' in expression: " + this._text);
-            }
-        }
-
-        private object ParseIif()
-        {
+            this.Expect("Iif");
             this.Expect("(");
-            var lArguments = new List<object> { this.ParseOr() };
-            while (this.Take(","))
-            {
-                lArguments.Add(this.ParseOr());
-            }
-
+            object lCondition = this.ParseComparison();
+            this.Expect(",");
+            object lValue = this.ParseComparison();
+            this.Expect(",");
+            object lElse = this.ParseComparison();
             this.Expect(")");
-            for (int i = 0; i + 1 < lArguments.Count; i += 2)
-            {
-                if (ToBool(lArguments[i]))
-                {
-                    return lArguments[i + 1];
-                }
-            }
-
-            return lArguments.Count % 2 == 1 ? lArguments[lArguments.Count - 1] : null;
-        }
-
-        private string ReadWord()
-        {
-            this.SkipSpaces();
-            int lStart = this._position;
-            if (this._position < this._text.Length && this._text[this._position] == '?')
-            {
-                this._position++;
-                return "?";
-            }
-
-            while (this._position < this._text.Length && char.IsLetterOrDigit(this._text[this._position]))
-            {
-                this._position++;
-            }
-
-            return this._text.Substring(lStart, this._position - lStart);
-        }
-
-        private bool TakeWord(string aWord)
-        {
-            this.SkipSpaces();
-            int lEnd = this._position + aWord.Length;
-            if (lEnd <= this._text.Length && string.Compare(this._text, this._position, aWord, 0, aWord.Length, StringComparison.OrdinalIgnoreCase) == 0
-                && (lEnd == this._text.Length || !char.IsLetterOrDigit(this._text[lEnd])))
-            {
-                this._position = lEnd;
-                return true;
-            }
-
-            return false;
+            return (bool)lCondition ? lValue : lElse;
         }
 
         private bool Take(string aToken)
@@ -816,37 +616,12 @@ namespace DevExpress.XtraReports.Expressions
             }
         }
 
-        internal void SkipSpaces()
+        private void SkipSpaces()
         {
             while (this._position < this._text.Length && char.IsWhiteSpace(this._text[this._position]))
             {
                 this._position++;
             }
-        }
-
-        private static bool IsNumber(object aValue) => aValue is decimal || aValue is int || aValue is long || aValue is short || aValue is byte
-            || aValue is double || aValue is float || (aValue is Enum);
-
-        private static bool ToBool(object aValue) => aValue != null && Convert.ToBoolean(aValue, CultureInfo.InvariantCulture);
-
-        private static int Compare(object aLeft, object aRight)
-        {
-            if (aLeft == null || aRight == null)
-            {
-                return aLeft == null && aRight == null ? 0 : (aLeft == null ? -1 : 1);
-            }
-
-            if (IsNumber(aLeft) && IsNumber(aRight))
-            {
-                return Convert.ToDecimal(aLeft).CompareTo(Convert.ToDecimal(aRight));
-            }
-
-            if (aLeft is bool || aRight is bool)
-            {
-                return ToBool(aLeft).CompareTo(ToBool(aRight));
-            }
-
-            return string.Compare(Convert.ToString(aLeft, CultureInfo.CurrentCulture), Convert.ToString(aRight, CultureInfo.CurrentCulture), StringComparison.Ordinal);
         }
     }
 }
