@@ -120,7 +120,7 @@ namespace DevExpress.XtraReports.UI
 
         public TextAlignment TextAlignment { get; set; }
 
-        public XRControl Parent { get; internal set; }
+        internal XRControl Parent { get; set; }
 
         public XRControlCollection Controls { get; }
 
@@ -270,7 +270,7 @@ namespace DevExpress.XtraReports.UI
             this.Kind = aKind;
         }
 
-        public BandKind Kind { get; }
+        internal BandKind Kind { get; }
     }
 
     public class DetailBand : Band { public DetailBand() : base(BandKind.Detail) { } }
