@@ -1,4 +1,4 @@
-// Stand-in for DevExpress.XtraPrinting and DevExpress.Printing (the DevExpress printing system behind XtraReports).
+// Stand-in for DevExpress.XtraPrinting (the DevExpress printing system behind XtraReports).
 // DevExpress is not served by NuGet; this file holds only the members the GartetixX code calls, plus the
 // printed-controls list that the stand-in's CreateDocument fills instead of rendering pages.
 using System.Collections.Generic;
