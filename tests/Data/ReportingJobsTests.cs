@@ -2,6 +2,8 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Forms;
+using Gartetix.GartetixX.Message;
 using Gartetix.GartetixX.Data.Reporting;
 using Xunit;
 
@@ -19,7 +21,7 @@ namespace Data.Tests
         {
             var lHelper = new ReportingHelperModel
             {
-                Successful = true, FilterEntity_ReportItem = true, FilterEntity_TaskItem = true, FilterProjects = { 1 },
+                FilterEntity_ReportItem = true, FilterEntity_TaskItem = true, FilterProjects = { 1 },
                 ApplyTimeframeFilter = true, TimeframeBeginDate = DateTime.Today.AddDays(-7), TimeframeEndDate = DateTime.Today,
                 ApplyReportItemAttributesFilter = true, AttributesUseAndOr = ReportingAndOr.And,
                 FilterReportItemAttributeOptions = new[] { Tuple.Create((int?)1, 3), Tuple.Create((int?)null, 4) }.ToList(),
@@ -38,10 +40,29 @@ namespace Data.Tests
             Assert.Equal(new[] { "InvolvedShort", "ReportingCheck" }, lResult.FilteredTaskItemDataSource.Columns.Cast<DataColumn>().Select(s => s.ColumnName));
             Assert.Empty(lResult.ItemAndReportCodes);
 
-            lResult = await XControllerReporting.AnalyzeAsync(Environment, new ReportingHelperModel { Successful = true, FilterEntity_ReportItem = true, FilterEntity_TaskItem = true }, false);
+            lResult = await XControllerReporting.AnalyzeAsync(Environment, new ReportingHelperModel { FilterEntity_ReportItem = true, FilterEntity_TaskItem = true }, false);
             Assert.True(lResult.Successful);
             Assert.Null(lResult.FilteredReportItemDataSource);
             Assert.Null(lResult.FilteredTaskItemDataSource);
+        }
+
+        [SQLiteFact]
+        public void AnalyzeAsync_FromAFormWithProgress_CompletesAndHidesTheProgress()
+        {
+            using (var lForm = new Form())
+            {
+                lForm.Show();
+                Task<ReportingHelperModel> lAnalysis = XControllerReporting.AnalyzeAsync(Environment,
+                    new ReportingHelperModel { FilterEntity_ReportItem = true, FilterEntity_TaskItem = true, FilterProjects = { 1 } }, true);
+                while (!lAnalysis.IsCompleted)
+                {
+                    Application.DoEvents();
+                }
+
+                Assert.True(lAnalysis.Result.Successful);
+                Assert.NotNull(lAnalysis.Result.FilteredTaskItemDataSource);
+                Assert.Equal(0, MessageProgress.Position);
+            }
         }
     }
 }

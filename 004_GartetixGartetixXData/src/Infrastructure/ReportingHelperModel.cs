@@ -38,7 +38,7 @@ namespace Gartetix.GartetixX.Data.Reporting
     /// </summary>
     public class ReportingHelperModel
     {
-        public bool Successful { get; set; }
+        public bool Successful { get; set; } = true;
         public int ErrorNumber { get; set; }
         public DatabaseType DatabaseType { get; set; }
 
