@@ -11,16 +11,8 @@ namespace Gartetix.GartetixX.Printing
   /// </summary>
   public class SubReport_Chapters : SubReportBase
   {
-    private RichEditDocumentServer _richEditDocumentServer = null;
     private TemplateChapter _templateChapter = null;
-    private TemplateReportItemChain _templateReportItemChain = null;
-    private Chapter _chapter = null;
-    private Report _report = null;
-    private bool _isSubChapter = false;
-    private PrintType _printType = PrintType.Undefined;
     private bool _printChapterTitle = true;
-    private bool _startNewPage = false;
-    private bool _printEmptyAreas = false;
     private bool _prepareForProtocollView = false;
     private int _chapterId = 0;
 
@@ -29,23 +21,15 @@ namespace Gartetix.GartetixX.Printing
       bool aPrintEmptyAreas, bool aPrepareForProtocollView, int aChapterId)
       : base(aEnvironment, aSetting, (int)aWidth)
     {
-      this._richEditDocumentServer = aRichEditDocumentServer;
       this._templateChapter = aTemplateChapter;
-      this._templateReportItemChain = aTemplateReportItemChain;
-      this._chapter = aChapter;
-      this._report = aReport;
-      this._isSubChapter = aIsSubChapter;
-      this._printType = aPrintType;
       this._printChapterTitle = aPrintChapterTitle;
-      this._startNewPage = aStartNewPage;
-      this._printEmptyAreas = aPrintEmptyAreas;
       this._prepareForProtocollView = aPrepareForProtocollView;
       this._chapterId = aChapterId;
     }
 
     /// <summary>
-    /// Returns true on success. With aLoadChapter, or without a chapter given, the chapter is read
-    /// by its id; a chapter not found gives ErrorGettingContentDataTable and false. The title is
+    /// Returns true on success. The chapter is read by its id; a chapter not found gives
+    /// ErrorGettingContentDataTable and false. The title is
     /// left out when it is not to be printed or the setting says not to print chapter titles. A
     /// template that fails to load gives ErrorLoadingTemplate; the error is logged and rethrown.
     /// </summary>
@@ -54,12 +38,8 @@ namespace Gartetix.GartetixX.Printing
       return this.Prepare(out aStatus, Status_PrintEngine.ErrorLoadingTemplate, "Error while loading ChapterTemplate from TemplateId: " + this._templateChapter?.TemplateID, () =>
       {
         int lPageWidth = this.PageWidth;
-        if (aLoadChapter || this._chapter == null)
-        {
-          this._chapter = aContext.Chapters.FirstOrDefault(s => s.ChapterID == this._chapterId);
-        }
-
-        if (this._chapter == null)
+        Chapter lChapter = aContext.Chapters.FirstOrDefault(s => s.ChapterID == this._chapterId);
+        if (lChapter == null)
         {
           this._environment.Log(Log.ErrorLogLevel.eError, this, "Chapter not found for ChapterId: " + this._chapterId);
           return Status_PrintEngine.ErrorGettingContentDataTable;
@@ -78,7 +58,7 @@ namespace Gartetix.GartetixX.Printing
         }
 
         this.Detail.Visible = this._printChapterTitle && !this._setting.DoNotPrintChapterTitle;
-        this.DataSource = new List<TemplateChapterFields> { new TemplateChapterFields(this._chapter, this._prepareForProtocollView, this._setting.CultureInfoForPrinting) };
+        this.DataSource = new List<TemplateChapterFields> { new TemplateChapterFields(lChapter, this._prepareForProtocollView, this._setting.CultureInfoForPrinting) };
         this.PageWidth = lPageWidth;
         return Status_PrintEngine.NoError;
       });

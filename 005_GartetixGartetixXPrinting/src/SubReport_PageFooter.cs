@@ -16,7 +16,6 @@ namespace Gartetix.GartetixX.Printing
     private Report _report = null;
     private ReportCollection _collection = null;
     private Project _project = null;
-    private bool _protocollViewMode = false;
     private int _currentPageNumberInPage = 1;
     private int _totalPagesInReport = 1;
 
@@ -33,7 +32,6 @@ namespace Gartetix.GartetixX.Printing
       this._report = aReport;
       this._collection = aCollection;
       this._project = aProject;
-      this._protocollViewMode = aProtocollViewMode;
       this._currentPageNumberInPage = aCurrentPageNumberInPage;
       this._totalPagesInReport = aTotalPagesInReport;
     }

@@ -18,16 +18,12 @@ namespace Gartetix.GartetixX.Printing
     private ReportCollection _collection = null;
     private Project _project = null;
     private bool _printEmptyAreas = false;
-    private DXFont _font = null;
-    private int _firstPageNumber = 1;
-    private bool _prepareForProtocollView = false;
     private int _currentPageNumberInPage = 1;
     private int _totalPagesInReport = 1;
 
     /// <summary>
-    /// The page width and Dpi are the caller's, so all sections line up. aFont, when given,
-    /// replaces the layout font of the controls. Page info controls print aCurrentPageNumberInPage
-    /// and aTotalPagesInReport, counted from aFirstPageNumber.
+    /// The page width and Dpi are the caller's, so all sections line up. Page info controls print
+    /// aCurrentPageNumberInPage and aTotalPagesInReport.
     /// </summary>
     public SubReport_PageHeader(CurrentUserEnvironment aEnvironment, LicenceCoreData aLicence, TemplateHeaderFooter aTemplate, float aPageWidth, float aDpi, Report aReport,
       ReportCollection aCollection, Project aProject, bool aPrintEmptyAreas, ReportCollectionSetting aSetting, DXFont aFont = null, int aFirstPageNumber = 1,
@@ -41,9 +37,6 @@ namespace Gartetix.GartetixX.Printing
       this._collection = aCollection;
       this._project = aProject;
       this._printEmptyAreas = aPrintEmptyAreas;
-      this._font = aFont;
-      this._firstPageNumber = aFirstPageNumber;
-      this._prepareForProtocollView = aPrepareForProtocollView;
       this._currentPageNumberInPage = aCurrentPageNumberInPage;
       this._totalPagesInReport = aTotalPagesInReport;
     }
@@ -61,14 +54,9 @@ namespace Gartetix.GartetixX.Printing
         if (this._template != null)
         {
           this.LoadTemplate(this._template);
-          SetPageNumbers(this, this._firstPageNumber - 1 + this._currentPageNumberInPage, this._firstPageNumber - 1 + this._totalPagesInReport);
+          SetPageNumbers(this, this._currentPageNumberInPage, this._totalPagesInReport);
           foreach (XRControl lControl in this.Detail.Controls)
           {
-            if (this._font != null)
-            {
-              lControl.Font = this._font;
-            }
-
             if (!this._printEmptyAreas)
             {
               lControl.BeforePrint += xrControlEmpty_BeforePrint;

@@ -12,7 +12,6 @@ namespace Gartetix.GartetixX.Printing
   {
     private TemplateReportCoreData _template = null;
     private Report _report = null;
-    private PrintType _printType = PrintType.Undefined;
     private bool _printEmptyAreas = false;
     private float _zoomFactor = 1;
 
@@ -21,7 +20,6 @@ namespace Gartetix.GartetixX.Printing
     {
       this._template = aTemplate;
       this._report = aReport;
-      this._printType = aPrintType;
       this._printEmptyAreas = aPrintEmptyAreas;
       this._zoomFactor = aZoomFactor;
     }

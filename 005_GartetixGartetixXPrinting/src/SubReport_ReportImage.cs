@@ -43,7 +43,7 @@ namespace Gartetix.GartetixX.Printing
       {
         this.Dpi = this._dpi;
         this.xrPictureBoxImage.Visible = false;
-        if (this._position == HeaderOrFooter.Center && this._setting != null && this._setting.DoNotPrintProjectImage)
+        if (this._position == HeaderOrFooter.Center && this._setting.DoNotPrintProjectImage)
         {
           return Status_PrintEngine.NoError;
         }

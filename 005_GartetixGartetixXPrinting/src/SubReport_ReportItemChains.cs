@@ -12,15 +12,11 @@ namespace Gartetix.GartetixX.Printing
   /// </summary>
   public class SubReport_ReportItemChains : SubReportBase
   {
-    private RichEditDocumentServer _richEditDocumentServer = null;
     private TemplateReportItemChain _template = null;
     private List<ReportItem> _reportItems = null;
     private XRReportReportItemType _reportItemType = XRReportReportItemType.XRReportReportItem;
-    private Report _originReport = null;
     private bool _prepareForProtocollView = false;
-    private PrintType _printType = PrintType.Undefined;
     private bool _printItemContent = true;
-    private bool _showEmptyAttributes = false;
     private DevExpress.XtraReports.UI.ReportHeaderBand ReportHeader;
 
     /// <summary>
@@ -31,15 +27,11 @@ namespace Gartetix.GartetixX.Printing
       bool aPrintItemContent, bool aShowEmptyAttributes)
       : base(aEnvironment, aSetting, (int)aWidth)
     {
-      this._richEditDocumentServer = aRichEditDocumentServer;
       this._template = aTemplate;
       this._reportItems = aReportItems;
       this._reportItemType = aReportItemType;
-      this._originReport = aOriginReport;
       this._prepareForProtocollView = aPrepareForProtocollView;
-      this._printType = aPrintType;
       this._printItemContent = aPrintItemContent;
-      this._showEmptyAttributes = aShowEmptyAttributes;
       this.ReportHeader = new DevExpress.XtraReports.UI.ReportHeaderBand();
       this.ReportHeader.Dpi = 254F;
       this.ReportHeader.Name = "ReportHeader";

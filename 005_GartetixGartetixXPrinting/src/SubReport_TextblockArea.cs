@@ -15,34 +15,19 @@ namespace Gartetix.GartetixX.Printing
     private Report _report = null;
     private TextblockPosition _position;
     private bool _printEmptyAreas = false;
-    private float _leftOffset = 0;
-    private float _topOffset = 0;
-    private RichEditDocumentServer _richEditDocumentServer = null;
-    private ReportCollection _collection = null;
-    private bool _prepareForProtocollView = false;
 
-    /// <summary>
-    /// The offsets are the left and top margins; a width of 0 keeps the page width. aCollection,
-    /// when given, is the collection whose text blocks are printed; otherwise the report's.
-    /// </summary>
     public SubReport_TextblockArea(CurrentUserEnvironment aEnvironment, Report aReport, TextblockPosition aPosition, bool aPrintEmptyAreas, ReportCollectionSetting aSetting,
       float aLeftOffset, float aTopOffset, float aWidth, RichEditDocumentServer aRichEditDocumentServer, ReportCollection aCollection, bool aPrepareForProtocollView = false)
-      : base(aEnvironment, aSetting, aWidth > 0 ? (int)aWidth : 1760)
+      : base(aEnvironment, aSetting, 1760)
     {
       this._report = aReport;
       this._position = aPosition;
       this._printEmptyAreas = aPrintEmptyAreas;
-      this._leftOffset = aLeftOffset;
-      this._topOffset = aTopOffset;
-      this._richEditDocumentServer = aRichEditDocumentServer;
-      this._collection = aCollection;
-      this._prepareForProtocollView = aPrepareForProtocollView;
     }
 
     /// <summary>
-    /// Returns true on success. The text blocks are aTextblocks, or when null the collection's
-    /// default text blocks at the position read from the database. They print in aFont, or when
-    /// null in the setting's text font. Without text blocks the area stays empty unless empty
+    /// Returns true on success. The text blocks are the report collection's default text blocks at
+    /// the position, read from the database. They print in the setting's text font. Without text blocks the area stays empty unless empty
     /// areas are printed. On failure aStatus is ErrorGettingContentDataTable, the error is logged
     /// and rethrown.
     /// </summary>
@@ -50,13 +35,12 @@ namespace Gartetix.GartetixX.Printing
     {
       return this.Prepare(out aStatus, Status_PrintEngine.ErrorGettingContentDataTable, "Error while loading the " + this._position + " text blocks of ReportId: " + this._report?.ReportID, () =>
       {
-        int lCollectionId = this._collection != null ? this._collection.ReportCollectionID : this._report.ReportCollectionID;
-        List<ReportCollectionDefaultTextblock> lTextblocks = aTextblocks ?? aContext.ReportCollectionDefaultTextblocks.Include(s => s.TextBlockTemplate)
-          .Where(s => s.ReportCollectionID == lCollectionId && s.ReportTextBlockPosition == this._position)
+        List<ReportCollectionDefaultTextblock> lTextblocks = aContext.ReportCollectionDefaultTextblocks.Include(s => s.TextBlockTemplate)
+          .Where(s => s.ReportCollectionID == this._report.ReportCollectionID && s.ReportTextBlockPosition == this._position)
           .OrderBy(s => s.ReportCollectionDefaultTextblockID).ToList();
 
-        DXFont lFont = aFont;
-        if (lFont == null && this._setting != null && !String.IsNullOrWhiteSpace(this._setting.Font_TextAndHeader_FontName))
+        DXFont lFont = null;
+        if (!String.IsNullOrWhiteSpace(this._setting.Font_TextAndHeader_FontName))
         {
           lFont = new DXFont(this._setting.Font_TextAndHeader_FontName, this._setting.Font_TextAndHeader_Size);
         }
@@ -76,7 +60,6 @@ namespace Gartetix.GartetixX.Printing
         }
 
         this.Detail.Visible = lTextblocks.Any() || this._printEmptyAreas;
-        this.Margins = new DXMargins(this._leftOffset, 0F, this._topOffset, 0F);
         return Status_PrintEngine.NoError;
       });
     }

@@ -12,14 +12,13 @@ namespace Gartetix.GartetixX.Printing
     /// <summary>
     /// Returns true for the good status (OK, the same as NoError) only. Any other status gives false,
     /// is logged, and aReturnMessage gets the localized text of resource key "Status_PrintEngine_" +
-    /// status (the status name when the key is missing). aLanguage and aReportCollectionTab name the
-    /// print language and the collection of aCollection, when one is given.
+    /// status (the status name when the key is missing).
     /// </summary>
     public static bool CheckForPrintEngineStatus(CurrentUserEnvironment aEnvironment, Status_PrintEngine aStatus, PrintType aPrintType, ReportCollection aCollection,
       PrintEntity aPrintEntity, Entities aContext, out PrintLanguage aLanguage, out string aReturnMessage, out string aReportCollectionTab)
     {
-      aLanguage = aCollection?.ReportCollectionSetting?.PrintLanguage ?? default(PrintLanguage);
-      aReportCollectionTab = aCollection?.CollectionShort ?? string.Empty;
+      aLanguage = default(PrintLanguage);
+      aReportCollectionTab = string.Empty;
       aReturnMessage = string.Empty;
 
       if (aStatus == Status_PrintEngine.OK)
