@@ -31,9 +31,6 @@ namespace PMBB30ToolBox
     [ComVisible(true)]
     public interface PMToolBox_PictureBox_MaskeEvents
     {
-        [DispId(1)] void Click();
-        [DispId(2)] void DblClick();
-        [DispId(3)] void Load();
     }
 
     /// <summary>
@@ -44,8 +41,5 @@ namespace PMBB30ToolBox
     [ComVisible(true)]
     public interface PMToolBox_PictureBoxZoom_MaskeEvents
     {
-        [DispId(1)] void Click();
-        [DispId(2)] void DblClick();
-        [DispId(3)] void Load();
     }
 }

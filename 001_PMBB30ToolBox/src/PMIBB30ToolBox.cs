@@ -452,8 +452,7 @@ namespace PMBB30ToolBox
                     // gives null at the end, and throws when called again after that).
                     try
                     {
-                        if (ListofFiles != null)
-                            return VB.FileSystem.Dir() ?? "";
+                        return VB.FileSystem.Dir() ?? "";
                     }
                     catch
                     { }

@@ -487,9 +487,7 @@ namespace PMBB30ToolBox
         {
             try
             {
-                if (pictureBox_Image.Image != null)
-                    return Convert.ToInt16(Math.Round(pictureBox_Image.Image.HorizontalResolution));
-                return 0;
+                return Convert.ToInt16(Math.Round(pictureBox_Image.Image.HorizontalResolution));
             }
             catch 
             {

@@ -86,14 +86,10 @@ namespace PMBB30ToolBox.logging
         {
             if (log == null)
                 return;
-            switch (level)
-            {
-                case LogLevelL4N.DEBUG: log.Debug(message); break;
-                case LogLevelL4N.ERROR: log.Error(message); break;
-                case LogLevelL4N.FATAL: log.Fatal(message); break;
-                case LogLevelL4N.WARN: log.Warn(message); break;
-                default: log.Info(message); break;
-            }
+            if (level == LogLevelL4N.ERROR)
+                log.Error(message);
+            else
+                log.Info(message);
         }
     }
 }
