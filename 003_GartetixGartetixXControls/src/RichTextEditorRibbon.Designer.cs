@@ -98,13 +98,11 @@ namespace Gartetix.GartetixX.Controls
             // toggleBulletedListItem1
             //
             this.toggleBulletedListItem1.Name = "toggleBulletedListItem1";
-            this.toggleBulletedListItem1.Caption = "Bullets";
             this.toggleBulletedListItem1.RichEditControl = this.richEditControl;
             //
             // barCheckItemDeactivateLists
             //
             this.barCheckItemDeactivateLists.Name = "barCheckItemDeactivateLists";
-            this.barCheckItemDeactivateLists.Caption = "Deactivate lists";
             this.barCheckItemDeactivateLists.CheckedChanged += new ItemClickEventHandler(this.barCheckItemDeactivateLists_CheckedChanged);
             //
             // repositoryItemGridLookUpEditDictionaries
@@ -115,13 +113,11 @@ namespace Gartetix.GartetixX.Controls
             // barEditItemLanguage
             //
             this.barEditItemLanguage.Name = "barEditItemLanguage";
-            this.barEditItemLanguage.Caption = "Language";
             this.barEditItemLanguage.Edit = this.repositoryItemGridLookUpEditDictionaries;
             //
             // barButtonItemTextBlocks
             //
             this.barButtonItemTextBlocks.Name = "barButtonItemTextBlocks";
-            this.barButtonItemTextBlocks.Caption = "Insert text block";
             this.barButtonItemTextBlocks.DropDownControl = this.popupControlContainerTextBlocks;
             //
             // repositoryItemLookUpEditInsertTextBlockTemplates
@@ -131,29 +127,22 @@ namespace Gartetix.GartetixX.Controls
             // barEditItemInsertTextBlockTemplates
             //
             this.barEditItemInsertTextBlockTemplates.Name = "barEditItemInsertTextBlockTemplates";
-            this.barEditItemInsertTextBlockTemplates.Caption = "Insert template";
             this.barEditItemInsertTextBlockTemplates.Edit = this.repositoryItemLookUpEditInsertTextBlockTemplates;
             this.barEditItemInsertTextBlockTemplates.EditValueChanged += new EventHandler(this.barEditItemInsertTextBlockTemplates_EditValueChanged);
             //
             // ribbon page groups
             //
-            this.clipboardRibbonPageGroup1.Text = "Clipboard";
-            this.fontRibbonPageGroup1.Text = "Font";
             this.fontRibbonPageGroup1.ItemLinks.Add(this.changeFontNameItem1);
             this.fontRibbonPageGroup1.ItemLinks.Add(this.changeFontSizeItem1);
-            this.ribbonPageGroupParagraph.Text = "Paragraph";
             this.ribbonPageGroupParagraph.ItemLinks.Add(this.toggleBulletedListItem1);
             this.ribbonPageGroupParagraph.ItemLinks.Add(this.barCheckItemDeactivateLists);
-            this.ribbonPageGroupLanguage.Text = "Language";
             this.ribbonPageGroupLanguage.ItemLinks.Add(this.barEditItemLanguage);
-            this.ribbonPageGroupTextBlock.Text = "Text blocks";
             this.ribbonPageGroupTextBlock.ItemLinks.Add(this.barButtonItemTextBlocks);
             this.ribbonPageGroupTextBlock.ItemLinks.Add(this.barEditItemInsertTextBlockTemplates);
             this.ribbonPageGroupTextBlock.Visible = false;
             //
             // ribbonPageHome
             //
-            this.ribbonPageHome.Text = "Home";
             this.ribbonPageHome.Groups.Add(this.clipboardRibbonPageGroup1);
             this.ribbonPageHome.Groups.Add(this.fontRibbonPageGroup1);
             this.ribbonPageHome.Groups.Add(this.ribbonPageGroupParagraph);

@@ -14,7 +14,7 @@ namespace Gartetix.GartetixX.Localization
     public static class DictionaryManager
     {
         /// <summary>Folder of the Hunspell files, named like de_DE.dic / de_DE.aff.</summary>
-        public static string HunspellDictionaryPath = "/usr/share/hunspell";
+        private const string HunspellDictionaryPath = "/usr/share/hunspell";
 
         /// <summary>The user's own words, one a line.</summary>
         public static string CustomDictionaryPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GartetixX", "CustomDictionary.dic");
@@ -56,7 +56,7 @@ namespace Gartetix.GartetixX.Localization
         }
 
         /// <summary>
-        /// "de" takes de_DE.dic (the file of its own country first), else any de_*.dic; "de-CH" takes de_CH.dic.
+        /// "de" takes de_DE.dic (the file of its own country first), else any de_*.dic.
         /// </summary>
         private static string FindDictionaryFile(string aCulture)
         {
@@ -64,12 +64,8 @@ namespace Gartetix.GartetixX.Localization
             {
                 return null;
             }
-            string lName = aCulture.Replace('-', '_');
-            string[] lCandidates = lName.Contains("_")
-                ? new[] { lName + ".dic" }
-                : new[] { lName + "_" + lName.ToUpperInvariant() + ".dic", lName + ".dic" };
-            return lCandidates.Select(s => Path.Combine(HunspellDictionaryPath, s))
-                .Concat(lName.Contains("_") ? new string[0] : Directory.GetFiles(HunspellDictionaryPath, lName + "_*.dic").OrderBy(s => s))
+            return new[] { Path.Combine(HunspellDictionaryPath, aCulture + "_" + aCulture.ToUpperInvariant() + ".dic") }
+                .Concat(Directory.GetFiles(HunspellDictionaryPath, aCulture + "_*.dic").OrderBy(s => s))
                 .FirstOrDefault(s => File.Exists(s) && File.Exists(Path.ChangeExtension(s, ".aff")));
         }
     }

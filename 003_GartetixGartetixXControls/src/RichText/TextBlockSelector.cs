@@ -27,7 +27,6 @@ namespace Gartetix.GartetixX.Tools.Controlls.RichText
 
             this.listBoxTextBlocks.Dock = DockStyle.Fill;
             this.listBoxTextBlocks.DisplayMember = "Item1";
-            this.listBoxTextBlocks.DoubleClick += (s, e) => InsertSelectedTextBlock();
             this.buttonInsert.Dock = DockStyle.Bottom;
             this.buttonInsert.Text = ProLocalization.resMan.GetString("TextBlockSelector_Insert");
             this.buttonInsert.Click += (s, e) => InsertSelectedTextBlock();
