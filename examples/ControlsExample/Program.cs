@@ -1,5 +1,5 @@
 // Does the host's part: loads the interface languages, shows the rich text editor on a form with the RTF file named
-// on the command line, lets the spell checker find the text's language and prints what the editor hands back.
+// on the command line and prints the text the editor hands back.
 using System;
 using System.IO;
 using System.Windows.Forms;
@@ -23,12 +23,8 @@ class Program
         form.Controls.Add(editor);
         form.Show();
         editor.InitializeRichText(File.ReadAllText(args[0]));
-        editor.IdentifyTextLanguage();
-        editor.SetCaretToEndOfPosition();
 
         Console.WriteLine("Text: " + editor.Text.Trim());
-        Console.WriteLine("Caret at: " + editor.CarretPosition);
-        Console.WriteLine("HTML: " + editor.HtmlText);
         Application.DoEvents();
         form.Close();
         return 0;

@@ -68,27 +68,13 @@ class Program
             report = context.Reports.Include(s => s.ReportCollection.Folder.Project).Single(s => s.ReportID == report.ReportID);
             var participants = context.ParticipantMailingItems.ToList();
 
-            var sections = new List<Tuple<string, bool, List<XtraReport>, string>>();
-            sections.Add(Section("Core data and header", XControllerXtraReportLoad.PrepareCoreDataAndHeaderXtraReports(environment, licence, context, false, report, report.ReportCollection, setting, project, out List<XtraReport> coreData, out string message), coreData, message));
-            sections.Add(Section("Participants", XControllerXtraReportLoad.PrepareParticipantXtraReport(environment, context, participants, setting, out XtraReport participantReport, out message), participantReport, message));
-            sections.Add(Section("Chapter", XControllerXtraReportLoad.PrepareChapterXtraReport(environment, context, chapter.ChapterID, setting, out XtraReport chapterReport, out message), chapterReport, message));
-            sections.Add(Section("Text blocks", XControllerXtraReportLoad.PrepareTextblockAreaXtraReport(environment, context, report, TextblockPosition.Header, setting, false, out XtraReport textblocks, out message), textblocks, message));
-            sections.Add(Section("Report item header", XControllerXtraReportLoad.PrepareReportItemHeaderXtraReport(environment, context, setting, out XtraReport itemHeader, out message), itemHeader, message));
-            sections.Add(Section("Report item", XControllerXtraReportLoad.PrepareReportItemXtraReport(environment, context, item, report, setting, false, out XtraReport itemReport, out message), itemReport, message));
-            sections.Add(Section("Footer, page 1 of 1", XControllerXtraReportLoad.PrepareFooterXtraReports(environment, licence, context, report, setting, project, Tuple.Create(1, 1), false, out List<XtraReport> footer, out message), footer, message));
-
-            foreach (var section in sections)
-            {
-                Console.WriteLine("== " + section.Item1 + (section.Item2 ? string.Empty : ": failed, " + section.Item4));
-                foreach (XtraReport sectionReport in section.Item3)
-                {
-                    Console.WriteLine("  " + sectionReport.Name + " (page width " + sectionReport.PageWidth + ")");
-                    foreach (var brick in sectionReport.PrintingSystem.Document.Bricks)
-                    {
-                        Console.WriteLine("    " + brick.ControlName + ": " + (brick.Image != null ? "[image " + brick.Image.Width + "x" + brick.Image.Height + "]" : brick.Text));
-                    }
-                }
-            }
+            Print("Core data and header", XControllerXtraReportLoad.PrepareCoreDataAndHeaderXtraReports(environment, licence, context, false, report, report.ReportCollection, setting, project, out List<XtraReport> coreData, out string message), message, coreData.ToArray());
+            Print("Participants", XControllerXtraReportLoad.PrepareParticipantXtraReport(environment, context, participants, setting, out XtraReport participantReport, out message), message, participantReport);
+            Print("Chapter", XControllerXtraReportLoad.PrepareChapterXtraReport(environment, context, chapter.ChapterID, setting, out XtraReport chapterReport, out message), message, chapterReport);
+            Print("Text blocks", XControllerXtraReportLoad.PrepareTextblockAreaXtraReport(environment, context, report, TextblockPosition.Header, setting, false, out XtraReport textblocks, out message), message, textblocks);
+            Print("Report item header", XControllerXtraReportLoad.PrepareReportItemHeaderXtraReport(environment, context, setting, out XtraReport itemHeader, out message), message, itemHeader);
+            Print("Report item", XControllerXtraReportLoad.PrepareReportItemXtraReport(environment, context, item, report, setting, false, out XtraReport itemReport, out message), message, itemReport);
+            Print("Footer, page 1 of 1", XControllerXtraReportLoad.PrepareFooterXtraReports(environment, licence, context, report, setting, project, Tuple.Create(1, 1), false, out List<XtraReport> footer, out message), message, footer.ToArray());
         }
 
         System.Data.SQLite.SQLiteConnection.ClearAllPools();
@@ -106,8 +92,17 @@ class Program
 
     static string Label(string name, string expression) => $"<Control Type='Label' Name='{name}'><Binding Property='Text' Expression=\"{expression}\"/></Control>";
 
-    static Tuple<string, bool, List<XtraReport>, string> Section(string title, bool success, XtraReport report, string message) =>
-        Section(title, success, report == null ? new List<XtraReport>() : new List<XtraReport> { report }, message);
-
-    static Tuple<string, bool, List<XtraReport>, string> Section(string title, bool success, List<XtraReport> reports, string message) => Tuple.Create(title, success, reports, message);
+    /// <summary>What each prepared section printed: the text or image of each control per data row.</summary>
+    static void Print(string title, bool success, string message, params XtraReport[] reports)
+    {
+        Console.WriteLine("== " + title + (success ? string.Empty : ": failed, " + message));
+        foreach (XtraReport report in reports.Where(s => s != null))
+        {
+            Console.WriteLine("  " + report.Name + " (page width " + report.PageWidth + ")");
+            foreach (var brick in report.PrintingSystem.Document.Bricks)
+            {
+                Console.WriteLine("    " + brick.ControlName + ": " + (brick.Image != null ? "[image " + brick.Image.Width + "x" + brick.Image.Height + "]" : brick.Text));
+            }
+        }
+    }
 }

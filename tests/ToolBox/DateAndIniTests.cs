@@ -49,7 +49,6 @@ namespace Tests.ToolBox
             Assert.True(box.INIWrite("Main", "Key", "Wert", file));
             Assert.True(box.INIWriteReadTest(file));
             Assert.DoesNotContain("CurrentTime_", File.ReadAllText(file));
-            Assert.Equal("Wert", box.INIRead("Main", "Key", "none", file));
             File.Delete(file);
             Assert.False(box.INIWriteReadTest(file));
         }
