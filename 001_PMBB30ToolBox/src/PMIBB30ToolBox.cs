@@ -907,8 +907,6 @@ namespace PMBB30ToolBox
         {
             byte[] bytes = File.ReadAllBytes(file);
             string text = Encoding.GetEncoding(28591).GetString(bytes);
-            if (text.StartsWith("UTF-8"))
-                text = Encoding.UTF8.GetString(bytes);
             var levels = new List<Dictionary<string, byte[]>> { new Dictionary<string, byte[]>() };
             foreach (string line in text.Split('\n').Skip(1).Select(l => l.Trim()))
             {
