@@ -41,6 +41,14 @@ namespace Tests.ToolBox
         }
 
         [Fact]
+        public void FontSizesAreScaledAndCombiningUmlautsPrecomposed()
+        {
+            var box = new PMIBB30ToolBox();
+            Assert.Equal(@"{\rtf1\fs30 a\fs15 b}", box.RTF_FontResizer(@"{\rtf1\fs20 a\fs10 b}", 1.5f));
+            Assert.Equal(@"{\rtf1 Gr\u246?\u220?}", box.RTF_Remove_Special_Char(@"{\rtf1 Gro\u776?U\u776?}"));
+        }
+
+        [Fact]
         public void HyphenationMarksSyllablesInTextOnly()
         {
             string rtf = @"{\rtf1\ansi{\fonttbl{\f0 Silbentrennung;}}{\*\generator Silbentrennung;}\f0\fs20 Silbentrennung \b Gr\'fc\'dfe\b0  Haus}";
