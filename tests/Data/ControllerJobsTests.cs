@@ -414,8 +414,8 @@ namespace Data.Tests
                 var lSettings = lContext.Settings.ToDictionary(s => s.SettingName, s => s.Value);
                 Assert.Equal(6, lSettings.Count);
                 Assert.Equal("L-1", lSettings["LicenceNumber"]);
-                Assert.Equal("60", StringCipher.Decrypt(lSettings["LicenceDays"], "test phrase"));
-                Assert.Equal("2", StringCipher.Decrypt(lSettings["LicenceReadOnlyMaxAvailable"], "test phrase"));
+                Assert.Equal(StringCipher.Encrypt("60", "test phrase"), lSettings["LicenceDays"]);
+                Assert.Equal(StringCipher.Encrypt("2", "test phrase"), lSettings["LicenceReadOnlyMaxAvailable"]);
             }
         }
 

@@ -70,7 +70,7 @@ namespace Data.Tests
         [SQLiteFact]
         public void EntityModel_BuildsWithTheTablesTheRawSqlNames()
         {
-            using (var lContext = new Entities(new SQLiteConnection("Data Source=" + Path.Combine(_folder, "none.db")), true))
+            using (var lContext = CurrentState.GetDefaultEntities(false))
             {
                 var lStatements = SQLiteSchemaCreator.GetSchemaStatements(lContext).ToList();
 
@@ -81,7 +81,7 @@ namespace Data.Tests
                     // SQL Server and SQLite read table names regardless of case
                     Assert.Contains(lStatements, s => s.StartsWith("CREATE TABLE \"" + lTable + "\" (", StringComparison.OrdinalIgnoreCase));
                 }
-                Assert.False(File.Exists(Path.Combine(_folder, "none.db")));
+                Assert.False(File.Exists(Path.Combine(_folder, "GartetixX.db")));
             }
         }
     }

@@ -126,7 +126,6 @@ namespace Data.Tests
             GridItemAddress lNote = Assert.Single(GridItemAddress.GetAttributesSorted(Context, false, AttributeComplexOrFlat.Flat, true, new List<int> { _project.ProjectID }, false));
             Assert.Equal(("(NO) Note", "P1", false), (lNote.Name, lNote.CategoryName, lNote.IsCentral));
 
-            Assert.Equal("0 (SK) Skill", Rows(GridItemAddress.GetListAttributesInvolvedSorted(Context, true, AttributeComplexOrFlat.All, false, null, false)));
             Assert.Empty(GridItemAddress.GetListAttributesInvolvedSorted(Context, true, AttributeComplexOrFlat.Flat, true, null, false));
             Assert.Equal("0 (PH) Phase", Rows(GridItemAddress.GetCentralProjectAttributes(Context)));
         }

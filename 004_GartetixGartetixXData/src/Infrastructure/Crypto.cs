@@ -25,19 +25,6 @@ namespace Gartetix.GartetixX.Crypto
             }
         }
 
-        /// <summary>
-        /// Reads a text written by Encrypt with the same pass phrase.
-        /// </summary>
-        public static string Decrypt(string aCipherText, string aPassPhrase)
-        {
-            using (Aes lAes = CreateAes(aPassPhrase))
-            using (ICryptoTransform lDecryptor = lAes.CreateDecryptor())
-            {
-                byte[] lCipher = Convert.FromBase64String(aCipherText);
-                return Encoding.UTF8.GetString(lDecryptor.TransformFinalBlock(lCipher, 0, lCipher.Length));
-            }
-        }
-
         private static Aes CreateAes(string aPassPhrase)
         {
             if (string.IsNullOrEmpty(aPassPhrase))

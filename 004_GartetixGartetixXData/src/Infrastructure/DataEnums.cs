@@ -142,12 +142,10 @@ namespace Gartetix.GartetixX.Data
     }
 
     /// <summary>
-    /// Complex attributes have options (pairs and lists); flat ones hold a plain value. All
-    /// applies no such filter.
+    /// Complex attributes have options (pairs and lists); flat ones hold a plain value.
     /// </summary>
     public enum AttributeComplexOrFlat
     {
-        All,
         Complex,
         Flat
     }

@@ -19,8 +19,6 @@ namespace Gartetix.GartetixX.Data
 
         public int? AttributeOptionID { get; set; }
 
-        public AttributeOption AttributeOption { get; set; }
-
         public string Value { get; set; }
 
         public bool IsDeleted { get; set; }

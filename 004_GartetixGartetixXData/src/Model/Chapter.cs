@@ -38,8 +38,6 @@ namespace Gartetix.GartetixX.Data
         [ForeignKey(nameof(ReportCollectionID))]
         public ReportCollection ReportCollection { get; set; }
 
-        public bool IsDeleted { get; set; }
-
         [InverseProperty(nameof(ReportItem.Chapter))]
         public virtual ICollection<ReportItem> ReportItems
         {

@@ -37,14 +37,10 @@ namespace Gartetix.GartetixX.Data
 
         public string EmployeePostTitle { get; set; }
 
-        public string EmployeeAbbreviation { get; set; }
-
         public int? EmployeeDepartmentID { get; set; }
 
         [ForeignKey(nameof(EmployeeDepartmentID))]
         public Department EmployeeDepartment { get; set; }
-
-        public bool IsDeleted { get; set; }
 
         /// <summary>
         /// Title, first name, last name and post title as StringTools.LongNameSetting orders them.

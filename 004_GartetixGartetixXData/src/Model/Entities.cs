@@ -1,4 +1,3 @@
-using System.Data.Common;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
 using System.Linq;
@@ -12,28 +11,9 @@ namespace Gartetix.GartetixX.Data
     public class Entities : DbContext
     {
         /// <summary>
-        /// Name of the connection string in the application configuration.
-        /// </summary>
-        public const string DefaultConnectionName = "name=Entities";
-
-        /// <summary>
-        /// Context on the configured connection string "Entities".
-        /// </summary>
-        public Entities() : base(DefaultConnectionName)
-        {
-        }
-
-        /// <summary>
         /// Context on a connection string or on "name=..." of a configured one.
         /// </summary>
         public Entities(string aNameOrConnectionString) : base(aNameOrConnectionString)
-        {
-        }
-
-        /// <summary>
-        /// Context on an existing connection; with aContextOwnsConnection the context disposes it.
-        /// </summary>
-        public Entities(DbConnection aConnection, bool aContextOwnsConnection) : base(aConnection, aContextOwnsConnection)
         {
         }
 
@@ -53,8 +33,6 @@ namespace Gartetix.GartetixX.Data
         public DbSet<ReportCollectionHeaderFooterImage> ReportCollectionHeaderFooterImages { get; set; }
         public DbSet<ProjectHeaderFooterImage> ProjectHeaderFooterImages { get; set; }
         public DbSet<Report> Reports { get; set; }
-        public DbSet<ReportStatusModel> ReportStatus { get; set; }
-        public DbSet<FinalizedReport> FinalizedReports { get; set; }
         public DbSet<ParticipantMailingItem> ParticipantMailingItems { get; set; }
         public DbSet<Chapter> Chapters { get; set; }
         public DbSet<ReportItem> ReportItems { get; set; }
@@ -64,12 +42,9 @@ namespace Gartetix.GartetixX.Data
         public DbSet<ReportItemDocument> ReportItemDocuments { get; set; }
         public DbSet<ReportItemComment> ReportItemComments { get; set; }
         public DbSet<ReportItemLog> ReportItemLogs { get; set; }
-        public DbSet<TaskItemLog> TaskItemLogs { get; set; }
         public DbSet<InvolvedEntity> InvolvedEntities { get; set; }
-        public DbSet<TaskWatchItem> TaskWatchItems { get; set; }
 
         public DbSet<BinaryImage> BinaryImages { get; set; }
-        public DbSet<BinaryDocument> BinaryDocuments { get; set; }
         public DbSet<StoredDocument> StoredDocuments { get; set; }
         public DbSet<TextBlockTemplate> TextBlockTemplates { get; set; }
 
@@ -77,27 +52,17 @@ namespace Gartetix.GartetixX.Data
         public DbSet<CompanyProjectData> CompanyProjectData { get; set; }
         public DbSet<CompanyAttributeValue> CompanyAttributeValues { get; set; }
         public DbSet<CompanyFunction> CompanyFunctions { get; set; }
-        public DbSet<CompanyMailAddress> CompanyMailAddresses { get; set; }
-        public DbSet<CompanyTelephone> CompanyTelephones { get; set; }
-        public DbSet<CompanyProjectDataMailAddress> CompanyProjectDataMailAddresses { get; set; }
-        public DbSet<CompanyProjectDataTelephone> CompanyProjectDataTelephones { get; set; }
-        public DbSet<Employee> Employees { get; set; }
         public DbSet<EmployeeProjectData> EmployeeProjectData { get; set; }
         public DbSet<EmployeeProjectDataGroup> EmployeeProjectDataGroups { get; set; }
         public DbSet<EmployeeAttributeValue> EmployeeAttributeValues { get; set; }
         public DbSet<EmployeeFunction> EmployeeFunctions { get; set; }
-        public DbSet<EmployeeMailAddress> EmployeeMailAddresses { get; set; }
-        public DbSet<EmployeeTelephone> EmployeeTelephones { get; set; }
         public DbSet<EmployeeProjectDataMailAddress> EmployeeProjectDataMailAddresses { get; set; }
         public DbSet<EmployeeProjectDataTelephone> EmployeeProjectDataTelephones { get; set; }
-        public DbSet<Department> Departments { get; set; }
         public DbSet<Function> Functions { get; set; }
         public DbSet<Attribute> Attributes { get; set; }
-        public DbSet<AttributeOption> AttributeOptions { get; set; }
 
         public DbSet<TemplateHeaderFooter> TemplateHeaderFooter { get; set; }
         public DbSet<TemplateReportCoreData> TemplateReportCoreData { get; set; }
-        public DbSet<TemplateControlDependency> TemplateControlDependencies { get; set; }
         public DbSet<TemplateParticipant> TemplateParticipants { get; set; }
         public DbSet<TemplateChapter> TemplateChapters { get; set; }
         public DbSet<TemplateReportItemChain> TemplateReportItemChains { get; set; }

@@ -22,8 +22,6 @@ namespace Gartetix.GartetixX.Data
         [ForeignKey(nameof(ProjectID))]
         public Project Project { get; set; }
 
-        public bool IsDeleted { get; set; }
-
         [InverseProperty(nameof(ReportCollection.Folder))]
         public virtual ICollection<ReportCollection> ReportCollections
         {

@@ -18,13 +18,7 @@ namespace Gartetix.GartetixX.Data
 
         public int ReportID { get; set; }
 
-        [ForeignKey(nameof(ReportID))]
-        public Report Report { get; set; }
-
         public int EmployeeProjectDataID { get; set; }
-
-        [ForeignKey(nameof(EmployeeProjectDataID))]
-        public EmployeeProjectData EmployeeProjectData { get; set; }
 
         /// <summary>
         /// The employee who attended in place of this participant.

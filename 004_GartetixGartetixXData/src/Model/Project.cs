@@ -50,12 +50,6 @@ namespace Gartetix.GartetixX.Data
 
         public int? ProjectAddressID { get; set; }
 
-        /// <summary>
-        /// The company (project data) whose address the project is known by.
-        /// </summary>
-        [ForeignKey(nameof(ProjectAddressID))]
-        public CompanyProjectData ProjectAddress { get; set; }
-
         public int? ClientID { get; set; }
 
         [ForeignKey(nameof(ClientID))]

@@ -17,11 +17,6 @@ namespace Gartetix.GartetixX.Data
 
         public int ReportItemID { get; set; }
 
-        [ForeignKey(nameof(ReportItemID))]
-        public ReportItem ReportItem { get; set; }
-
         public string Comment { get; set; }
-
-        public bool IsDeleted { get; set; }
     }
 }

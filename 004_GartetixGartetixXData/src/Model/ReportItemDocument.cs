@@ -20,10 +20,5 @@ namespace Gartetix.GartetixX.Data
         public ReportItem ReportItem { get; set; }
 
         public int? StoredDocumentID { get; set; }
-
-        [ForeignKey(nameof(StoredDocumentID))]
-        public StoredDocument StoredDocument { get; set; }
-
-        public bool IsDeleted { get; set; }
     }
 }

@@ -27,7 +27,5 @@ namespace Gartetix.GartetixX.Data
         /// </summary>
         [NotMapped]
         public BinaryImage BindingNotMappedBinaryImage { get; set; }
-
-        public bool IsDeleted { get; set; }
     }
 }

@@ -9,10 +9,6 @@ namespace Gartetix.GartetixX.Data
     /// </summary>
     public class TaskItemLog : ItemLog
     {
-        public TaskItemLog()
-        {
-        }
-
         public TaskItemLog(LogModule aModule, LogMethod aMethod, LogType aType, string aEntityChangeFrom, string aEntityChangeTo)
             : base(aModule, aMethod, aType, aEntityChangeFrom, aEntityChangeTo, null)
         {
@@ -23,7 +19,5 @@ namespace Gartetix.GartetixX.Data
 
         [NotMapped]
         public override int ID => TaskItemLogID;
-
-        public int TaskItemID { get; set; }
     }
 }
