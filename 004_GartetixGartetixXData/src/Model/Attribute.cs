@@ -59,9 +59,6 @@ namespace Gartetix.GartetixX.Data
             set => _attributeOptions = value;
         }
 
-        [NotMapped]
-        public override string DisplayName => AttributeComplete;
-
         /// <summary>
         /// Returns an unsaved copy of the attribute with copies of its options and fresh audit
         /// stamps; the caller sets the target ProjectID.

@@ -28,8 +28,5 @@ namespace Gartetix.GartetixX.Data
 
         [ForeignKey(nameof(AttributeID))]
         public Attribute Attribute { get; set; }
-
-        [NotMapped]
-        public override string DisplayName => AttributeOptionComplete;
     }
 }

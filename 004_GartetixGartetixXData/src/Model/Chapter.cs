@@ -44,8 +44,5 @@ namespace Gartetix.GartetixX.Data
             get => _reportItems ??= new HashSet<ReportItem>();
             set => _reportItems = value;
         }
-
-        [NotMapped]
-        public override string DisplayName => ChapterComplete;
     }
 }

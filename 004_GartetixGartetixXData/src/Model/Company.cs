@@ -89,9 +89,6 @@ namespace Gartetix.GartetixX.Data
         [NotMapped]
         public CompanyFunction CompanyDefaultFunction => CompanyFunctions.FirstOrDefault(s => s.IsDefault);
 
-        [NotMapped]
-        public override string DisplayName => $"({CompanyShort}) {CompanyLong}";
-
         /// <summary>
         /// Name of the country with the ISO code aCountryCode in the user interface language; the
         /// code itself when it names no country.

@@ -160,9 +160,6 @@ namespace Gartetix.GartetixX.Data
         [NotMapped]
         public CompanyFunction CompanyDefaultFunction => CompanyProjectDataFunctions.FirstOrDefault(s => s.IsDefault) ?? Company?.CompanyDefaultFunction;
 
-        [NotMapped]
-        public override string DisplayName => $"({CompanyShort}) {CompanyLong}";
-
         #endregion NotMapped
     }
 }

@@ -17,8 +17,5 @@ namespace Gartetix.GartetixX.Data
         public string DepartmentShort { get; set; }
 
         public string DepartmentLong { get; set; }
-
-        [NotMapped]
-        public override string DisplayName => $"({DepartmentShort}) {DepartmentLong}";
     }
 }

@@ -82,9 +82,6 @@ namespace Gartetix.GartetixX.Data
         [NotMapped]
         public EmployeeFunction EmployeeDefaultFunction => EmployeeFunctions.FirstOrDefault(s => s.IsDefault);
 
-        [NotMapped]
-        public override string DisplayName => EmployeeLongName;
-
         /// <summary>
         /// Joins the non-empty name parts with blanks. StringTools.LongNameSetting holds one digit
         /// per part (title, first name, last name, post title); 2 leaves the part out, 0 (normal)

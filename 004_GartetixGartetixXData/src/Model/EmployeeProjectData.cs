@@ -144,9 +144,6 @@ namespace Gartetix.GartetixX.Data
         [NotMapped]
         public EmployeeFunction EmployeeDefaultFunction => EmployeeProjectDataFunctions.FirstOrDefault(s => s.IsDefault) ?? Employee?.EmployeeDefaultFunction;
 
-        [NotMapped]
-        public override string DisplayName => EmployeeLongName;
-
         #endregion NotMapped
     }
 }

@@ -42,9 +42,6 @@ namespace Gartetix.GartetixX.Data
             set => _employeeFunctions = value;
         }
 
-        [NotMapped]
-        public override string DisplayName => $"({FunctionShort}) {FunctionLong}";
-
         /// <summary>
         /// Returns an unsaved copy of the function (names and sorting number) with fresh audit
         /// stamps, null when the source does not exist. The caller sets the target ProjectID.

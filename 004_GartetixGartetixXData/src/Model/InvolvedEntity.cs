@@ -105,8 +105,5 @@ namespace Gartetix.GartetixX.Data
                 return $"{DueDateIsToBe.Value.ToString("d", lCulture)} {InvolvedLongName}";
             }
         }
-
-        [NotMapped]
-        public override string DisplayName => InvolvedLongName;
     }
 }

@@ -79,8 +79,5 @@ namespace Gartetix.GartetixX.Data
         public bool Present { get; set; }
 
         public bool PartiallyPresent { get; set; }
-
-        [NotMapped]
-        public override string DisplayName => ParticipantLongName;
     }
 }

@@ -80,8 +80,5 @@ namespace Gartetix.GartetixX.Data
             get => _headerFooterImages ??= new HashSet<ProjectHeaderFooterImage>();
             set => _headerFooterImages = value;
         }
-
-        [NotMapped]
-        public override string DisplayName => ProjectComplete;
     }
 }

@@ -120,8 +120,5 @@ namespace Gartetix.GartetixX.Data
             }
             return $"{ProLocalization.resMan.GetString("ReportStatus", aCultureInfo)}: {lStatus}";
         }
-
-        [NotMapped]
-        public override string DisplayName => $"{ReportCode} {ReportSubject}";
     }
 }

@@ -234,8 +234,5 @@ namespace Gartetix.GartetixX.Data
                 aContext.Entry(Root).Reference(s => s.Report).Load();
             }
         }
-
-        [NotMapped]
-        public override string DisplayName => $"{ReportItemCodeFormatted} {ReportItemShort}";
     }
 }

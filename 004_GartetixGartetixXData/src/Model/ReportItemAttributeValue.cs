@@ -18,8 +18,5 @@ namespace Gartetix.GartetixX.Data
 
         [ForeignKey(nameof(ReportItemID))]
         public ReportItem ReportItem { get; set; }
-
-        [NotMapped]
-        public override int EntityID => ReportItemID;
     }
 }

@@ -30,9 +30,6 @@ namespace Gartetix.GartetixX.Data
         [NotMapped]
         public string LocalizedItemStatusName => StatusType.GetDescription();
 
-        [NotMapped]
-        public override string DisplayName => LocalizedItemStatusName;
-
         /// <summary>
         /// Returns the report collection's open status (the first by sorting number), creating
         /// and adding it to the context when the collection has none yet. A new status is saved

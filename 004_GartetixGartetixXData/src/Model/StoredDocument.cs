@@ -93,8 +93,5 @@ namespace Gartetix.GartetixX.Data
                 return lName.EndsWith(lExtension, StringComparison.OrdinalIgnoreCase) ? lName : lName + lExtension;
             }
         }
-
-        [NotMapped]
-        public override string DisplayName => GetDescription;
     }
 }

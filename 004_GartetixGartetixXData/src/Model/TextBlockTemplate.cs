@@ -22,8 +22,5 @@ namespace Gartetix.GartetixX.Data
         public string ContentRTF { get; set; }
 
         public string ContentText { get; set; }
-
-        [NotMapped]
-        public override string DisplayName => TextBlockTemplateName;
     }
 }
