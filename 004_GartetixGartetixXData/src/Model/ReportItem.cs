@@ -20,7 +20,6 @@ namespace Gartetix.GartetixX.Data
         private ICollection<ReportItem> _childReportItems;
         private ICollection<InvolvedEntity> _involvedEntities;
         private ICollection<ReportItemImage> _reportItemImages;
-        private ICollection<ReportItemDocument> _reportItemDocuments;
         private ICollection<ReportItemAttributeValue> _reportItemAttributeValues;
         private ICollection<ReportItemLog> _reportItemLogs;
 
@@ -135,13 +134,6 @@ namespace Gartetix.GartetixX.Data
         {
             get => _reportItemImages ??= new HashSet<ReportItemImage>();
             set => _reportItemImages = value;
-        }
-
-        [InverseProperty(nameof(ReportItemDocument.ReportItem))]
-        public virtual ICollection<ReportItemDocument> ReportItemDocuments
-        {
-            get => _reportItemDocuments ??= new HashSet<ReportItemDocument>();
-            set => _reportItemDocuments = value;
         }
 
         [InverseProperty(nameof(ReportItemAttributeValue.ReportItem))]

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
@@ -9,23 +8,11 @@ namespace Gartetix.GartetixX.Data
     /// </summary>
     public class TemplateReportCoreData : TemplateXBase
     {
-        private ICollection<TemplateControlDependency> _templateControlDependencies;
-
         [Key, DatabaseGenerated(DatabaseGeneratedOption.Identity)]
         public int TemplateReportCoreDataID { get; set; }
 
         [NotMapped]
         public override int ID => TemplateReportCoreDataID;
-
-        /// <summary>
-        /// Layout rules between the template's controls (legacy templates).
-        /// </summary>
-        [InverseProperty(nameof(TemplateControlDependency.TemplateReportCoreData))]
-        public virtual ICollection<TemplateControlDependency> TemplateControlDependencies
-        {
-            get => _templateControlDependencies ??= new HashSet<TemplateControlDependency>();
-            set => _templateControlDependencies = value;
-        }
 
         /// <summary>
         /// The data printed with the template.
