@@ -16,7 +16,5 @@ namespace Gartetix.GartetixX.Data
         public override int ID => ReportItemCommentID;
 
         public int ReportItemID { get; set; }
-
-        public string Comment { get; set; }
     }
 }
