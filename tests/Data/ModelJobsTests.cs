@@ -158,11 +158,11 @@ namespace Data.Tests
         public void ProtocolRequest_SingularCopyKeepsValues_DisposeClearsActions()
         {
             var lElement = new ProtocolStructureElement();
-            var lActions = new List<ProtocolElementAction> { ProtocolElementAction.None, ProtocolElementAction.None };
+            var lActions = new List<ProtocolElementAction> { default, default };
             using var lContext = new Entities("Data Source=unused");
             var lRequest = new ProtocolElementActionRequest(lElement, lActions, "value", ProtocolViewActionPriority.Lowest, lContext, 5) { Priority = 3 };
 
-            var lSingle = lRequest.CreateSingularRequest(ProtocolElementAction.None);
+            var lSingle = lRequest.CreateSingularRequest(default);
             Assert.Equal((lElement, "value", 3, (int?)5, lContext), (lSingle.Element, lSingle.Value, lSingle.Priority, lSingle.SubElementId, lSingle.Context));
             Assert.Single(lSingle.Actions);
 

@@ -211,7 +211,6 @@ namespace Gartetix.GartetixX.Data
     /// </summary>
     public enum ProtocolElementAction
     {
-        None
     }
 
     /// <summary>
