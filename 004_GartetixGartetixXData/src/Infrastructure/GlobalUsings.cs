@@ -1,7 +1,4 @@
 // The usings that files written for implicit usings rely on.
 global using System;
 global using System.Collections.Generic;
-global using System.IO;
 global using System.Linq;
-global using System.Threading;
-global using System.Threading.Tasks;
