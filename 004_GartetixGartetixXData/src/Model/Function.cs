@@ -47,7 +47,7 @@ namespace Gartetix.GartetixX.Data
         /// stamps, null when the source does not exist. The caller sets the target ProjectID.
         /// Functions carry no disabled flag, so aApplyDisabledFlags excludes none.
         /// </summary>
-        public static Function DeepCopy(CurrentUserEnvironment aEnvironment, Entities aContext, int aSourceFunctionId, bool aApplyDisabledFlags = false)
+        public static Function DeepCopy(CurrentUserEnvironment aEnvironment, Entities aContext, int aSourceFunctionId, bool aApplyDisabledFlags)
         {
             try
             {
