@@ -55,9 +55,9 @@ namespace Gartetix.GartetixX.Printing
         {
           this.LoadTemplate(this._template);
           SetPageNumbers(this, this._currentPageNumberInPage, this._totalPagesInReport);
-          foreach (XRControl lControl in this.Detail.Controls)
+          if (!this._printEmptyAreas)
           {
-            if (!this._printEmptyAreas)
+            foreach (XRControl lControl in this.Detail.Controls)
             {
               lControl.BeforePrint += xrControlEmpty_BeforePrint;
             }
