@@ -49,7 +49,7 @@ class Program
             var setting = Add(context, new ReportCollectionSetting
             {
                 ReportCollectionSettingID = collection.ReportCollectionID,
-                PrintLanguage = args.Length > 0 && args[0] == "en" ? PrintLanguage.English : args.Length > 0 && args[0] == "fr" ? PrintLanguage.French : args.Length > 0 && args[0] == "it" ? PrintLanguage.Italian : PrintLanguage.German,
+                PrintLanguage = (args.Length > 0 ? args[0] : "de") switch { "en" => PrintLanguage.English, "fr" => PrintLanguage.French, "it" => PrintLanguage.Italian, _ => PrintLanguage.German },
                 SalutationForGartetix7Participants = SalutationForGartetix.Hr_Fr,
                 Font_ParticipantMailing_FontName = "Arial",
                 Font_ParticipantMailing_Size = 9,
