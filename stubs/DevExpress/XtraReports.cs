@@ -328,28 +328,29 @@ namespace DevExpress.XtraReports.UI
             List<object> lRows = this.DataSource == null ? new List<object> { null }
                 : this.DataSource is ObjectDataSource ? new List<object>() : ((IEnumerable)this.DataSource).Cast<object>().ToList();
             this._currentRow = lRows.FirstOrDefault();
-            foreach (BandKind lKind in new[] { BandKind.TopMargin, BandKind.ReportHeader })
-            {
-                this.Bands.Where(s => s.Kind == lKind).ToList().ForEach(s => s.Print(this._currentRow, aBricks));
-            }
-
+            this.PrintBands(aBricks, BandKind.TopMargin, BandKind.ReportHeader);
             foreach (object lRow in lRows)
             {
                 this._currentRow = lRow;
-                foreach (Band lBand in this.Bands.Where(s => s.Kind == BandKind.Detail).ToList())
-                {
-                    lBand.Print(lRow, aBricks);
-                }
-
+                this.PrintBands(aBricks, BandKind.Detail);
                 foreach (DetailReportBand lDetailReport in this.Bands.OfType<DetailReportBand>().ToList())
                 {
                     lDetailReport.PrintRows(aBricks);
                 }
             }
 
-            foreach (BandKind lKind in new[] { BandKind.ReportFooter, BandKind.BottomMargin })
+            this.PrintBands(aBricks, BandKind.ReportFooter, BandKind.BottomMargin);
+        }
+
+        /// <summary>Prints the bands of the given kinds, kind by kind, on the current row.</summary>
+        private void PrintBands(List<PrintedBrick> aBricks, params BandKind[] aKinds)
+        {
+            foreach (BandKind lKind in aKinds)
             {
-                this.Bands.Where(s => s.Kind == lKind).ToList().ForEach(s => s.Print(this._currentRow, aBricks));
+                foreach (Band lBand in this.Bands.Where(s => s.Kind == lKind).ToList())
+                {
+                    lBand.Print(this._currentRow, aBricks);
+                }
             }
         }
     }
