@@ -2,7 +2,6 @@ using System;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Gartetix.GartetixX.Data;
 using Gartetix.GartetixX.Tools.Controlls.RichText;
@@ -11,16 +10,6 @@ using Xunit;
 
 namespace Controls.Tests
 {
-    /// <summary>A test on the SQLite stand-in, whose native SQLite.Interop.dll exists for x86/x64 only: skipped on Arm.</summary>
-    public sealed class SQLiteFactAttribute : FactAttribute
-    {
-        public SQLiteFactAttribute()
-        {
-            if (RuntimeInformation.ProcessArchitecture == Architecture.Arm || RuntimeInformation.ProcessArchitecture == Architecture.Arm64)
-                Skip = "Skipped on Arm: the SQLite stand-in's native SQLite.Interop.dll exists for x86/x64 only.";
-        }
-    }
-
     public class TextBlockSelectorTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "controls-textblocks-" + Guid.NewGuid().ToString("N"));

@@ -5,24 +5,12 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using DevExpress.XtraReports.UI;
 using Gartetix.GartetixX.Data;
 using SQLite.Stubs;
-using Xunit;
 
 namespace Printing.Tests
 {
-    /// <summary>A test on the SQLite stand-in, whose native SQLite.Interop.dll exists for x86/x64 only: skipped on Arm.</summary>
-    public sealed class SQLiteFactAttribute : FactAttribute
-    {
-        public SQLiteFactAttribute()
-        {
-            if (RuntimeInformation.ProcessArchitecture == Architecture.Arm || RuntimeInformation.ProcessArchitecture == Architecture.Arm64)
-                Skip = "Skipped on Arm: the SQLite stand-in's native SQLite.Interop.dll exists for x86/x64 only.";
-        }
-    }
-
     /// <summary>
     /// A database made for each test on the SQLite stand-in: project P-100 "Bridge", its folder, report collection SM
     /// "Site meetings" with a German print setting, and report 7 "Site meeting" in Berlin, read back with its chain
