@@ -290,15 +290,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 
     public abstract class CharacterPropertiesBase
     {
-        /// <summary>The values as read at BeginUpdate.</summary>
-        internal object Original;
-
-        /// <summary>True when a property was set to another value since BeginUpdate.</summary>
-        internal static bool Changed(object properties, object original)
-        {
-            return properties.GetType().GetProperties().Any(p => !Equals(p.GetValue(properties), p.GetValue(original)));
-        }
-
         public abstract string FontName { get; set; }
         public abstract float? FontSize { get; set; }
     }
@@ -307,6 +298,7 @@ namespace DevExpress.XtraRichEdit.API.Native
     public class CharacterProperties : CharacterPropertiesBase
     {
         internal int Start, Length;
+        internal CharacterProperties Original;
         public override string FontName { get; set; }
         public override float? FontSize { get; set; }
         internal CharacterProperties MemberwiseCopy() { return (CharacterProperties)MemberwiseClone(); }
@@ -331,7 +323,7 @@ namespace DevExpress.XtraRichEdit.API.Native
     {
         internal int Start, Length;
         internal ParagraphProperties Original;
-        internal object MemberwiseCopy() { return MemberwiseClone(); }
+        internal ParagraphProperties MemberwiseCopy() { return (ParagraphProperties)MemberwiseClone(); }
         public ParagraphAlignment? Alignment { get; set; }
         public Color? BackColor { get; set; }
         public float? FirstLineIndent { get; set; }
@@ -434,6 +426,12 @@ namespace DevExpress.XtraRichEdit.API.Native
             _box.SelectedRtf = rtfText;
         }
 
+        /// <summary>True when a property was set to another value since BeginUpdate.</summary>
+        static bool Changed(object properties, object original)
+        {
+            return properties.GetType().GetProperties().Any(p => !Equals(p.GetValue(properties), p.GetValue(original)));
+        }
+
         /// <summary>Selects the range for the action and restores the selection afterwards.</summary>
         void OnRange(int start, int length, Action action)
         {
@@ -478,7 +476,7 @@ namespace DevExpress.XtraRichEdit.API.Native
 
         public void EndUpdateCharacters(CharacterProperties p)
         {
-            if (p == null || !CharacterPropertiesBase.Changed(p, p.Original))
+            if (p == null || !Changed(p, p.Original))
                 return;
             OnRange(p.Start, p.Length, () =>
             {
@@ -511,13 +509,13 @@ namespace DevExpress.XtraRichEdit.API.Native
                 p.FirstLineIndentType = hanging > 0 ? ParagraphFirstLineIndent.Hanging : hanging < 0 ? ParagraphFirstLineIndent.Indented : ParagraphFirstLineIndent.None;
                 p.RightIndent = _box.SelectionRightIndent;
             });
-            p.Original = (ParagraphProperties)p.MemberwiseCopy();
+            p.Original = p.MemberwiseCopy();
             return p;
         }
 
         public void EndUpdateParagraphs(ParagraphProperties p)
         {
-            if (p == null || !CharacterPropertiesBase.Changed(p, p.Original))
+            if (p == null || !Changed(p, p.Original))
                 return;
             OnRange(p.Start, p.Length, () =>
             {
