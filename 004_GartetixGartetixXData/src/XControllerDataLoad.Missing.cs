@@ -59,7 +59,8 @@ namespace Gartetix.GartetixX.Data
             if (aReport == null || aReportItems == null || !aReportItems.Any())
                 return;
 
-            var lRootIds = new HashSet<int>(aReportItems.Select(s => s.IsRoot ? s.ReportItemID : s.RootID ?? s.ReportItemID)).ToList();
+            var lRootIdByItem = aReportItems.ToDictionary(s => s, s => s.IsRoot ? s.ReportItemID : s.RootID ?? s.ReportItemID);
+            var lRootIds = lRootIdByItem.Values.Distinct().ToList();
 
             IQueryable<ReportItem> lQuery = aContext.ReportItems.Include(s => s.Report);
             if (aIncludeInvolved)
@@ -84,7 +85,7 @@ namespace Gartetix.GartetixX.Data
 
             foreach (ReportItem lReportItem in aReportItems)
             {
-                int lRootId = lReportItem.IsRoot ? lReportItem.ReportItemID : lReportItem.RootID ?? lReportItem.ReportItemID;
+                int lRootId = lRootIdByItem[lReportItem];
 
                 lReportItem.BindingListAllHistoricItemsForReport = lChainItems
                     .Where(s => s.ReportItemID == lRootId || s.RootID == lRootId)
