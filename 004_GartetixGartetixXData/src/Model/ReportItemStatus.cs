@@ -37,14 +37,8 @@ namespace Gartetix.GartetixX.Data
         /// </summary>
         public static ReportItemStatus GetOrCreateDefaultOpenStatus(int aReportCollectionId, Entities aContext)
         {
-            ReportItemStatus lOpenStatus = aContext.ReportItemStatus.Local
-                .Where(s => s.ReportCollectionID == aReportCollectionId && s.StatusType == ReportItemStatusType.Open)
-                .OrderBy(s => s.SortingNumber)
-                .FirstOrDefault()
-                ?? aContext.ReportItemStatus
-                .Where(s => s.ReportCollectionID == aReportCollectionId && s.StatusType == ReportItemStatusType.Open)
-                .OrderBy(s => s.SortingNumber)
-                .FirstOrDefault();
+            ReportItemStatus lOpenStatus = FirstOpenStatus(aContext.ReportItemStatus.Local.AsQueryable(), aReportCollectionId)
+                ?? FirstOpenStatus(aContext.ReportItemStatus, aReportCollectionId);
 
             if (lOpenStatus == null)
             {
@@ -57,6 +51,17 @@ namespace Gartetix.GartetixX.Data
                 aContext.ReportItemStatus.Add(lOpenStatus);
             }
             return lOpenStatus;
+        }
+
+        /// <summary>
+        /// The report collection's open status with the lowest sorting number in aSource, or null.
+        /// </summary>
+        private static ReportItemStatus FirstOpenStatus(IQueryable<ReportItemStatus> aSource, int aReportCollectionId)
+        {
+            return aSource
+                .Where(s => s.ReportCollectionID == aReportCollectionId && s.StatusType == ReportItemStatusType.Open)
+                .OrderBy(s => s.SortingNumber)
+                .FirstOrDefault();
         }
     }
 }
