@@ -1,6 +1,4 @@
 using System;
-using System.Data.SQLite;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Gartetix.GartetixX.Data;
@@ -12,12 +10,10 @@ namespace Controls.Tests
 {
     public class TextBlockSelectorTests : IDisposable
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "controls-textblocks-" + Guid.NewGuid().ToString("N"));
+        private readonly string _folder = TestDataDirectory.Create("controls-textblocks-");
 
         public TextBlockSelectorTests()
         {
-            Directory.CreateDirectory(_folder);
-            AppDomain.CurrentDomain.SetData("DataDirectory", _folder);
             using (var context = CurrentState.GetDefaultEntities(false))
             {
                 SQLiteSchemaCreator.CreateDatabase(context);
@@ -29,8 +25,7 @@ namespace Controls.Tests
 
         public void Dispose()
         {
-            SQLiteConnection.ClearAllPools();
-            Directory.Delete(_folder, true);
+            TestDataDirectory.Delete(_folder);
         }
 
         [SQLiteFact]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
-using System.Data.SQLite;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -18,13 +17,11 @@ namespace Data.Tests
     /// <summary>Each test gets a database of its own on the SQLite stand-in, with a signed-in user.</summary>
     public abstract class ControllerDatabase : IDisposable
     {
-        protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "controller-" + Guid.NewGuid().ToString("N"));
+        protected readonly string DataFolder = TestDataDirectory.Create("controller-");
         protected readonly CurrentUserEnvironment Environment = new CurrentUserEnvironment();
 
         protected ControllerDatabase()
         {
-            Directory.CreateDirectory(DataFolder);
-            AppDomain.CurrentDomain.SetData("DataDirectory", DataFolder);
             using (var lContext = Open())
             {
                 SQLiteSchemaCreator.CreateDatabase(lContext);
@@ -45,8 +42,7 @@ namespace Data.Tests
 
         public void Dispose()
         {
-            SQLiteConnection.ClearAllPools();
-            Directory.Delete(DataFolder, true);
+            TestDataDirectory.Delete(DataFolder);
         }
     }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using Gartetix.GartetixX.Data;
@@ -11,18 +10,11 @@ namespace Data.Tests
     /// <summary>Issue 5: a job of the data layer through the real Entities on the SQLite stand-in.</summary>
     public class DataLoadTests : IDisposable
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "data-load-" + Guid.NewGuid().ToString("N"));
-
-        public DataLoadTests()
-        {
-            Directory.CreateDirectory(_folder);
-            AppDomain.CurrentDomain.SetData("DataDirectory", _folder);
-        }
+        private readonly string _folder = TestDataDirectory.Create("data-load-");
 
         public void Dispose()
         {
-            SQLiteConnection.ClearAllPools();
-            Directory.Delete(_folder, true);
+            TestDataDirectory.Delete(_folder);
         }
 
         [SQLiteFact]

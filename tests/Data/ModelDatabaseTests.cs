@@ -1,8 +1,6 @@
 using System;
 using System.Data.Entity;
-using System.Data.SQLite;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using Gartetix.GartetixX.Data;
 using SQLite.Stubs;
@@ -13,15 +11,13 @@ namespace Data.Tests
     /// <summary>Issue 6: the model's jobs that read or write the database, on the SQLite stand-in.</summary>
     public class ModelDatabaseTests : IDisposable
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "model-jobs-" + Guid.NewGuid().ToString("N"));
+        private readonly string _folder = TestDataDirectory.Create("model-jobs-");
         private readonly Entities _context;
         private readonly CurrentUserEnvironment _environment;
         private readonly Project _source, _target;
 
         public ModelDatabaseTests()
         {
-            Directory.CreateDirectory(_folder);
-            AppDomain.CurrentDomain.SetData("DataDirectory", _folder);
             _context = CurrentState.GetDefaultEntities(false);
             SQLiteSchemaCreator.CreateDatabase(_context);
             var lUser = _context.Users.Add(new User { UserName = "tester" });
@@ -34,8 +30,7 @@ namespace Data.Tests
         public void Dispose()
         {
             _context.Dispose();
-            SQLiteConnection.ClearAllPools();
-            Directory.Delete(_folder, true);
+            TestDataDirectory.Delete(_folder);
         }
 
         private T Add<T>(T aEntity) where T : ModelBase

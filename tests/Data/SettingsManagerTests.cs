@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SQLite;
 using System.Diagnostics;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using DevExpress.LookAndFeel;
@@ -21,15 +19,13 @@ namespace Data.Tests
     /// error log, and the process-wide state the settings jobs change put back afterwards.</summary>
     public abstract class SettingsTestBase : IDisposable
     {
-        protected readonly string Folder = Path.Combine(Path.GetTempPath(), "settings-jobs-" + Guid.NewGuid().ToString("N"));
+        protected readonly string Folder = TestDataDirectory.Create("settings-jobs-");
         private readonly CultureInfo _culture = Thread.CurrentThread.CurrentCulture, _uiCulture = Thread.CurrentThread.CurrentUICulture;
         private readonly LogListener _listener = new LogListener();
         protected readonly Entities Context;
 
         protected SettingsTestBase()
         {
-            Directory.CreateDirectory(Folder);
-            AppDomain.CurrentDomain.SetData("DataDirectory", Folder);
             Context = CurrentState.GetDefaultEntities(false);
             SQLiteSchemaCreator.CreateDatabase(Context);
             SettingsManager.InitializeSettings(Context, true);
@@ -92,8 +88,7 @@ namespace Data.Tests
             ProLocalization.TTController.Active = true;
             StringTools.LongNameSetting = null;
             Context.Dispose();
-            SQLiteConnection.ClearAllPools();
-            Directory.Delete(Folder, true);
+            TestDataDirectory.Delete(Folder);
         }
 
         private sealed class LogListener : TraceListener

@@ -1,6 +1,5 @@
 using System;
 using System.Data.Entity;
-using System.Data.SQLite;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -18,7 +17,7 @@ namespace Printing.Tests
     /// </summary>
     public abstract class PrintingDatabase : IDisposable
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "printing-" + Guid.NewGuid().ToString("N"));
+        private readonly string _folder = TestDataDirectory.Create("printing-");
         protected readonly Entities Context;
         protected readonly CurrentUserEnvironment Environment = new CurrentUserEnvironment();
         protected readonly LicenceCoreData Licence = new LicenceCoreData { FullLicenceString = "L-4711 Muster AG" };
@@ -29,8 +28,6 @@ namespace Printing.Tests
 
         protected PrintingDatabase()
         {
-            Directory.CreateDirectory(_folder);
-            AppDomain.CurrentDomain.SetData("DataDirectory", _folder);
             Context = CurrentState.GetDefaultEntities(false);
             SQLiteSchemaCreator.CreateDatabase(Context);
             var lProject = Add(new Project { ProjectShort = "P-100", ProjectLong = "Bridge", ProjectNumber = "100" });
@@ -50,8 +47,7 @@ namespace Printing.Tests
         {
             RightsManager.UserEnvironment = null;
             Context.Dispose();
-            SQLiteConnection.ClearAllPools();
-            Directory.Delete(_folder, true);
+            TestDataDirectory.Delete(_folder);
         }
 
         protected T Add<T>(T aEntity) where T : ModelBase
