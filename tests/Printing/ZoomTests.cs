@@ -9,14 +9,6 @@ namespace Printing.Tests
     /// <summary>Issue 10 job 7: the page width scaled by the signed-in user's zoom.</summary>
     public class ZoomTests : PrintingDatabase
     {
-        [Theory]
-        [InlineData(1.2345f, 1000f, 1234)]
-        [InlineData(1f, 719.9f, 719)]
-        public void ApplyUserScalingFactorToPageWidth_RoundsOnlyWhenScaling(float aFactor, float aWidth, int aExpected)
-        {
-            Assert.Equal(aExpected, XControllerXtraReportLoad.ApplyUserScalingFactorToPageWidth(aFactor, aWidth));
-        }
-
         [SQLiteFact]
         public void SectionsTakeTheZoomOfTheSignedInUser()
         {
@@ -29,6 +21,18 @@ namespace Printing.Tests
 
             Assert.True(XControllerXtraReportLoad.PrepareCoreDataXtraReports(Environment, Context, false, Report, Collection, Setting, Project, out List<XtraReport> lReports, out lMessage), lMessage);
             Assert.Equal((2640, 1.5f), (lReports[0].PageWidth, lReports[0].PrintingSystem.Document.ScaleFactor));
+        }
+    }
+
+    /// <summary>Issue 10 job 7: the scaling rule itself, which needs no database.</summary>
+    public class PageWidthScalingTests
+    {
+        [Theory]
+        [InlineData(1.2345f, 1000f, 1234)]
+        [InlineData(1f, 719.9f, 719)]
+        public void ApplyUserScalingFactorToPageWidth_RoundsOnlyWhenScaling(float aFactor, float aWidth, int aExpected)
+        {
+            Assert.Equal(aExpected, XControllerXtraReportLoad.ApplyUserScalingFactorToPageWidth(aFactor, aWidth));
         }
     }
 }
