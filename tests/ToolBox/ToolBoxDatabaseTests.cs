@@ -16,6 +16,15 @@ namespace Tests.ToolBox
             return listener;
         }
 
+        /// <summary>A loopback port nothing listens on.</summary>
+        internal static int FreePort()
+        {
+            TcpListener listener = Listen();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
         private static string SqlServer(int port) => $"Provider=SQLOLEDB;Data Source=127.0.0.1,{port};Initial Catalog=PMDB;User ID=pm;Password=pm;Connect Timeout=2";
 
         [Fact]
@@ -33,9 +42,7 @@ namespace Tests.ToolBox
         [Fact]
         public void LookUpsWithoutServerOrKnownTypeGiveTheirErrorOrEmptyValue()
         {
-            TcpListener listener = Listen();
-            string closed = SqlServer(((IPEndPoint)listener.LocalEndpoint).Port);
-            listener.Stop();
+            string closed = SqlServer(FreePort());
             var box = new PMIBB30ToolBox();
             Assert.Equal("Error PRJC004: Data error.", Assert.Throws<ApplicationException>(() => box.Count_DB_TableContent("select 1", closed)).Message);
             Assert.Equal("Error PRJC004: Data error.", Assert.Throws<ApplicationException>(() => box.RetrunString_DB_TableContent("select 'x'", closed)).Message);

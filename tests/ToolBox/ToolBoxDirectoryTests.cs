@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using PMBB30ToolBox;
@@ -32,10 +31,7 @@ namespace Tests.ToolBox
             File.WriteAllText(ldif, entries);
             Process.Start("/usr/sbin/slapadd", $"-q -f {conf} -l {ldif}").WaitForExit();
 
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = ToolBoxDatabaseTests.FreePort();
             slapd = Process.Start("/usr/sbin/slapd", $"-f {conf} -h ldap://127.0.0.1:{port}/ -d 0");
             for (int i = 0; i < 100; i++, Thread.Sleep(100))
                 try { using (new TcpClient("127.0.0.1", port)) break; } catch (SocketException) { }
@@ -68,10 +64,7 @@ namespace Tests.ToolBox
         {
             var box = new PMIBB30ToolBox();
             Assert.Equal("No groups found", Assert.ThrowsAny<Exception>(() => box.GetADGroupList(server.Url + "ou=People,dc=example,dc=test")).Message);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int closedPort = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int closedPort = ToolBoxDatabaseTests.FreePort();
             Assert.ThrowsAny<Exception>(() => box.GetADGroupList($"LDAP://127.0.0.1:{closedPort}/dc=example,dc=test"));
         }
 
