@@ -13,8 +13,6 @@ using Gartetix.GartetixX.Controls;
 using Gartetix.GartetixX.Localization;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Controls.Tests
 {
     /// <summary>The editor on a shown form, as a host embeds it; the spell checker offers German and English.</summary>
