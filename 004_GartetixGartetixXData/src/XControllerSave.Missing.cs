@@ -163,8 +163,6 @@ namespace Gartetix.GartetixX.Data
                 }
                 else if (lEntry.State == EntityState.Modified || lEntry.State == EntityState.Unchanged)
                 {
-                    aContext.ChangeTracker.DetectChanges();
-
                     aChangesWereMade = new[]
                     {
                         nameof(ReportItem.ReportItemShort), nameof(ReportItem.ReportItemContentText), nameof(ReportItem.ReportItemFreeText),
