@@ -895,9 +895,8 @@ namespace Gartetix.GartetixX.Data
             GridItemAddress lModel = null;
             int lCounter = 0;
 
-            if (aProjectIdList == null) { aProjectIdList = new List<int>(); }
-            // Inserts into the caller's list, so the caller sees the leading 0 afterwards. A
-            // second call with the same list adds another 0.
+            // A copy of the caller's list, so the leading 0 for the central attributes stays here.
+            aProjectIdList = aProjectIdList == null ? new List<int>() : new List<int>(aProjectIdList);
             if (aGetCentral) { aProjectIdList.Insert(0, 0); }
             foreach (int lProjectId in aProjectIdList)
             {
@@ -1010,8 +1009,8 @@ namespace Gartetix.GartetixX.Data
             GridItemAddress lModel = null;
             int lCounter = 0;
 
-            if (aProjectIdList == null) { aProjectIdList = new List<int>(); }
-            // Also inserts into the caller's list; 0 stands for the central attributes.
+            aProjectIdList = aProjectIdList == null ? new List<int>() : new List<int>(aProjectIdList);
+            // 0 stands for the central attributes.
             if (aGetCentral) { aProjectIdList.Insert(0, 0); }
             foreach (int lProjectId in aProjectIdList)
             {

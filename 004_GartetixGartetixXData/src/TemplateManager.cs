@@ -146,12 +146,6 @@ public static partial class TemplateManager
         }
         else
         {
-            if (TemplateData.Templates.Any(s => s.LEvw_ID == aTemplateId))
-            {
-                var template = TemplateData.Templates.FirstOrDefault(s => s.LEvw_ID == aTemplateId);
-                int lParentTemplateId = template.LEvw_i13.Value;
-            }
-
             // This rebuilds the full participant dictionary on every call and keeps only the group
             // whose key matches. That group is the data grid row templates followed by the header
             // template that was added last.

@@ -78,6 +78,16 @@ public class TemplateReportParticipantFields : TemplateFieldsBase
         }
     }
     /// <summary>
+    /// Gets the gender of the participant, read by the salutation of a Phenix template.
+    /// </summary>
+    public Gender ParticipantGender
+    {
+        get
+        {
+            return _participant.ParticipantGender;
+        }
+    }
+    /// <summary>
     /// Gets the abbreviation.
     /// </summary>
     /// <value>

@@ -79,25 +79,25 @@ namespace Gartetix.GartetixX.Data
             {
                 #region Check TemplateType
 
-                // The exact runtime type is compared, so a subclass of one of these template types
-                // is not recognised and is rejected below.
-                if (aTemplate.GetType() == typeof(TemplateHeaderFooter))
+                // The entity's own type is compared, so an EF proxy of a template read from the context is recognised.
+                Type lTemplateType = System.Data.Entity.Core.Objects.ObjectContext.GetObjectType(aTemplate.GetType());
+                if (lTemplateType == typeof(TemplateHeaderFooter))
                 {
                     lSaveType = TemplateType.HeaderAndFooter;
                 }
-                else if (aTemplate.GetType() == typeof(TemplateReportCoreData))
+                else if (lTemplateType == typeof(TemplateReportCoreData))
                 {
                     lSaveType = TemplateType.ReportCoreData;
                 }
-                else if (aTemplate.GetType() == typeof(TemplateParticipant))
+                else if (lTemplateType == typeof(TemplateParticipant))
                 {
                     lSaveType = TemplateType.Participant;
                 }
-                else if (aTemplate.GetType() == typeof(TemplateChapter))
+                else if (lTemplateType == typeof(TemplateChapter))
                 {
                     lSaveType = TemplateType.Chapter;
                 }
-                else if (aTemplate.GetType() == typeof(TemplateReportItemChain))
+                else if (lTemplateType == typeof(TemplateReportItemChain))
                 {
                     lSaveType = TemplateType.ReportItemChain;
                 }

@@ -363,11 +363,11 @@ namespace Gartetix.GartetixX.Printing
             string lField = string.Empty;
             if (lControl.Name == "xrLabel_ContentParticipantShortName")
             {
-              lField = "[ParticipantShortName]";
+              lField = "[ShortName]";
             }
             else
             {
-              lField = "[ParticipantLongName]";
+              lField = "[LongName]";
             }
             string lSalutationBinding = string.Empty;
             lSalutationBinding = "Iif([ParticipantGender] == 0, '" + _template.Salutation_Male + " ' , " +

@@ -438,10 +438,18 @@ namespace Data.Tests
                     Assert.True(XControllerSave.SaveTemplateX(Environment, lSaved, lContext, out TemplateXBase lUpdated, out lStatus), lType.Name);
                     Assert.NotSame(lSaved, lUpdated);
                 }
+                // a template read with Entities (an EF proxy for the types with a collection) is edited and saved
+                using (var lReadContext = Open())
+                using (var lContext = Open())
+                {
+                    var lRead = (TemplateXBase)lReadContext.Set(lType).Find(lSaved.TemplateID);
+                    lRead.TemplateXML = "<Report/>";
+                    Assert.True(XControllerSave.SaveTemplateX(Environment, lRead, lContext, out TemplateXBase lUpdated, out lStatus), lType.Name);
+                }
                 using (var lContext = Open())
                 {
                     Assert.True(XControllerSave.RefreshTemplateFromContext(Environment, lSaved.TemplateID, lTypes[lType], lContext, out TemplateXBase lStored, out lStatus));
-                    Assert.Equal("edited", lStored.TemplateShort);
+                    Assert.Equal(("edited", "<Report/>"), (lStored.TemplateShort, lStored.TemplateXML));
                 }
             }
             using (var lContext = Open())

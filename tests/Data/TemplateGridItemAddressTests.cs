@@ -119,10 +119,15 @@ namespace Data.Tests
             Assert.Equal((true, false, true), (lRows[5].AttributeTypeForGridIsReportItem, lRows[5].AttributeTypeForGridIsTaskItem, lRows[6].AttributeTypeForGridIsTaskItem));
 
             int lSteps = MessageProgress.Position;
-            List<GridItemAddress> lAttributes = GridItemAddress.GetAttributesSorted(Context, true, AttributeComplexOrFlat.Complex, false, new List<int> { _project.ProjectID }, true);
+            var lProjects = new List<int> { _project.ProjectID };
+            List<GridItemAddress> lAttributes = GridItemAddress.GetAttributesSorted(Context, true, AttributeComplexOrFlat.Complex, false, lProjects, true);
             Assert.Equal("0 (TR) Trade | 0   TR#(EL) Electric", Rows(lAttributes));
             Assert.Equal(new[] { "Central", "Central" }, lAttributes.Select(r => r.CategoryName));
             Assert.Equal(lSteps + 2, MessageProgress.Position);
+            // the caller's project list stays as it was, so a second call gives the same rows
+            Assert.Equal(Rows(lAttributes), Rows(GridItemAddress.GetAttributesSorted(Context, true, AttributeComplexOrFlat.Complex, false, lProjects, false)));
+            GridItemAddress.GetListAttributesInvolvedSorted(Context, true, AttributeComplexOrFlat.Flat, true, lProjects, false);
+            Assert.Equal(new[] { _project.ProjectID }, lProjects);
             GridItemAddress lNote = Assert.Single(GridItemAddress.GetAttributesSorted(Context, false, AttributeComplexOrFlat.Flat, true, new List<int> { _project.ProjectID }, false));
             Assert.Equal(("(NO) Note", "P1", false), (lNote.Name, lNote.CategoryName, lNote.IsCentral));
 

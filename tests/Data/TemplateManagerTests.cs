@@ -14,11 +14,13 @@ namespace Data.Tests
     /// writes, the template fonts, and ReloadTemplates failing without the Windows tool.</summary>
     public class TemplateManagerTests : SettingsTestBase
     {
-        /// <summary>Participant list 10 with its variant 11 and header 15, participant list 20 and chapter 31 flagged as
-        /// "use the built-in default", chapter 30, report item 40 with header 41, and their columns.</summary>
+        /// <summary>Participant list 10 with its variant 11 and header 15, participant list 12 without LEvw_i13, participant
+        /// list 20 and chapter 31 flagged as "use the built-in default", chapter 30, report item 40 with header 41, and their
+        /// columns.</summary>
         private const string LegacyJson = @"{""Templates"":[
 {""LEvw_ID"":10,""LEvw_Code"":""TV"",""LEvw_Zuo1"":2,""LEvw_Zuo2"":1,""LEvw_Zuo3"":2,""LEvw_i02"":0,""LEvw_i13"":0},
 {""LEvw_ID"":11,""LEvw_Code"":""TV-B"",""LEvw_Zuo1"":2,""LEvw_Zuo2"":1,""LEvw_Zuo3"":2,""LEvw_i11"":10,""LEvw_i13"":0},
+{""LEvw_ID"":12,""LEvw_Code"":""TV-C"",""LEvw_Zuo1"":2,""LEvw_Zuo2"":1,""LEvw_Zuo3"":2,""LEvw_i02"":0},
 {""LEvw_ID"":15,""LEvw_Code"":""TV-H"",""LEvw_Zuo1"":2,""LEvw_Zuo2"":1,""LEvw_Zuo3"":1,""LEvw_i11"":10,""LEvw_i12"":5},
 {""LEvw_ID"":20,""LEvw_Code"":""RMT"",""LEvw_Zuo1"":2,""LEvw_Zuo2"":1,""LEvw_Zuo3"":2,""LEvw_i02"":-1,""LEvw_i13"":0},
 {""LEvw_ID"":30,""LEvw_Code"":""K"",""LEvw_Zuo1"":2,""LEvw_Zuo2"":2,""LEvw_Zuo3"":1},
@@ -66,6 +68,8 @@ namespace Data.Tests
         public void LegacyTemplates_ParticipantChapterAndReportItemTemplatesById()
         {
             Assert.Equal("10:100 11: 15:150", Show(TemplateManager.GetParticipantTemplate(10)));
+            // a list without LEvw_i13
+            Assert.Equal("12: 902:9020", Show(TemplateManager.GetParticipantTemplate(12)));
             Assert.Equal("30:300", Show(new[] { TemplateManager.GetChapterTemplate(30) }));
             Assert.Equal("40:400 41:410", Show(TemplateManager.GetReportItemTemplate(40)));
 

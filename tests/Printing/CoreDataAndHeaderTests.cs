@@ -70,6 +70,14 @@ namespace Printing.Tests
         }
 
         [SQLiteFact]
+        public void PrepareCoreData_InFrench_ResourceTextsInFrench()
+        {
+            Setting.PrintLanguage = PrintLanguage.French;
+            Assert.True(XControllerXtraReportLoad.PrepareCoreDataXtraReports(Environment, Context, false, Report, Collection, Setting, Project, out List<XtraReport> lReports, out string lMessage), lMessage);
+            Assert.Equal(new[] { "Lieu Berlin" }, Printed(lReports[0], "xrLabelMeetingPlace"));
+        }
+
+        [SQLiteFact]
         public void PrepareCoreData_WithoutTemplate_FailsWithTemplateNotFound()
         {
             Setting.TemplateReportCoreDataID = null;

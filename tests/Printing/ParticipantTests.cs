@@ -92,6 +92,21 @@ namespace Printing.Tests
         }
 
         [SQLiteFact]
+        public void PhenixTemplate_SalutationTextsBeforeTheNames()
+        {
+            var lReport = Prepare(new TemplateParticipant
+            {
+                IsPhenixTemplate = true,
+                Salutation_Male = "Hr.",
+                Salutation_Female = "Fr.",
+                Salutation_Unknown = "Hallo",
+                TemplateXML = Layout(Band("Detail", "Detail", Control("Label", "xrLabel_ContentParticipantShortName", "", "Text=[ShortName]")))
+            });
+
+            Assert.Equal(new[] { "Hallo Adam", "Fr. Baum", "Hr. Meier" }, Printed(lReport, "xrLabel_ContentParticipantShortName"));
+        }
+
+        [SQLiteFact]
         public void MalformedLayout_FailsWithTheGenericMessage()
         {
             Setting.TemplateParticipantsID = Add(new TemplateParticipant { IsPhenixTemplate = true, TemplateXML = "<Report>" }).TemplateParticipantID;
