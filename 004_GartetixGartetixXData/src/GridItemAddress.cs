@@ -330,11 +330,11 @@ namespace Gartetix.GartetixX.Data
             {
                 List<int> lLinkedIds = new List<int>();
                 // FilterPropertyAdditionalEntityInformation maps project data to their own model
-                // types, so only plain Company and plain Employee reach these branches. The
-                // project data cases below are never reached through this switch.
+                // types, which share the branch of their plain Company or Employee.
                 switch (FilterPropertyAdditionalEntityInformation)
                 {
                     case EntityModelType.Company:
+                    case EntityModelType.CompanyProjectData:
                         switch (WatchEntityType)
                         {
                             case TaskEntityType.Company:
@@ -348,6 +348,7 @@ namespace Gartetix.GartetixX.Data
                         }
                         break;
                     case EntityModelType.Employee:
+                    case EntityModelType.EmployeeProjectData:
                         switch (WatchEntityType)
                         {
                             case TaskEntityType.Employee: lLinkedIds.Add(((Employee)Entity).CompanyID); break;

@@ -106,8 +106,10 @@ namespace Data.Tests
             Assert.Equal(lCentral[1].ID, Assert.Single(lCentral[0].FilterPropertyLinkedIdsToShow));
             Assert.Equal(_acme.CompanyID, Assert.Single(lCentral[1].FilterPropertyLinkedIdsToShow));
 
-            Assert.Equal("1 (ACME) Acme Ltd | 2    (MM) Max Muster | 3    (XX) Xaver | 4 (BAU)  | 5    (EB) Eva Berg | 6 (ZED) ",
-                Rows(GridItemAddress.GetInvolvedCompanyPDAndEmployeePD(_environment, Context, _project.ProjectID)));
+            List<GridItemAddress> lProjectData = GridItemAddress.GetInvolvedCompanyPDAndEmployeePD(_environment, Context, _project.ProjectID);
+            Assert.Equal("1 (ACME) Acme Ltd | 2    (MM) Max Muster | 3    (XX) Xaver | 4 (BAU)  | 5    (EB) Eva Berg | 6 (ZED) ", Rows(lProjectData));
+            Assert.Equal(new[] { lProjectData[1].ID, lProjectData[2].ID }, lProjectData[0].FilterPropertyLinkedIdsToShow.OrderBy(i => i));
+            Assert.Equal(lProjectData[0].ID, Assert.Single(lProjectData[1].FilterPropertyLinkedIdsToShow));
         }
 
         [SQLiteFact]
