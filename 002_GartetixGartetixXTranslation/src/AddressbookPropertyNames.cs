@@ -62,7 +62,7 @@ namespace Gartetix.GartetixX.Translation
                 case "business2telephonenumber":
                     return "Alternative Telefonnummer";
                 case "mobiletelephonenumber":
-                    return "Mobbilnummer";
+                    return "Mobilnummer";
                 case "mobile2telephonenumber":
                     return "Alternative Mobilnummer";
                 case "businessfaxnumber":
