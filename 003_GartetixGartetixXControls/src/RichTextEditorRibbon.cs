@@ -201,6 +201,7 @@ namespace Gartetix.GartetixX.Controls
                     }
                 }
                 richEditControl.RtfText = fpServer.RtfText;
+                fpServer.Dispose();
 
                 // The handler unsubscribes itself only after a non-empty selection was formatted;
                 // a plain click with no selection leaves the painter armed for the next mouse-up.
