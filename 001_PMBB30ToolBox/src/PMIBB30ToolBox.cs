@@ -1119,7 +1119,7 @@ namespace PMBB30ToolBox
                     IniData data = parser.ReadFile(INIFile, Encoding.GetEncoding(1252));
                     if (!data.Sections.ContainsSection(Section))
                     {
-                        return "";
+                        return Default;
                     }
                     if (data.Sections[Section].ContainsKey(Key))
                     {
@@ -1411,6 +1411,7 @@ namespace PMBB30ToolBox
 
                 process.StartInfo = procStartInfo;
                 process.Start();
+                process.StandardInput.Close();
                 process.WaitForExit(1000);
                 output = process.StandardOutput.ReadToEnd();
                 error = process.StandardError.ReadToEnd();

@@ -30,7 +30,7 @@ namespace PMBB30ToolBox
     [ClassInterface(ClassInterfaceType.None)]
     [ComVisible(true)]
     [ComSourceInterfaces(typeof(PMToolBox_PictureBox_MaskeEvents))]
-	[Microsoft.VisualBasic.ComClass(PMIToolBox_PictureBox.ClassId, PMIToolBox_PictureBox.EventsId, PMIToolBox_PictureBox.InterfaceId)]
+	[Microsoft.VisualBasic.ComClass(PMIToolBox_PictureBox.ClassId, PMIToolBox_PictureBox.InterfaceId, PMIToolBox_PictureBox.EventsId)]
 	public class PMIToolBox_PictureBox : System.Windows.Forms.UserControl, iInterface_PictureBox
 	{
 
@@ -188,6 +188,7 @@ namespace PMBB30ToolBox
                 // The image goes through JPEG before conversion, so the legacy object always holds
                 // a lossy copy. With no image loaded, this throws and null is returned.
                 PictureBox1.Image.Save(ms, ImageFormat.Jpeg);
+                ms.Position = 0;
                 Image newImg = new Bitmap(ms);
                 object cont_New_Img = Microsoft.VisualBasic.Compatibility.VB6.Support.ImageToIPicture(newImg);
                 return cont_New_Img;
@@ -281,8 +282,16 @@ namespace PMBB30ToolBox
                 //LoadFile
                 //'Load Image withou locked file
 
-                MemoryStream ms = new MemoryStream(File.ReadAllBytes(origImage));
-                Image returnImage = Image.FromStream(ms);
+                Image returnImage;
+                try
+                {
+                    MemoryStream ms = new MemoryStream(File.ReadAllBytes(origImage));
+                    returnImage = Image.FromStream(ms);
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
 
                 System.Drawing.Imaging.ImageCodecInfo myImageCodecInfo;
                 System.Drawing.Imaging.Encoder myEncoder;
@@ -635,8 +644,12 @@ namespace PMBB30ToolBox
             catch (FileNotFoundException)
             {
                 // Shown only for FileNotFoundException; other exceptions thrown outside the inner
-                // catch blocks propagate to the caller.
+                // catch blocks give false without a message.
                 MessageBox.Show("GARTETIX: There was an error.Check the path to the bitmap.");
+                return false;
+            }
+            catch (Exception)
+            {
                 return false;
             }
         }
@@ -664,10 +677,8 @@ namespace PMBB30ToolBox
                     {
                         if (TypeBold)
                             FormatTypeBold2 = FontStyle.Bold;
-                        // Italic overrides Bold when both are set, so the combination is never
-                        // used.
                         if (TypeItalic)
-                            FormatTypeBold2 = FontStyle.Italic;
+                            FormatTypeBold2 |= FontStyle.Italic;
                     }
                     catch (Exception)
                     {
@@ -755,7 +766,7 @@ namespace PMBB30ToolBox
                     if (TypeBold)
                         FormatTypeBold2 = FontStyle.Bold;
                     if (TypeItalic)
-                        FormatTypeBold2 = FontStyle.Italic;
+                        FormatTypeBold2 |= FontStyle.Italic;
                 }
                 catch (Exception)
                 {

@@ -18,7 +18,7 @@ namespace PMBB30ToolBox
     /// must change together, or hosts registered under the old GUID no longer find the control.
     /// </summary>
     [ClassInterface(ClassInterfaceType.None), Guid("2f9e11d6-5c6f-4861-9df2-111e7b06d968"), ComVisible(true), ComSourceInterfaces(typeof(PMToolBox_PictureBoxZoom_MaskeEvents))]
-    [ComClass("2f9e11d6-5c6f-4861-9df2-111e7b06d968", "d0c3be20-df8a-45de-abd0-8eb29bf5beea", "2f08f359-a4f1-4e4c-a8c2-06d5ff228fc4")]
+    [ComClass("2f9e11d6-5c6f-4861-9df2-111e7b06d968", "2f08f359-a4f1-4e4c-a8c2-06d5ff228fc4", "d0c3be20-df8a-45de-abd0-8eb29bf5beea")]
     [ProgId("PMBB30ToolBox.PMIToolBox_IZoom")]
     public class PMIToolBox_PictureBoxZoom : UserControl, iInterface_PictureBoxZoom
     {
@@ -222,9 +222,9 @@ namespace PMBB30ToolBox
                 {
                     // Decoding from an in-memory copy leaves no GDI+ lock on the file; the stream
                     // stays open as long as the image is shown.
-                    byte[] bytesx = File.ReadAllBytes(ImageFile);
                     try
                     {
+                        byte[] bytesx = File.ReadAllBytes(ImageFile);
                         image_t = Image.FromStream(new MemoryStream(bytesx));
                         rc_t = true;
                     }
@@ -281,6 +281,7 @@ namespace PMBB30ToolBox
                 // throws and null is returned.
                 System.IO.MemoryStream ms = new System.IO.MemoryStream();
                 pictureBox_Image.Image.Save(ms, ImageFormat.Jpeg);
+                ms.Position = 0;
                 Image image1 = new Bitmap(ms);
 
                 object image1E = Microsoft.VisualBasic.Compatibility.VB6.Support.ImageToIPicture(image1);
@@ -355,8 +356,16 @@ namespace PMBB30ToolBox
             {
                 // Because decoding reads from memory, saveas may name the same file as origImage
                 // and be replaced in place.
-                byte[] bytesx = File.ReadAllBytes(origImage);
-                Image heroImage = Image.FromStream(new MemoryStream(bytesx));
+                Image heroImage;
+                try
+                {
+                    byte[] bytesx = File.ReadAllBytes(origImage);
+                    heroImage = Image.FromStream(new MemoryStream(bytesx));
+                }
+                catch (Exception Exc)
+                {
+                    return false;
+                }
 
                 if (File.Exists(saveas))
                 {
@@ -616,6 +625,10 @@ namespace PMBB30ToolBox
             catch (FileNotFoundException notfoundErr)
             {
                 MessageBox.Show("GARTETIX: There was an error.Check the path to the bitmap.");
+                return false;
+            }
+            catch (Exception Exc)
+            {
                 return false;
             }
         }

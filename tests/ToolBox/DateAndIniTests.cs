@@ -61,6 +61,7 @@ namespace Tests.ToolBox
             Assert.True(box.INIWrite("Main", "Key", "Wert äöü", file));
             Assert.Equal("Wert äöü", box.INIRead("Main", "Key", "none", file));
             Assert.Equal("none", box.INIRead("Main", "Missing", "none", file));
+            Assert.Equal("none", box.INIRead("Other", "Key", "none", file));
             File.Delete(file);
         }
     }

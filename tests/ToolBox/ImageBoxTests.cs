@@ -102,6 +102,14 @@ namespace Tests.ToolBox
         }
 
         [Fact]
+        public void MeasuresBoldAndItalicTogether()
+        {
+            double italic = box.getStingWith("Hallo Welt", "DejaVu Sans", false, true, 20);
+            Assert.True(box.getStingWith("Hallo Welt", "DejaVu Sans", true, true, 20) > italic);
+            Assert.True(box.getStingHigh("Hallo Welt", "DejaVu Sans", true, true, 20, italic) > box.getStingHigh("Hallo Welt", "DejaVu Sans", false, true, 20, italic));
+        }
+
+        [Fact]
         public void FailuresReturnFalseAndKeepFiles()
         {
             Assert.False(box.SaveImagetoFile(Path.Combine(dir, "none.jpg")));
@@ -123,6 +131,9 @@ namespace Tests.ToolBox
             Assert.True(box.ResizeImage(src, target, 100));
             Assert.Equal(new Size(200, 100), SizeOf(target));
             Assert.Equal(0, box.getImageDPI(Path.Combine(dir, "bad.png")));
+            Assert.False(box.ResizeImage(Path.Combine(dir, "bad.png"), target, 20));
+            Assert.False(box.RotateImage(Path.Combine(dir, "bad.png"), target, 90));
+            Assert.Equal(new Size(200, 100), SizeOf(target));
         }
     }
 }

@@ -99,6 +99,11 @@ namespace Tests.ToolBox
             Assert.False(zoom.LoadImage(Path.Combine(dir, "missing.jpg")));
             Assert.False(zoom.ZoomIN());
             Assert.False(zoom.LoadImagefromStImage("no picture"));
+
+            string bad = Path.Combine(dir, "bad.png");
+            File.WriteAllText(bad, "no image");
+            Assert.False(zoom.ResizeImage(bad, jpg, 20));
+            Assert.False(zoom.RotateImage(bad, jpg, 90));
         }
     }
 }
