@@ -56,8 +56,8 @@ namespace Gartetix.GartetixX.Printing
 
     /// <summary>
     /// Returns true only on success. On any failure aStatus is set, the error is logged, and the
-    /// exception is rethrown. Because the inner catch rethrows into the outer one, a sorting or
-    /// data failure ends with aStatus set to ErrorLoadingTemplate.
+    /// exception is rethrown. A sorting or data failure keeps the inner catch's
+    /// ErrorGettingContentDataTable; any other failure gives ErrorLoadingTemplate.
     /// </summary>
     public bool PrepareSubReport(out Status_PrintEngine aStatus)
     {
@@ -308,7 +308,7 @@ namespace Gartetix.GartetixX.Printing
               List<TemplateReportParticipantFields> lTemplateDataSource = new List<TemplateReportParticipantFields>();
               foreach (ParticipantMailingItem lParticipantMailingItem in this._participantDataSource)
               {
-                TemplateReportParticipantFields lTemplateReportParticipantFields = new TemplateReportParticipantFields(lParticipantMailingItem, this._protocolView, _setting.CultureInfoForPrinting);
+                TemplateReportParticipantFields lTemplateReportParticipantFields = new TemplateReportParticipantFields(lParticipantMailingItem, this._protocolView, _setting?.CultureInfoForPrinting);
                 lTemplateDataSource.Add(lTemplateReportParticipantFields);
               }
               this._templateDataSource = lTemplateDataSource;
@@ -334,7 +334,10 @@ namespace Gartetix.GartetixX.Printing
       catch (Exception)
       {
         _environment.Log(Log.ErrorLogLevel.eError, this, "Error while loading ParticipantTemplate from TemplateId: " + this._template.TemplateID);
-        aStatus = Status_PrintEngine.ErrorLoadingTemplate;
+        if (aStatus == Status_PrintEngine.NoError)
+        {
+          aStatus = Status_PrintEngine.ErrorLoadingTemplate;
+        }
         throw;
       }
       return true;

@@ -645,9 +645,7 @@ public static class XControllerXtraReportLoad
 			// In case no TemplateHeaderFooter is selected
 			if (aSetting.TemplateHeaderFooter == null)
 			{
-				// This passes the setting ID where the other image sub reports pass a collection
-				// ID.
-				reportCollectionFooterImage = new SubReport_ReportImage(aEnvironment, 1760f, 254f, aSetting.ReportCollectionSettingID, aProject.ProjectID, HeaderOrFooter.Footer, aSetting);
+				reportCollectionFooterImage = new SubReport_ReportImage(aEnvironment, 1760f, 254f, aReport.ReportCollectionID, aProject.ProjectID, HeaderOrFooter.Footer, aSetting);
 				reportCollectionFooterImage.Name = "xrSubReport_FooterImage";
 				((SubReport_ReportImage)reportCollectionFooterImage).PrepareSubReport(aContext, out status);
 			}

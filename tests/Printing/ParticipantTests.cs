@@ -107,6 +107,20 @@ namespace Printing.Tests
         }
 
         [SQLiteFact]
+        public void PhenixTemplate_WithoutSetting_PrintsTheParticipants()
+        {
+            var lReport = new SubReport_Participants(Environment, new TemplateParticipant
+            {
+                IsPhenixTemplate = true,
+                TemplateXML = Layout(Band("Detail", "Detail", Control("Label", "xrLabelName", "", "Text=[ShortName]")))
+            }, _participants);
+
+            Assert.True(lReport.PrepareSubReport(out _));
+            lReport.CreateDocument();
+            Assert.Equal(new[] { "Adam", "Baum", "Meier" }, Printed(lReport, "xrLabelName"));
+        }
+
+        [SQLiteFact]
         public void MalformedLayout_FailsWithTheGenericMessage()
         {
             Setting.TemplateParticipantsID = Add(new TemplateParticipant { IsPhenixTemplate = true, TemplateXML = "<Report>" }).TemplateParticipantID;

@@ -59,6 +59,10 @@ namespace Printing.Tests
             Assert.Contains("Lizenz: L-4711 Muster AG", Printed(lReports[0], "xrLabelFooter_Licence")[0]);
             Assert.Equal(new[] { "2 / 5" }, Printed(lReports[0], "xrPageInfoFooter"));
             Assert.Equal(Color.Blue.ToArgb(), ((Bitmap)lReports[1].PrintingSystem.Document.Bricks.Single().Image).GetPixel(0, 0).ToArgb());
+
+            // An unsaved copy of the setting still finds the image of the report's collection.
+            Assert.True(XControllerXtraReportLoad.PrepareFooterXtraReports(Environment, Licence, Context, Report, ReportCollectionSetting.DeepCopy(Environment, Context, Setting.ReportCollectionSettingID), Project, Tuple.Create(2, 5), false, out lReports, out lMessage), lMessage);
+            Assert.Equal(Color.Blue.ToArgb(), ((Bitmap)lReports[1].PrintingSystem.Document.Bricks.Single().Image).GetPixel(0, 0).ToArgb());
         }
 
         [SQLiteFact]
