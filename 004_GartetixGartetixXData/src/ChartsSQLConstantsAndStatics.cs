@@ -4,8 +4,8 @@ namespace Gartetix.GartetixX.Data
     {
         /// <summary>
         /// Open items per employee and status for the projects in {0}. Report items and task items
-        /// are counted separately, then joined on EmployeeProjectDataID and added. COALESCE turns a
-        /// side with no match into 0.
+        /// are counted separately, then full joined on no match, so each row holds one status of one
+        /// side and its employee. COALESCE turns the other side into 0.
         /// </summary>
         private const string Case_01_SQL = @"select 
                 case
@@ -36,7 +36,7 @@ namespace Gartetix.GartetixX.Data
                 and rc.ProtocolType = 0
                 and r.ReportID in (select Reports.ReportID from (select Max(ReportCode) as [maxcode], ReportCollectionID from Reports   where               IsDeleted =     0   group     by ReportCollectionID) as [maxrep] left join Reports on [maxrep].   [maxcode] =   Reports.ReportCode and      [maxrep].ReportCollectionID     =   Reports.ReportCollectionID)
                 group by epd.EmployeeProjectDataID, ris.ItemStatusID) as [ReportItemAmounts]
-                left join 
+                full join 
                 (select epd.EmployeeProjectDataID, tis.TaskItemStatusID, count(ti.TaskItemID) as [Open TaskItems]
                 from TaskItemInvolveds as ie 
                 left join taskitems as ti on ie.TaskItemID = ti.TaskItemID
@@ -48,8 +48,8 @@ namespace Gartetix.GartetixX.Data
                 and ti.IsDeleted = 0
                 and (tis.Name = 'StatusOpen' or tis.Name = 'StatusInProgress')
                 group by epd.EmployeeProjectDataID, tis.TaskItemStatusID) as [TaskItemAmounts]
-                on [TaskItemAmounts].EmployeeProjectDataID = [ReportItemAmounts].EmployeeProjectDataID
-                left join EmployeeProjectDatas as epd on [ReportItemAmounts].EmployeeProjectDataID = epd.EmployeeProjectDataID
+                on 1 = 0
+                left join EmployeeProjectDatas as epd on COALESCE([ReportItemAmounts].EmployeeProjectDataID, [TaskItemAmounts].EmployeeProjectDataID) = epd.EmployeeProjectDataID
                 left join Employees as e on epd.EmployeeID = e.EmployeeID
                 left join ReportItemStatus as ris on [ReportItemAmounts].ItemStatusID = ris.ItemStatusID
                 left join TaskItemStatus as tis on [TaskItemAmounts].TaskItemStatusID = tis.TaskItemStatusID;";
@@ -92,7 +92,7 @@ namespace Gartetix.GartetixX.Data
                 and r.ReportID in (select Reports.ReportID from (select Max(ReportCode) as [maxcode], ReportCollectionID from Reports where IsDeleted = 0 group by ReportCollectionID) as [maxrep] left join Reports     on             [maxrep].[maxcode] = Reports.ReportCode and [maxrep].ReportCollectionID = Reports.ReportCollectionID)
                 group by cpd.CompanyProjectDataID, ri.ReportItemID, ris.ItemStatusID) as [companyreportitems]
                 group by [companyreportitems].CompanyProjectDataID, [companyreportitems].ItemStatusID) as [ReportItemAmounts]
-                left join 
+                full join 
                 (select [companytaskitems].CompanyProjectDataID, [companytaskitems].TaskItemStatusID, count([companytaskitems].TaskItemID) as [Open TaskItems]
                 from 
                 (select epd.CompanyProjectDataID, ti.TaskItemID, tis.TaskItemStatusID
@@ -107,8 +107,8 @@ namespace Gartetix.GartetixX.Data
                 and (tis.Name = 'StatusOpen' or tis.Name = 'StatusInProgress')
                 group by epd.CompanyProjectDataID, ti.TaskItemID, tis.TaskItemStatusID) as [companytaskitems]
                 group by [companytaskitems].CompanyProjectDataID, [companytaskitems].TaskItemStatusID) as [TaskItemAmounts]
-                on [TaskItemAmounts].CompanyProjectDataID = [ReportItemAmounts].CompanyProjectDataID
-                left join CompanyProjectDatas as cpd on [ReportItemAmounts].CompanyProjectDataID = cpd.CompanyProjectDataID
+                on 1 = 0
+                left join CompanyProjectDatas as cpd on COALESCE([ReportItemAmounts].CompanyProjectDataID, [TaskItemAmounts].CompanyProjectDataID) = cpd.CompanyProjectDataID
                 left join Companies as c on cpd.CompanyID = c.CompanyID
                 left join ReportItemStatus as ris on [ReportItemAmounts].ItemStatusID = ris.ItemStatusID
                 left join TaskItemStatus as tis on [TaskItemAmounts].TaskItemStatusID = tis.TaskItemStatusID;";
@@ -149,7 +149,7 @@ namespace Gartetix.GartetixX.Data
                 and ie.DueDateIsToBe < convert(datetime, convert(nvarchar(10), getdate(), 112), 112)
                 group by epd.EmployeeProjectDataID, ris.ItemStatusID) as [ReportItemAmounts]
                 
-                left join 
+                full join 
                 (select epd.EmployeeProjectDataID, tis.TaskItemStatusID, count(ti.TaskItemID) as [Overdue TaskItems]
                 from TaskItemInvolveds as ie 
                 left join taskitems as ti on ie.TaskItemID = ti.TaskItemID
@@ -162,9 +162,9 @@ namespace Gartetix.GartetixX.Data
                 and (tis.Name = 'StatusOpen' or tis.Name = 'StatusInProgress')
                 and ti.EndDateTime < convert(datetime, convert(nvarchar(10), getdate(), 112), 112)
                 group by epd.EmployeeProjectDataID, tis.TaskItemStatusID) as [TaskItemAmounts]
-                on [TaskItemAmounts].EmployeeProjectDataID = [ReportItemAmounts].EmployeeProjectDataID
+                on 1 = 0
                 
-                left join EmployeeProjectDatas as epd on [ReportItemAmounts].EmployeeProjectDataID = epd.EmployeeProjectDataID
+                left join EmployeeProjectDatas as epd on COALESCE([ReportItemAmounts].EmployeeProjectDataID, [TaskItemAmounts].EmployeeProjectDataID) = epd.EmployeeProjectDataID
                 left join Employees as e on epd.EmployeeID = e.EmployeeID
                 left join ReportItemStatus as ris on [ReportItemAmounts].ItemStatusID = ris.ItemStatusID
                 left join TaskItemStatus as tis on [TaskItemAmounts].TaskItemStatusID = tis.TaskItemStatusID;";
@@ -208,7 +208,7 @@ namespace Gartetix.GartetixX.Data
                 and ie.DueDateIsToBe < convert(datetime, convert(nvarchar(10), getdate(), 112), 112)
                 group by cpd.CompanyProjectDataID, ri.ReportItemID, ris.ItemStatusID) as [companyreportitems]
                 group by [companyreportitems].CompanyProjectDataID, [companyreportitems].ItemStatusID) as [ReportItemAmounts]
-                left join 
+                full join 
                 (select [companytaskitems].CompanyProjectDataID, [companytaskitems].TaskItemStatusID, count([companytaskitems].TaskItemID) as [Overdue TaskItems]
                 from 
                 (select epd.CompanyProjectDataID, tis.TaskItemStatusID, ti.TaskItemID
@@ -224,8 +224,8 @@ namespace Gartetix.GartetixX.Data
                 and ti.EndDateTime < convert(datetime, convert(nvarchar(10), getdate(), 112), 112)
                 group by epd.CompanyProjectDataID, ti.TaskItemID, tis.TaskItemStatusID) as [companytaskitems]
                 group by [companytaskitems].CompanyProjectDataID, [companytaskitems].TaskItemStatusID) as [TaskItemAmounts]
-                on [TaskItemAmounts].CompanyProjectDataID = [ReportItemAmounts].CompanyProjectDataID
-                left join CompanyProjectDatas as cpd on [ReportItemAmounts].CompanyProjectDataID = cpd.CompanyProjectDataID
+                on 1 = 0
+                left join CompanyProjectDatas as cpd on COALESCE([ReportItemAmounts].CompanyProjectDataID, [TaskItemAmounts].CompanyProjectDataID) = cpd.CompanyProjectDataID
                 left join Companies as c on cpd.CompanyID = c.CompanyID
                 left join ReportItemStatus as ris on [ReportItemAmounts].ItemStatusID = ris.ItemStatusID
                 left join TaskItemStatus as tis on [TaskItemAmounts].TaskItemStatusID = tis.TaskItemStatusID;";
@@ -269,7 +269,7 @@ namespace Gartetix.GartetixX.Data
                 and ie.DueDateIsToBe < r.MeetingDate
                 group by epd.EmployeeProjectDataID, ris.ItemStatusID) as [ReportItemAmounts]
                 
-                left join 
+                full join 
                 (select epd.EmployeeProjectDataID, tis.TaskItemStatusID, count(ti.TaskItemID) as [Overdue TaskItems]
                 from TaskItemInvolveds as ie 
                 left join taskitems as ti on ie.TaskItemID = ti.TaskItemID
@@ -282,9 +282,9 @@ namespace Gartetix.GartetixX.Data
                 and (tis.Name = 'StatusOpen' or tis.Name = 'StatusInProgress')
                 and ti.EndDateTime < convert(datetime, convert(nvarchar(10), getdate(), 112), 112)
                 group by epd.EmployeeProjectDataID, tis.TaskItemStatusID) as [TaskItemAmounts]
-                on [TaskItemAmounts].EmployeeProjectDataID = [ReportItemAmounts].EmployeeProjectDataID
+                on 1 = 0
                 
-                left join EmployeeProjectDatas as epd on [ReportItemAmounts].EmployeeProjectDataID = epd.EmployeeProjectDataID
+                left join EmployeeProjectDatas as epd on COALESCE([ReportItemAmounts].EmployeeProjectDataID, [TaskItemAmounts].EmployeeProjectDataID) = epd.EmployeeProjectDataID
                 left join Employees as e on epd.EmployeeID = e.EmployeeID
                 left join ReportItemStatus as ris on [ReportItemAmounts].ItemStatusID = ris.ItemStatusID
                 left join TaskItemStatus as tis on [TaskItemAmounts].TaskItemStatusID = tis.TaskItemStatusID;";
@@ -329,7 +329,7 @@ namespace Gartetix.GartetixX.Data
                 and ie.DueDateIsToBe < r.MeetingDate
                 group by cpd.CompanyProjectDataID, ri.ReportItemID, ris.ItemStatusID) as [companyreportitems]
                 group by [companyreportitems].CompanyProjectDataID, [companyreportitems].ItemStatusID) as [ReportItemAmounts]
-                left join 
+                full join 
                 (select [companytaskitems].CompanyProjectDataID, [companytaskitems].TaskItemStatusID, count([companytaskitems].TaskItemID) as [Overdue TaskItems]
                 from 
                 (select epd.CompanyProjectDataID, tis.TaskItemStatusID, ti.TaskItemID
@@ -345,8 +345,8 @@ namespace Gartetix.GartetixX.Data
                 and ti.EndDateTime < convert(datetime, convert(nvarchar(10), getdate(), 112), 112)
                 group by epd.CompanyProjectDataID, ti.TaskItemID, tis.TaskItemStatusID) as [companytaskitems]
                 group by [companytaskitems].CompanyProjectDataID, [companytaskitems].TaskItemStatusID) as [TaskItemAmounts]
-                on [TaskItemAmounts].CompanyProjectDataID = [ReportItemAmounts].CompanyProjectDataID
-                left join CompanyProjectDatas as cpd on [ReportItemAmounts].CompanyProjectDataID = cpd.CompanyProjectDataID
+                on 1 = 0
+                left join CompanyProjectDatas as cpd on COALESCE([ReportItemAmounts].CompanyProjectDataID, [TaskItemAmounts].CompanyProjectDataID) = cpd.CompanyProjectDataID
                 left join Companies as c on cpd.CompanyID = c.CompanyID
                 left join ReportItemStatus as ris on [ReportItemAmounts].ItemStatusID = ris.ItemStatusID
                 left join TaskItemStatus as tis on [TaskItemAmounts].TaskItemStatusID = tis.TaskItemStatusID;";
@@ -970,6 +970,7 @@ and h.ReportItemID not in (select ReportItemID from ReportItems where reportid i
 				(select ProjectID from Projects where ProjectShort like '%Vorlage%')))))
 and h.ChangedFromID in (select ItemStatusID from ReportItemStatus where StatusType = 7 and ItemStatusName like 'offen%')
 and not exists (select * from StatusHistories where ReportItemID = h.ReportItemID and ChangeDate < h.ChangeDate)
+and DATEPART(yyyy, ReportItems.CreationDate) = {1}
 group by ReportItems.CreationDate)
 union all
 (select 'geparkt' as [Status], (case when StatusHistories.StatusHistoryID is not null then (DATEPART(ISOWK, StatusHistories.ChangeDate)) else (DATEPART(ISOWK, ReportItems.CreationDate)) end) as KW
@@ -1004,6 +1005,7 @@ and h.ReportItemID not in (select ReportItemID from ReportItems where reportid i
 				(select ProjectID from Projects where ProjectShort like '%Vorlage%')))))
 and h.ChangedFromID in (select ItemStatusID from ReportItemStatus where StatusType = 7 and ItemStatusName like 'Geparkt')
 and not exists (select * from StatusHistories where ReportItemID = h.ReportItemID and ChangeDate < h.ChangeDate)
+and DATEPART(yyyy, h.ChangeDate) = {1}
 group by ReportItems.CreationDate)
 union all
 (select 'abbruch' as [Status], (case when StatusHistories.StatusHistoryID is not null then (DATEPART(ISOWK, StatusHistories.ChangeDate)) else (DATEPART(ISOWK, ReportItems.CreationDate)) end) as KW
@@ -1038,6 +1040,7 @@ and h.ReportItemID not in (select ReportItemID from ReportItems where reportid i
 				(select ProjectID from Projects where ProjectShort like '%Vorlage%')))))
 and h.ChangedFromID in (select ItemStatusID from ReportItemStatus where StatusType = 6 and (ItemStatusName like 'Abruch' or ItemStatusName like 'Abbruch'))
 and not exists (select * from StatusHistories where ReportItemID = h.ReportItemID and ChangeDate < h.ChangeDate)
+and DATEPART(yyyy, h.ChangeDate) = {1}
 group by ReportItems.CreationDate)
 union all
 (select 'fertig' as [Status], (case when StatusHistories.StatusHistoryID is not null then (DATEPART(ISOWK, StatusHistories.ChangeDate)) else (DATEPART(ISOWK, ReportItems.CreationDate)) end) as KW
@@ -1072,6 +1075,7 @@ and h.ReportItemID not in (select ReportItemID from ReportItems where reportid i
 				(select ProjectID from Projects where ProjectShort like '%Vorlage%')))))
 and h.ChangedFromID in (select ItemStatusID from ReportItemStatus where StatusType = 4)
 and not exists (select * from StatusHistories where ReportItemID = h.ReportItemID and ChangeDate < h.ChangeDate)
+and DATEPART(yyyy, h.ChangeDate) = {1}
 group by ReportItems.CreationDate)
 ) as [inner]
 group by [Status], KW";
@@ -1079,13 +1083,13 @@ group by [Status], KW";
         private const string Case_14_MIG_SQL = @"update ReportItemAttributeValues set AttributeOptionID = [Value] where Attributeid in (select AttributeID from attributes where attributedatatype in (0, 1, 9)) and IsNumeric([Value]+ '.e0')=1 and [Value] in (select AttributeOptionID from AttributeOptions);
 DECLARE @Out TABLE (Gruppe nvarchar(50), KW int, Anzahl int );
 DECLARE @cnt INT = 1;
-WHILE @cnt <= DATEPART(ISOWK, '{1}-12-31') and @cnt <= DATEPART(ISOWK, GetDate())
+WHILE @cnt <= DATEPART(ISOWK, '{1}-12-28') and (GetDate() >= '{1}1229' or @cnt <= DATEPART(ISOWK, GetDate()))
 BEGIN
 	--Interesse Suchkreis
 	INSERT INTO @Out
 	select 'Interesse Suchkreis', @cnt, count(distinct ReportItemID) from ReportItemAttributeValues 
 	left join (
-	select AttributeValueID, max(ChangeDate) as ChangeDate from AttributeValueHistories where DATEPART(ISOWK, ChangeDate) <= @cnt and DATEPART(yyyy, ChangeDate) <= {1} group by AttributeValueID
+	select AttributeValueID, max(ChangeDate) as ChangeDate from AttributeValueHistories where (DATEPART(ISOWK, ChangeDate) <= @cnt or DATEPART(yyyy, ChangeDate) < {1}) and DATEPART(yyyy, ChangeDate) <= {1} group by AttributeValueID
 	) as avh
 	on ReportItemAttributeValues.ReportItemAttributeValueID = avh.AttributeValueID
 	left join AttributeValueHistories on ReportItemAttributeValues.ReportItemAttributeValueID = AttributeValueHistories.AttributeValueID and avh.ChangeDate = AttributeValueHistories.ChangeDate 
@@ -1095,7 +1099,7 @@ BEGIN
 		and AttributeOptionID in (select AttributeOptionID from AttributeOptions where AttributeID in (select AttributeID from Attributes where AttributeShort like 'Meilenstein') 
 		and AttributeOptionShort like 'Rückläufe_Suchkreis_von_MNB_erhalten')
 	and IsDeleted =0
-	and DATEPART(ISOWK, CreationDate) <= @cnt
+	and (DATEPART(ISOWK, CreationDate) <= @cnt or DATEPART(yyyy, CreationDate) < {1})
 	and DATEPART(yyyy, CreationDate) <= {1})
 	and ReportItemID not in (select ReportItemID from ReportItems where reportid in 
 		(select reportid from reports where reportcollectionid in 
@@ -1110,11 +1114,11 @@ BEGIN
 			and not exists (select * from AttributeValueHistories as h where ReportItemAttributeValues.ReportItemAttributeValueID = h.AttributeValueID)
 		or (AttributeValueHistories.AttributeValueHistoryID is null
 			and exists (select * from AttributeValueHistories as h right join (
-			select AttributeValueID, max(ChangeDate) as ChangeDate from AttributeValueHistories where DATEPART(ISOWK, ChangeDate) <= @cnt and DATEPART(yyyy, ChangeDate) <= {1} group by AttributeValueID
+			select AttributeValueID, min(ChangeDate) as ChangeDate from AttributeValueHistories where (DATEPART(ISOWK, ChangeDate) >= @cnt or DATEPART(yyyy, ChangeDate) > {1}) and DATEPART(yyyy, ChangeDate) >= {1} group by AttributeValueID
 			) as hi on h.AttributeValueID = hi.AttributeValueID and h.ChangeDate = hi.ChangeDate 
 			where ReportItemAttributeValues.ReportItemAttributeValueID = h.AttributeValueID 
 			and h.ChangedFromID in (select AttributeOptionID from AttributeOptions where AttributeID in (select AttributeID from Attributes where AttributeShort like 'MNB - Bewertung') 
-			and AttributeOptionShort like 'Interesse MNB') and DATEPART(ISOWK, h.ChangeDate) >= @cnt and DATEPART(yyyy, h.ChangeDate) >= {1})
+			and AttributeOptionShort like 'Interesse MNB') and (DATEPART(ISOWK, h.ChangeDate) >= @cnt or DATEPART(yyyy, h.ChangeDate) > {1}) and DATEPART(yyyy, h.ChangeDate) >= {1})
 		)
 		or (AttributeValueHistories.AttributeValueHistoryID is not null
 			and AttributeValueHistories.ChangedToID in (select AttributeOptionID from AttributeOptions where AttributeID in (select AttributeID from Attributes where AttributeShort like 'MNB - Bewertung') 
@@ -1124,7 +1128,7 @@ BEGIN
 	INSERT INTO @Out
 	select 'Kein Interesse Suchkreis', @cnt, count(distinct ReportItemID) from ReportItemAttributeValues 
 	left join (
-	select AttributeValueID, max(ChangeDate) as ChangeDate from AttributeValueHistories where DATEPART(ISOWK, ChangeDate) <= @cnt and DATEPART(yyyy, ChangeDate) <= {1} group by AttributeValueID
+	select AttributeValueID, max(ChangeDate) as ChangeDate from AttributeValueHistories where (DATEPART(ISOWK, ChangeDate) <= @cnt or DATEPART(yyyy, ChangeDate) < {1}) and DATEPART(yyyy, ChangeDate) <= {1} group by AttributeValueID
 	) as avh
 	on ReportItemAttributeValues.ReportItemAttributeValueID = avh.AttributeValueID
 	left join AttributeValueHistories on ReportItemAttributeValues.ReportItemAttributeValueID = AttributeValueHistories.AttributeValueID and avh.ChangeDate = AttributeValueHistories.ChangeDate 
@@ -1134,7 +1138,7 @@ BEGIN
 		and AttributeOptionID in (select AttributeOptionID from AttributeOptions where AttributeID in (select AttributeID from Attributes where AttributeShort like 'Meilenstein') 
 		and AttributeOptionShort like 'Rückläufe_Suchkreis_von_MNB_erhalten')
 	and IsDeleted =0
-	and DATEPART(ISOWK, CreationDate) <= @cnt
+	and (DATEPART(ISOWK, CreationDate) <= @cnt or DATEPART(yyyy, CreationDate) < {1})
 	and DATEPART(yyyy, CreationDate) <= {1})
 	and ReportItemID not in (select ReportItemID from ReportItems where reportid in 
 		(select reportid from reports where reportcollectionid in 
@@ -1149,11 +1153,11 @@ BEGIN
 			and not exists (select * from AttributeValueHistories as h where ReportItemAttributeValues.ReportItemAttributeValueID = h.AttributeValueID)
 		or (AttributeValueHistories.AttributeValueHistoryID is null
 			and exists (select * from AttributeValueHistories as h right join (
-			select AttributeValueID, max(ChangeDate) as ChangeDate from AttributeValueHistories where DATEPART(ISOWK, ChangeDate) <= @cnt and DATEPART(yyyy, ChangeDate) <= {1} group by AttributeValueID
+			select AttributeValueID, min(ChangeDate) as ChangeDate from AttributeValueHistories where (DATEPART(ISOWK, ChangeDate) >= @cnt or DATEPART(yyyy, ChangeDate) > {1}) and DATEPART(yyyy, ChangeDate) >= {1} group by AttributeValueID
 			) as hi on h.AttributeValueID = hi.AttributeValueID and h.ChangeDate = hi.ChangeDate 
 			where ReportItemAttributeValues.ReportItemAttributeValueID = h.AttributeValueID 
 			and h.ChangedFromID in (select AttributeOptionID from AttributeOptions where AttributeID in (select AttributeID from Attributes where AttributeShort like 'MNB - Bewertung') 
-			and AttributeOptionShort like 'Kein Interesse MNB') and DATEPART(ISOWK, h.ChangeDate) >= @cnt and DATEPART(yyyy, h.ChangeDate) >= {1})
+			and AttributeOptionShort like 'Kein Interesse MNB') and (DATEPART(ISOWK, h.ChangeDate) >= @cnt or DATEPART(yyyy, h.ChangeDate) > {1}) and DATEPART(yyyy, h.ChangeDate) >= {1})
 		)
 		or (AttributeValueHistories.AttributeValueHistoryID is not null
 			and AttributeValueHistories.ChangedToID in (select AttributeOptionID from AttributeOptions where AttributeID in (select AttributeID from Attributes where AttributeShort like 'MNB - Bewertung') 
@@ -1163,7 +1167,7 @@ BEGIN
 	INSERT INTO @Out
 	select 'Abfrage Suchkreis', @cnt, count(distinct ReportItemID) from ReportItemAttributeValues 
 	left join (
-	select AttributeValueID, max(ChangeDate) as ChangeDate from AttributeValueHistories where DATEPART(ISOWK, ChangeDate) <= @cnt and DATEPART(yyyy, ChangeDate) <= {1} group by AttributeValueID
+	select AttributeValueID, max(ChangeDate) as ChangeDate from AttributeValueHistories where (DATEPART(ISOWK, ChangeDate) <= @cnt or DATEPART(yyyy, ChangeDate) < {1}) and DATEPART(yyyy, ChangeDate) <= {1} group by AttributeValueID
 	) as avh
 	on ReportItemAttributeValues.ReportItemAttributeValueID = avh.AttributeValueID
 	left join AttributeValueHistories on ReportItemAttributeValues.ReportItemAttributeValueID = AttributeValueHistories.AttributeValueID and avh.ChangeDate = AttributeValueHistories.ChangeDate 
@@ -1173,7 +1177,7 @@ BEGIN
 		and AttributeOptionID in (select AttributeOptionID from AttributeOptions where AttributeID in (select AttributeID from Attributes where AttributeShort like 'Meilenstein') 
 		and AttributeOptionShort like 'Rückläufe_Suchkreis_von_MNB_erhalten')
 	and IsDeleted =0
-	and DATEPART(ISOWK, CreationDate) <= @cnt
+	and (DATEPART(ISOWK, CreationDate) <= @cnt or DATEPART(yyyy, CreationDate) < {1})
 	and DATEPART(yyyy, CreationDate) <= {1})
 	and ReportItemID not in (select ReportItemID from ReportItems where reportid in 
 		(select reportid from reports where reportcollectionid in 
@@ -1188,11 +1192,11 @@ BEGIN
 			and not exists (select * from AttributeValueHistories as h where ReportItemAttributeValues.ReportItemAttributeValueID = h.AttributeValueID)
 		or (AttributeValueHistories.AttributeValueHistoryID is null
 			and exists (select * from AttributeValueHistories as h right join (
-			select AttributeValueID, max(ChangeDate) as ChangeDate from AttributeValueHistories where DATEPART(ISOWK, ChangeDate) <= @cnt and DATEPART(yyyy, ChangeDate) <= {1} group by AttributeValueID
+			select AttributeValueID, min(ChangeDate) as ChangeDate from AttributeValueHistories where (DATEPART(ISOWK, ChangeDate) >= @cnt or DATEPART(yyyy, ChangeDate) > {1}) and DATEPART(yyyy, ChangeDate) >= {1} group by AttributeValueID
 			) as hi on h.AttributeValueID = hi.AttributeValueID and h.ChangeDate = hi.ChangeDate 
 			where ReportItemAttributeValues.ReportItemAttributeValueID = h.AttributeValueID 
 			and h.ChangedFromID in (select AttributeOptionID from AttributeOptions where AttributeID in (select AttributeID from Attributes where AttributeShort like 'MNB - Bewertung') 
-			and AttributeOptionShort like 'Abstimmung MNB') and DATEPART(ISOWK, h.ChangeDate) >= @cnt and DATEPART(yyyy, h.ChangeDate) >= {1})
+			and AttributeOptionShort like 'Abstimmung MNB') and (DATEPART(ISOWK, h.ChangeDate) >= @cnt or DATEPART(yyyy, h.ChangeDate) > {1}) and DATEPART(yyyy, h.ChangeDate) >= {1})
 		)
 		or (AttributeValueHistories.AttributeValueHistoryID is not null
 			and AttributeValueHistories.ChangedToID in (select AttributeOptionID from AttributeOptions where AttributeID in (select AttributeID from Attributes where AttributeShort like 'MNB - Bewertung') 
@@ -1200,11 +1204,11 @@ BEGIN
 	));
 	--Vorbereitung der Suchkreise
 	INSERT INTO @Out
-	select '', '', ReportID from
-(select distinct ReportItems.ReportID from ReportItemAttributeValues 
+	select 'Vorbereitung der Suchkreise', @cnt, count(*) from
+(select ReportID from (select distinct ReportItems.ReportID from ReportItemAttributeValues 
 	left join ReportItems on ReportItemAttributeValues.ReportItemID = ReportItems.ReportItemID
 	left join (
-	select AttributeValueID, max(ChangeDate) as ChangeDate from AttributeValueHistories where DATEPART(ISOWK, ChangeDate) <= @cnt and DATEPART(yyyy, ChangeDate) <= {1} group by AttributeValueID
+	select AttributeValueID, max(ChangeDate) as ChangeDate from AttributeValueHistories where (DATEPART(ISOWK, ChangeDate) <= @cnt or DATEPART(yyyy, ChangeDate) < {1}) and DATEPART(yyyy, ChangeDate) <= {1} group by AttributeValueID
 	) as avh
 	on ReportItemAttributeValues.ReportItemAttributeValueID = avh.AttributeValueID
 	left join AttributeValueHistories on ReportItemAttributeValues.ReportItemAttributeValueID = AttributeValueHistories.AttributeValueID and avh.ChangeDate = AttributeValueHistories.ChangeDate 
@@ -1214,7 +1218,7 @@ BEGIN
 		and AttributeOptionID in (select AttributeOptionID from AttributeOptions where AttributeID in (select AttributeID from Attributes where AttributeShort like 'Meilenstein') 
 		and AttributeOptionShort like 'MNB_Status')
 	and IsDeleted =0
-	and DATEPART(ISOWK, CreationDate) <= @cnt
+	and (DATEPART(ISOWK, CreationDate) <= @cnt or DATEPART(yyyy, CreationDate) < {1})
 	and DATEPART(yyyy, CreationDate) <= {1})
 	and ReportItemAttributeValues.ReportItemID not in (select ReportItemID from ReportItems where reportid in 
 		(select reportid from reports where reportcollectionid in 
@@ -1229,11 +1233,11 @@ BEGIN
 			and not exists (select * from AttributeValueHistories as h where ReportItemAttributeValues.ReportItemAttributeValueID = h.AttributeValueID)
 		or (AttributeValueHistories.AttributeValueHistoryID is null
 			and exists (select * from AttributeValueHistories as h right join (
-			select AttributeValueID, max(ChangeDate) as ChangeDate from AttributeValueHistories where DATEPART(ISOWK, ChangeDate) <= @cnt and DATEPART(yyyy, ChangeDate) <= {1} group by AttributeValueID
+			select AttributeValueID, min(ChangeDate) as ChangeDate from AttributeValueHistories where (DATEPART(ISOWK, ChangeDate) >= @cnt or DATEPART(yyyy, ChangeDate) > {1}) and DATEPART(yyyy, ChangeDate) >= {1} group by AttributeValueID
 			) as hi on h.AttributeValueID = hi.AttributeValueID and h.ChangeDate = hi.ChangeDate 
 			where ReportItemAttributeValues.ReportItemAttributeValueID = h.AttributeValueID 
 			and h.ChangedFromID in (select AttributeOptionID from AttributeOptions where AttributeID in (select AttributeID from Attributes where AttributeShort like 'MNB Status ') 
-			and AttributeOptionShort like 'Frei zur Bewertung') and DATEPART(ISOWK, h.ChangeDate) >= @cnt and DATEPART(yyyy, h.ChangeDate) >= {1})
+			and AttributeOptionShort like 'Frei zur Bewertung') and (DATEPART(ISOWK, h.ChangeDate) >= @cnt or DATEPART(yyyy, h.ChangeDate) > {1}) and DATEPART(yyyy, h.ChangeDate) >= {1})
 		)
 		or (AttributeValueHistories.AttributeValueHistoryID is not null
 			and AttributeValueHistories.ChangedToID in (select AttributeOptionID from AttributeOptions where AttributeID in (select AttributeID from Attributes where AttributeShort like 'MNB Status ') 
@@ -1249,7 +1253,7 @@ BEGIN
 		and AttributeOptionID in (select AttributeOptionID from AttributeOptions where AttributeID in (select AttributeID from Attributes where AttributeShort like 'Meilenstein') and AttributeOptionShort like 'Suchkreis_an_MNB_Versendet')
 		and ReportItems.IsDeleted =0
 		and ReportItemAttributeValues.IsDeleted =0
-		and DATEPART(ISOWK, ReportItems.CreationDate) <= @cnt
+		and (DATEPART(ISOWK, ReportItems.CreationDate) <= @cnt or DATEPART(yyyy, ReportItems.CreationDate) < {1})
 		and DATEPART(yyyy, ReportItems.CreationDate) <= {1}
 		and ReportItemAttributeValues.ReportItemID not in (select ReportItemID from ReportItems where reportid in 
 			(select reportid from reports where reportcollectionid in 
@@ -1271,7 +1275,7 @@ BEGIN
 			)
 			or (StatusHistories.StatusHistoryID is not null
 				and StatusHistories.ChangedToID in (select ItemStatusID from ReportItemStatus where StatusType =4)
-	))
+	))) as u
 	group by ReportID
 	having COUNT(ReportID) = 2
 	) as i;
