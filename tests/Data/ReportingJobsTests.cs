@@ -3,9 +3,11 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Gartetix.GartetixX.Data;
 using Gartetix.GartetixX.Message;
 using Gartetix.GartetixX.Data.Reporting;
 using Xunit;
+using Attribute = Gartetix.GartetixX.Data.Attribute;
 
 namespace Data.Tests
 {
@@ -44,6 +46,44 @@ namespace Data.Tests
             Assert.True(lResult.Successful);
             Assert.Null(lResult.FilteredReportItemDataSource);
             Assert.Null(lResult.FilteredTaskItemDataSource);
+        }
+
+        [SQLiteFact]
+        public async Task AnalyzeAsync_InvolvedAttributesWithoutProject_CompletesWithItsColumns()
+        {
+            int lProjectId, lAttributeId;
+            using (var lContext = Open())
+            {
+                var lProject = lContext.Projects.Add(new Project { ProjectShort = "P", CreationDate = DateTime.Now });
+                var lCompany = lContext.Companies.Add(new Company { CompanyShort = "ACME", CreationDate = DateTime.Now });
+                lContext.CompanyProjectData.Add(new CompanyProjectData { Project = lProject, Company = lCompany, CompanyShort = "ACME", CreationDate = DateTime.Now });
+                var lAttribute = lContext.Attributes.Add(new Attribute { AttributeShort = "TR", AttributeDataType = AttributeDataType.Text, IsCompany = true, CreationDate = DateTime.Now });
+                lContext.CompanyAttributeValues.Add(new CompanyAttributeValue { Attribute = lAttribute, Company = lCompany, Value = "x", CreationDate = DateTime.Now });
+                lContext.SaveChanges();
+                lProjectId = lProject.ProjectID;
+                lAttributeId = lAttribute.AttributeID;
+            }
+
+            ReportingHelperModel lResult = await XControllerReporting.AnalyzeAsync(Environment, new ReportingHelperModel
+            {
+                FilterEntity_ReportItem = true, FilterProjects = { lProjectId }, ApplyReportItemInvolvedAttributesFilter = true,
+                FilterInvolvedAttributes = new[] { Tuple.Create((int?)null, lAttributeId) }.ToList(),
+            }, false);
+
+            Assert.True(lResult.Successful);
+            Assert.Contains("AllDueDates", lResult.FilteredReportItemDataSource.Columns.Cast<DataColumn>().Select(s => s.ColumnName));
+        }
+
+        [SQLiteFact]
+        public async Task AnalyzeAsync_OnAnOnlineDatabaseThatCannotBeOpened_IsNotSuccessful()
+        {
+            ReportingHelperModel lResult = await XControllerReporting.AnalyzeAsync(Environment, new ReportingHelperModel
+            {
+                FilterEntity_ReportItem = true, FilterProjects = { 1 }, ApplyReportItemAttributesFilter = true, AttributesUseAndOr = ReportingAndOr.And,
+                FilterReportItemAttributeOptions = new[] { Tuple.Create((int?)1, 3) }.ToList(),
+            }, false, "name=Offline");
+
+            Assert.False(lResult.Successful);
         }
 
         [SQLiteFact]

@@ -34,8 +34,8 @@ namespace Gartetix.GartetixX.Data.Reporting
 
 		/// <summary>
 		/// The report items part runs before the task items part, and the task part only runs if
-		/// the first one left Successful set. Exceptions are logged, not rethrown, and the helper
-		/// is returned either way.
+		/// the first one left Successful set. Exceptions are logged, not rethrown, clear Successful,
+		/// and the helper is returned either way.
 		/// </summary>
 		private static ReportingHelperModel Analyze(CurrentUserEnvironment aEnvironment,
 			ReportingHelperModel aReportingHelper, bool aUseMessageProgress, string aOnlineConnectionString)
@@ -75,6 +75,7 @@ namespace Gartetix.GartetixX.Data.Reporting
 			{
 				aEnvironment.Log(ErrorLogLevel.SEVERE, "ReportingStatics.Analyze()",
 					$"{ErrorLogger.ErrorCode(ErrorCodes.RepEd0001)}{"Unspecified Error."}", lEx);
+				aReportingHelper.Successful = false;
 			}
 			finally
 			{
@@ -546,9 +547,10 @@ namespace Gartetix.GartetixX.Data.Reporting
 							// wildcards.
 							var keywordText = EscapeSqlLiteral(lKeyword.KeywordText);
 							var keywordIsFirstOfCategories = true;
-							// A keyword with no AND/OR choice counts as AND. The first AND keyword
-							// also opens the outer group that is closed after the loop.
-							if (lKeyword.UseAndOr == default(ReportingAndOr) || lKeyword.UseAndOr == ReportingAndOr.And)
+							// A keyword with no AND/OR choice counts as AND. The first keyword,
+							// whatever its choice, also opens the outer group that is closed
+							// after the loop.
+							if (isFirstKeyword || lKeyword.UseAndOr == default(ReportingAndOr) || lKeyword.UseAndOr == ReportingAndOr.And)
 							{
 								if (isFirstKeyword)
 								{
@@ -562,9 +564,7 @@ namespace Gartetix.GartetixX.Data.Reporting
 							}
 							else
 							{
-								// An OR keyword joins the group without opening the outer bracket.
-								// A first keyword using OR therefore relies on an earlier AND
-								// keyword to have opened it.
+								// An OR keyword after the first joins the group opened by it.
 								lWhereAndSql = string.Format("{0}OR ( ", lWhereAndSql);
 							}
 
@@ -1184,7 +1184,8 @@ namespace Gartetix.GartetixX.Data.Reporting
 
 								// Four ID sets are loaded: central companies, project companies,
 								// central employees and project employees. Central IDs are then
-								// mapped to this project's project-level IDs.
+								// mapped to this project's project-level IDs (to those of every
+								// project when the attributes have no project).
 								lValidCompanyIds = lDb.Database.SqlQuery<int>(subQuery).ToList();
 
 								lValidCompanyProjectDataIds = lDb.Database.SqlQuery<int>(subQueryIds).ToList();
@@ -1194,16 +1195,16 @@ namespace Gartetix.GartetixX.Data.Reporting
 								if (lValidCompanyIds.Any())
 								{
 									var subQuery2 = string.Format(
-										"SELECT CompanyProjectDataID FROM CompanyProjectDatas where CompanyID in ({0}) and ProjectID = {1}",
-										string.Join(", ", lValidCompanyIds), lProjectId);
+										"SELECT CompanyProjectDataID FROM CompanyProjectDatas where CompanyID in ({0}){1}",
+										string.Join(", ", lValidCompanyIds), lProjectId != null ? $" and ProjectID = {lProjectId}" : "");
 									lValidCompanyProjectDataIds.AddRange(lDb.Database.SqlQuery<int>(subQuery2));
 								}
 
 								if (lValidEmployeeIds.Any())
 								{
 									var subQuery3 = string.Format(
-										"SELECT EmployeeProjectDataID FROM EmployeeProjectDatas where EmployeeID in ({0}) and ProjectID = {1}",
-										string.Join(", ", lValidEmployeeIds), lProjectId);
+										"SELECT EmployeeProjectDataID FROM EmployeeProjectDatas where EmployeeID in ({0}){1}",
+										string.Join(", ", lValidEmployeeIds), lProjectId != null ? $" and ProjectID = {lProjectId}" : "");
 									lValidEmployeeProjectDataIds.AddRange(lDb.Database.SqlQuery<int>(subQuery3));
 
 								}
@@ -1565,8 +1566,8 @@ namespace Gartetix.GartetixX.Data.Reporting
 										}
 									}
 
-									var itemStatusType = (ReportItemStatusType)lCurrentRow.ItemArray[9];
-									if (lCurrentRow.ItemArray[9] != null)
+									var itemStatusType = lCurrentRow.IsNull(9) ? default(ReportItemStatusType) : (ReportItemStatusType)lCurrentRow.ItemArray[9];
+									if (!lCurrentRow.IsNull(9))
 									{
 										lCurrentRow.SetField("ReportItemStatusTypeDisplayName",
 											$"{itemStatusType.GetDescription()}");
@@ -1590,7 +1591,7 @@ namespace Gartetix.GartetixX.Data.Reporting
 											lCurrentRow.SetField("AdditionalInvolved", false);
 										}
 
-										if (itemStatusType != ReportItemStatusType.Canceled ||
+										if (itemStatusType != ReportItemStatusType.Canceled &&
 										    itemStatusType != ReportItemStatusType.Completed)
 										{
 											var lReportItemId = (int)lCurrentRow.ItemArray[0];
@@ -1604,7 +1605,7 @@ namespace Gartetix.GartetixX.Data.Reporting
 											{
 												if (involveds.Any(s => s.DueDateIsToBe != null))
 												{
-													var involvedWithNextDueDate = involveds.First();
+													var involvedWithNextDueDate = involveds.First(s => s.DueDateIsToBe != null);
 													// SettingForPrint is assigned before
 													// DueToBeAndDisplayName is read.
 													involvedWithNextDueDate.SettingForPrint = involvedWithNextDueDate
@@ -1967,7 +1968,7 @@ namespace Gartetix.GartetixX.Data.Reporting
 
 					if (aReportingHelper.ApplyProjectGroupFilter)
 					{
-						lJoinAndSql = string.Format("{0}LEFT JOIN EmployeeProjectDataGroups ON InvolvedEntities.EmployeeProjectDataGroupID = EmployeeProjectDataGroups.EmployeeProjectDataGroupID ", lJoinAndSql);
+						lJoinAndSql = string.Format("{0}LEFT JOIN EmployeeProjectDataGroups ON TaskItemInvolveds.EmployeeProjectDataGroupID = EmployeeProjectDataGroups.EmployeeProjectDataGroupID ", lJoinAndSql);
 						if (aReportingHelper.ApplyAllParticipantsGroupFilter)
 						{
 							lInvolvedsFilters.Add(string.Format("EmployeeProjectDataGroups.ReportID IS NOT NULL",
@@ -2011,7 +2012,7 @@ namespace Gartetix.GartetixX.Data.Reporting
 						{
 							var keywordText = EscapeSqlLiteral(lKeyword.KeywordText);
 							var keywordIsFirstOfCategories = true;
-							if (lKeyword.UseAndOr == default(ReportingAndOr) || lKeyword.UseAndOr == ReportingAndOr.And)
+							if (isFirstKeyword || lKeyword.UseAndOr == default(ReportingAndOr) || lKeyword.UseAndOr == ReportingAndOr.And)
 							{
 								if (isFirstKeyword)
 								{
@@ -2398,17 +2399,17 @@ namespace Gartetix.GartetixX.Data.Reporting
 								// Status, priority and type names are resource keys and are
 								// replaced by their localized text. Indices 9, 11 and 13 follow
 								// the task SELECT order.
-								if ((string)lCurrentRow.ItemArray[9] != null)
+								if (lCurrentRow.ItemArray[9] is string)
 								{
 									lCurrentRow.SetField("StatusName", ProLocalization.resMan.GetString((string)lCurrentRow.ItemArray[9]));
 								}
 
-								if ((string)lCurrentRow.ItemArray[11] != null)
+								if (lCurrentRow.ItemArray[11] is string)
 								{
 									lCurrentRow.SetField("PriorityName", ProLocalization.resMan.GetString((string)lCurrentRow.ItemArray[11]));
 								}
 
-								if ((string)lCurrentRow.ItemArray[13] != null)
+								if (lCurrentRow.ItemArray[13] is string)
 								{
 									lCurrentRow.SetField("TypeName", ProLocalization.resMan.GetString((string)lCurrentRow.ItemArray[13]));
 								}
