@@ -438,11 +438,11 @@ namespace Gartetix.GartetixX.Data
             get
             {
                 string lString = string.Empty;
-                // When the stored format contains '[', the result is always an empty string, so
-                // callers get no format at all rather than a partial one. Otherwise every
+                // When the stored format is missing or contains '[', the result is always an empty
+                // string, so callers get no format at all rather than a partial one. Otherwise every
                 // lowercase 'm' becomes 'M', so "dd.mm.yyyy" yields "dd.MM.yyyy" for .NET date
                 // formatting, where 'M' is the month.
-                if (!DateFormatForColumns.Contains("["))
+                if (DateFormatForColumns?.Contains("[") == false)
                 {
                     lString = DateFormatForColumns.Replace('m', 'M');
                 }

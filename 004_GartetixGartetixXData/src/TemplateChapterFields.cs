@@ -45,6 +45,14 @@ public class TemplateChapterFields : TemplateFieldsBase
             XrControlStyle_ChapterLevel1 = null;
         }
 
+        if (disposing)
+        {
+            XrControlStyle_ChapterLevel2?.Dispose();
+            XrControlStyle_ChapterLevel3?.Dispose();
+            XrControlStyle_ChapterLevel4?.Dispose();
+            XrControlStyle_ChapterLevel5AndBelow?.Dispose();
+        }
+
         _disposed = true;
     }
 

@@ -82,9 +82,8 @@ namespace Gartetix.GartetixX.Data
         {
             get
             {
-                // Unlike the project fields above, the author fields do not check _project for
-                // null and throw when it is missing.
-                if (_project.ProjectAuthor == null)
+                // Like the project fields above, the author fields are empty without a project.
+                if (_project?.ProjectAuthor == null)
                 {
                     return string.Empty;
                 }
@@ -96,7 +95,7 @@ namespace Gartetix.GartetixX.Data
         {
             get
             {
-                if (_project.ProjectAuthor == null)
+                if (_project?.ProjectAuthor == null)
                 {
                     return string.Empty;
                 }
@@ -108,7 +107,7 @@ namespace Gartetix.GartetixX.Data
         {
             get
             {
-                if (_project.ProjectAuthor == null)
+                if (_project?.ProjectAuthor == null)
                 {
                     return string.Empty;
                 }
@@ -120,7 +119,7 @@ namespace Gartetix.GartetixX.Data
         {
             get
             {
-                if (_project.ProjectAuthor == null)
+                if (_project?.ProjectAuthor == null)
                 {
                     return string.Empty;
                 }
@@ -132,7 +131,7 @@ namespace Gartetix.GartetixX.Data
         {
             get
             {
-                if (_project.ProjectAuthor == null)
+                if (_project?.ProjectAuthor == null)
                 {
                     return string.Empty;
                 }
@@ -146,7 +145,7 @@ namespace Gartetix.GartetixX.Data
             {
                 // Both the author and its default mail address may be missing; either case gives
                 // an empty string.
-                if (_project.ProjectAuthor == null || _project.ProjectAuthor.CompanyDefaultMailAddress == null)
+                if (_project?.ProjectAuthor == null || _project.ProjectAuthor.CompanyDefaultMailAddress == null)
                 {
                     return string.Empty;
                 }
@@ -158,7 +157,7 @@ namespace Gartetix.GartetixX.Data
         {
             get
             {
-                if (_project.ProjectAuthor == null || _project.ProjectAuthor.CompanyDefaultTelephone == null)
+                if (_project?.ProjectAuthor == null || _project.ProjectAuthor.CompanyDefaultTelephone == null)
                 {
                     return string.Empty;
                 }
@@ -170,7 +169,7 @@ namespace Gartetix.GartetixX.Data
         {
             get
             {
-                if (_project.ProjectAuthor == null || _project.ProjectAuthor.CompanyDefaultFunction == null)
+                if (_project?.ProjectAuthor == null || _project.ProjectAuthor.CompanyDefaultFunction == null)
                 {
                     return string.Empty;
                 }
@@ -182,7 +181,7 @@ namespace Gartetix.GartetixX.Data
         {
             get
             {
-                if (_project.ProjectAuthor == null || _project.ProjectAuthor.CompanyDefaultFunction == null)
+                if (_project?.ProjectAuthor == null || _project.ProjectAuthor.CompanyDefaultFunction == null)
                 {
                     return string.Empty;
                 }
@@ -376,11 +375,11 @@ namespace Gartetix.GartetixX.Data
                 }
                 else
                 {
-                    // Without a meeting date the creation date is printed with the full culture
-                    // date and time format; a meeting date uses only the short date pattern "d".
+                    // Without a meeting date the creation date is printed; both use the short date
+                    // pattern "d".
                     if (!_report.MeetingDate.HasValue)
                     {                                                                       
-                        return _report.CreationDate.ToString(CultureInfo);
+                        return _report.CreationDate.ToString("d", CultureInfo);
                     }
                     else
                     {

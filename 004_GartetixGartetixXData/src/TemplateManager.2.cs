@@ -26,7 +26,7 @@ namespace Gartetix.GartetixX.Data
                 new Dictionary<int, IEnumerable<Tuple<BBLEvw_Verwaltung_Model, IEnumerable<BBLEih_Inhalt_Model>>>>();
             List<Tuple<BBLEvw_Verwaltung_Model, IEnumerable<BBLEih_Inhalt_Model>>> lDataSetList = null;
 
-            var lReportTemplates = TemplateData.Templates.Where(s => s.LEvw_Zuo1 == 2 && s.LEvw_Zuo2 == 2 && s.LEvw_Zuo3 == 3);
+            var lReportTemplates = TemplateData.Templates.Where(s => s.LEvw_Zuo1 == 2 && s.LEvw_Zuo2 == 2 && s.LEvw_Zuo3 == 3 && s.LEvw_ID.HasValue);
 
             #endregion
 
@@ -59,7 +59,7 @@ namespace Gartetix.GartetixX.Data
                         lDataSetList.Add(new Tuple<BBLEvw_Verwaltung_Model, IEnumerable<BBLEih_Inhalt_Model>>(rTemplate, rTemplateInhalt));
 
                         // Header templates are linked to their report template through LEvw_i11.
-                        var rHeaderTemplates = TemplateData.Templates.Where(s => s.LEvw_Zuo1 == 2 && s.LEvw_Zuo2 == 2 && s.LEvw_Zuo3 == 2 && s.LEvw_i11 == rTemplateID);
+                        var rHeaderTemplates = TemplateData.Templates.Where(s => s.LEvw_Zuo1 == 2 && s.LEvw_Zuo2 == 2 && s.LEvw_Zuo3 == 2 && s.LEvw_i11 == rTemplateID && s.LEvw_ID.HasValue);
                         List<BBLEih_Inhalt_Model> rHeaderTemplateInhalt = null;
 
                         foreach (var item in rHeaderTemplates)
@@ -133,9 +133,9 @@ namespace Gartetix.GartetixX.Data
                 // millimetres.
                 lFont = new Font(aTemplate.LEih_Schriftart, aFixedFontSize == 0 ? (float)aTemplate.LEih_d01.Value : aFixedFontSize, GraphicsUnit.Millimeter);
                 // A value of -1 marks the flag as set. XOR on a freshly built font adds the style.
-                if (aTemplate.LEih_i01.HasValue) { if (aTemplate.LEih_i01.Value == -1) { lFont = new Font(lFont, lFont.Style ^ FontStyle.Bold); } }
-                if (aTemplate.LEih_i02.HasValue) { if (aTemplate.LEih_i02.Value == -1) { lFont = new Font(lFont, lFont.Style ^ FontStyle.Italic); } }
-                if (aTemplate.LEih_i03.HasValue) { if (aTemplate.LEih_i03.Value == -1) { lFont = new Font(lFont, lFont.Style ^ FontStyle.Underline); } }
+                if (aTemplate.LEih_i01.HasValue) { if (aTemplate.LEih_i01.Value == -1) { Font lOld = lFont; lFont = new Font(lOld, lOld.Style ^ FontStyle.Bold); lOld.Dispose(); } }
+                if (aTemplate.LEih_i02.HasValue) { if (aTemplate.LEih_i02.Value == -1) { Font lOld = lFont; lFont = new Font(lOld, lOld.Style ^ FontStyle.Italic); lOld.Dispose(); } }
+                if (aTemplate.LEih_i03.HasValue) { if (aTemplate.LEih_i03.Value == -1) { Font lOld = lFont; lFont = new Font(lOld, lOld.Style ^ FontStyle.Underline); lOld.Dispose(); } }
                 ReportPaintingTools.gTemplateFonts.Add(aTemplate.LEih_ID.ToString(), lFont);
             }
             return lFont;
@@ -170,15 +170,14 @@ namespace Gartetix.GartetixX.Data
                 string ExePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LPTool", "GartetixXLTTool.exe");
                 string TempPath = FileTools.CreateGartetixXTempFolder("LPTool", false, ".legacy", "GartetixXLTTool");
                 // Double quotes become single quotes because the value sits inside a double-quoted
-                // batch "set", percent signs are doubled so the batch file does not expand them as
-                // variables, and line breaks are removed so the command stays on one line.
-                string ConnectionString = Coop.Coop.Instance.OldTemplateDatabaseConnectionString.Replace("\"", "'").Replace("%", "%%").Replace("\r", "").Replace("\n", "");
+                // argument, and line breaks are removed so the command stays on one line. The value
+                // reaches the batch file through the environment, so it is never written to disk.
+                string ConnectionString = Coop.Coop.Instance.OldTemplateDatabaseConnectionString.Replace("\"", "'").Replace("\r", "").Replace("\n", "");
                 // The batch file sits next to the JSON temp path and shares its base name.
                 var BatchFile = Path.Combine(Path.GetDirectoryName(TempPath), Path.GetFileNameWithoutExtension(TempPath) + ".bat");
 
                 string batchContent = $@"@echo off
 set ""EXE_PATH={ExePath}""
-set ""CONN_STRING={ConnectionString}""
 set ""ID={Coop.Coop.Instance.OldTemplateDatabaseType}""
 set ""TMP_PATH={TempPath}""
 
@@ -201,6 +200,7 @@ set ""TMP_PATH={TempPath}""
                     FileName = BatchFile,
                     UseShellExecute = false,
                 };
+                psi.EnvironmentVariables["CONN_STRING"] = ConnectionString;
                 using (var process = new System.Diagnostics.Process { StartInfo = psi })
                 {
                     process.Start();

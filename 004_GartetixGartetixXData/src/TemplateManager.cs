@@ -89,8 +89,7 @@ public static partial class TemplateManager
             foreach (var lTemplate in templates)
             {
                 // A template with no LEvw_i11 (null or 0) is the parent. If the group has no
-                // parent, lParentTemplateId stays 0 and the header lookup matches headers whose
-                // LEvw_i11 is 0.
+                // parent, lParentTemplateId stays 0 and the default header is used.
                 if (lTemplate.LEvw_i11 == null || lTemplate.LEvw_i11 == 0) lParentTemplateId = lTemplate.LEvw_ID.Value;
                 // This query is deferred, so its entries are read from TemplateData.TemplateInhalt
                 // when the result is enumerated, not at this point.
@@ -99,7 +98,7 @@ public static partial class TemplateManager
             }
 
             //Get header template
-            var lHeaderTemplate = TemplateData.Templates.FirstOrDefault(s => s.LEvw_i12 == 5 && s.LEvw_i11 == lParentTemplateId);
+            var lHeaderTemplate = TemplateData.Templates.FirstOrDefault(s => lParentTemplateId != 0 && s.LEvw_i12 == 5 && s.LEvw_i11 == lParentTemplateId);
             IEnumerable<BBLEih_Inhalt_Model> lHeaderTemplateInhalt = null;
             if(lHeaderTemplate == null)
             {
@@ -148,16 +147,13 @@ public static partial class TemplateManager
         {
             // This rebuilds the full participant dictionary on every call and keeps only the group
             // whose key matches. That group is the data grid row templates followed by the header
-            // template that was added last.
+            // template that was added last. An unknown aTemplateId gives null, as for chapters.
             lBackList = TemplateManager.GetAllParticipantTemplates()
-            .Where(s => s.Key == aTemplateId)
-            .SelectMany(s => s.Value );
+            .FirstOrDefault(s => s.Key == aTemplateId).Value;
 
             if (lBackList != null)
             {
-                // First() throws on an empty sequence, and lBackList is never null here because
-                // Where/SelectMany return empty rather than null. An unknown aTemplateId therefore
-                // fails here instead of falling back to the defaults.
+                // First() cannot fail, because every group holds at least its header template.
                 if (lBackList.First().Item1.LEvw_i02 == -1) lUseRMTVerteiller = true;
             }
         }
@@ -177,7 +173,7 @@ public static partial class TemplateManager
         Dictionary<int, Tuple<BBLEvw_Verwaltung_Model, IEnumerable<BBLEih_Inhalt_Model>>> lBackDictionary = new Dictionary<int, Tuple<BBLEvw_Verwaltung_Model, IEnumerable<BBLEih_Inhalt_Model>>>();
 
         //Get Data grid templates
-        var lDataGridTemplateIds = TemplateData.Templates.Where(s => s.LEvw_Zuo1 == 2 && s.LEvw_Zuo2 == 2 && s.LEvw_Zuo3 == 1).Select(s => s.LEvw_ID.Value).Distinct();
+        var lDataGridTemplateIds = TemplateData.Templates.Where(s => s.LEvw_Zuo1 == 2 && s.LEvw_Zuo2 == 2 && s.LEvw_Zuo3 == 1 && s.LEvw_ID.HasValue).Select(s => s.LEvw_ID.Value).Distinct();
         foreach (var lTemplateId in lDataGridTemplateIds)
         {
             // With duplicate IDs only the first matching record is used. Its column entries must

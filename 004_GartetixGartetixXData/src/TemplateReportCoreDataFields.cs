@@ -47,7 +47,7 @@ public class TemplateReportCoreDataFields : TemplateFieldsBase
 
     /// <summary>
     /// These three references may be null from the start or after Dispose. Each getter that reads
-    /// them checks for null first, apart from MeetingTimeFromTill.
+    /// them checks for null first.
     /// </summary>
     private Project _project = null;
     private ReportCollection _collection = null;
@@ -333,7 +333,7 @@ public class TemplateReportCoreDataFields : TemplateFieldsBase
     {
         get
         {
-            return string.Format(this.CollectionLong + " " + this.Label_NumberShort + this.ReportCode);
+            return string.Format("{0} {1}{2}", this.CollectionLong, this.Label_NumberShort, this.ReportCode);
         }
     }
 
@@ -453,16 +453,14 @@ public class TemplateReportCoreDataFields : TemplateFieldsBase
             // EmptyString.
             string result = string.Empty;
             List<string> entries = new List<string>();
-            // A report must be set before this getter is read, because _report is dereferenced
-            // here without a null check.
-            if (_report.MeetingDateTimeFrom.HasValue == true)
+            if (_report?.MeetingDateTimeFrom.HasValue == true)
             {
                 // MeetingTimeFrom has already applied the short-time format of the current
                 // culture.
                 entries.Add(ProLocalization.resMan.GetString("From", this.CultureInfo) + " " + this.MeetingTimeFrom);
             }
 
-            if (_report.MeetingDateTimeTill.HasValue == true)
+            if (_report?.MeetingDateTimeTill.HasValue == true)
             {
                 entries.Add(ProLocalization.resMan.GetString("Till", this.CultureInfo) + " " + this.MeetingTimeTill);
             }

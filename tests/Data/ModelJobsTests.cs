@@ -56,6 +56,7 @@ namespace Data.Tests
             Assert.Equal("en", new ReportCollectionSetting { PrintLanguage = (PrintLanguage)99 }.CultureInfoForPrinting.Name);
             Assert.Equal("dd.MM.yyyy", lSetting.DateFormatForColumns_Formatted);
             Assert.Equal("", new ReportCollectionSetting { DateFormatForColumns = "[dd]" }.DateFormatForColumns_Formatted);
+            Assert.Equal("", new ReportCollectionSetting().DateFormatForColumns_Formatted);
         }
 
         [Fact]

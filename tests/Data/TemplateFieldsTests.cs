@@ -78,6 +78,7 @@ namespace Data.Tests
             Assert.Equal(new[] { Empty, Empty, Empty, Empty, Empty, "", "" }, new[] { lProtocol.ClientShort, lProtocol.MeetingPlace, lProtocol.MeetingTimeFromTill,
                 lProtocol.MeetingLeader_Short, lProtocol.ReportCreationDate_ShortDate, lProtocol.ProjectShort, lProtocol.CollectionLong });
             Assert.Equal(new[] { "", "", "", null }, new[] { lPrint.ClientShort, lPrint.MeetingPlace, lPrint.MeetingTimeFromTill, lPrint.DocumentNumber });
+            Assert.Equal("", new TemplateReportCoreDataFields(null, null, null, null, false, German).MeetingTimeFromTill);
         }
 
         [Fact]
@@ -130,6 +131,8 @@ namespace Data.Tests
             Assert.Equal(new[] { "GartetixX Portal Lizenz: ACME", "Projekt: P1", "05.03.2024", "Nr.: 12 Am 05.03.2024", "Site office Am 05.03.2024" },
                 new[] { lFields.LicenceWithLeadingText, lFields.ProjectShortWithLeadingText, lFields.ReportMeetingDate, lFields.ReportCodeAndMeetingDateFormatted, lFields.ReportMeetingPlaceAndDate });
             Assert.StartsWith("Status: ", lFields.ReportStatus);
+            var lNoProject = new TemplateHeaderFooterFields(null, null, lSetting, null, null);
+            Assert.Equal(new[] { "", "", "" }, new[] { lNoProject.AuthorCompanyShort, lNoProject.AuthorCompanyMail, lNoProject.AuthorCompanyFunctionLong });
             Assert.Equal("", Control(lFields, "[ProjectShort]"));
             Assert.Equal(new[] { "Header and footer", "Report status" },
                 new[] { lFields.GetDataSourceDisplayName(), ((IDisplayNameProvider)lFields).GetFieldDisplayName(new[] { "Fields", "ReportStatus" }) });

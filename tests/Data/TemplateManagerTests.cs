@@ -80,12 +80,13 @@ namespace Data.Tests
         }
 
         [SQLiteFact]
-        public void LegacyTemplates_IdZeroOrFlaggedGiveTheDefaults_UnknownChapterOrItemGivesNull()
+        public void LegacyTemplates_IdZeroOrFlaggedGiveTheDefaults_UnknownIdGivesNull()
         {
             Assert.Equal("900:9000 901:9010 902:9020", Show(TemplateManager.GetParticipantTemplate(0)));
             Assert.Equal("900:9000 901:9010 902:9020", Show(TemplateManager.GetParticipantTemplate(20)));
             Assert.Equal("20: 902:9020", Show(TemplateManager.GetAllParticipantTemplates()[20]));
             Assert.Equal(0d, TemplateManager.DefaultHeaderTemplateInhaltTeilnehmerVerteiler.LEih_d03);
+            Assert.Null(TemplateManager.GetParticipantTemplate(99));
 
             Assert.Equal(new[] { 30, 31 }, TemplateManager.GetAllChapterTemplates().Keys);
             Assert.Equal("903:9030", Show(new[] { TemplateManager.GetChapterTemplate(31) }));
@@ -95,6 +96,19 @@ namespace Data.Tests
             Assert.Equal(new[] { 40 }, TemplateManager.GetAllReportItemTemplates().Keys);
             Assert.Equal("904:9040 905:9050 906:9060", Show(TemplateManager.GetReportItemTemplate(0)));
             Assert.Null(TemplateManager.GetReportItemTemplate(99));
+        }
+
+        [SQLiteFact]
+        public void LegacyTemplates_RecordsWithoutIdAreSkipped_AGroupWithoutParentGetsTheDefaultHeader()
+        {
+            TemplateManager.TemplateData.Templates.AddRange(new[] { new BBLEvw_Verwaltung_Model { LEvw_Code = "K-X", LEvw_Zuo1 = 2, LEvw_Zuo2 = 2, LEvw_Zuo3 = 1 },
+                new BBLEvw_Verwaltung_Model { LEvw_Code = "P-X", LEvw_Zuo1 = 2, LEvw_Zuo2 = 2, LEvw_Zuo3 = 3 },
+                new BBLEvw_Verwaltung_Model { LEvw_ID = 16, LEvw_Code = "H-0", LEvw_i11 = 0, LEvw_i12 = 5 } });
+
+            Assert.Equal("30:300", Show(new[] { TemplateManager.GetChapterTemplate(30) }));
+            Assert.Equal("40:400 41:410", Show(TemplateManager.GetReportItemTemplate(40)));
+            // the variant 11 is no parent, so its group has none and the header 16 with LEvw_i11 0 is not its own
+            Assert.Equal("11: 902:9020", Show(TemplateManager.GetParticipantTemplate(11)));
         }
 
         [SQLiteFact]
@@ -119,7 +133,8 @@ namespace Data.Tests
         [SQLiteFact]
         public void ReloadTemplates_WithoutTheWindowsTool_LogsAndKeepsTheTemplateData()
         {
-            // The program's configuration names the legacy template database; the tool's batch file is written, but
+            // The program's configuration names the legacy template database; the tool's batch file is written (the
+            // connection string with its password goes to the tool through the environment, not into the file), but
             // neither cmd.exe nor LPTool\GartetixXLTTool.exe exists here, so starting it fails.
             string lLogFile = Path.Combine(Folder, "error.log");
             string lConfig = Path.Combine(Folder, "program.config");
@@ -146,7 +161,7 @@ namespace Data.Tests
             Assert.Equal("True", lLines[0]);
             string lTempPath = Path.ChangeExtension(lLines[1], ".legacy");
             Assert.Equal(new[] { "@echo off", "set \"EXE_PATH=" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LPTool", "GartetixXLTTool.exe") + "\"",
-                "set \"CONN_STRING=Data Source='templates.mdb';Password=50%%\"", "set \"ID=2\"", "set \"TMP_PATH=" + lTempPath + "\"", "",
+                "set \"ID=2\"", "set \"TMP_PATH=" + lTempPath + "\"", "",
                 "\"%EXE_PATH%\" \"%CONN_STRING%\" %ID% \"%TMP_PATH%\"" }, lLines.Skip(2).Select(l => l.TrimEnd('\r')));
             string lLog = File.ReadAllText(lLogFile);
             Assert.Contains("FATAL TemplateManager.ReloadTemplates: Error Reloading Templates.", lLog);
