@@ -22,7 +22,6 @@ namespace Gartetix.GartetixX.Data
         /// </summary>
         public override void Down() {
             DropIndex("dbo.HelpMaster", "PK_HelpMaster");
-            AddColumn("dbo.HelpMaster", "IENTRYID", c => c.Int(nullable: false));
             DropColumn("dbo.HelpMaster", "SHELPNAME");
         }
         string IMigrationMetadata.Id => "000000000000027_migration_27";

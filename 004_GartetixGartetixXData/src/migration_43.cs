@@ -127,31 +127,20 @@ namespace Gartetix.GartetixX.Data
             AddForeignKey("dbo.Products", "ManufacturerId", "dbo.Manufacturers", "ManufacturerId");
             DropColumn("dbo.AreaTypes", "Name");
             DropColumn("dbo.Areas", "Name");
-            DropColumn("dbo.Areas", "SeoTitle");
-            DropColumn("dbo.Areas", "SeoDescription");
             DropColumn("dbo.Products", "Name");
             DropColumn("dbo.Products", "MafrId");
             DropColumn("dbo.Products", "AgntId");
-            DropColumn("dbo.Products", "Title");
-            DropColumn("dbo.Products", "SeoTitle");
-            DropColumn("dbo.Products", "SeoDescription");
-            DropColumn("dbo.Products", "DisplayOrder");
         }
         
         public override void Down()
         {
-            AddColumn("dbo.Products", "DisplayOrder", c => c.Int(nullable: false));
-            AddColumn("dbo.Products", "SeoDescription", c => c.String(maxLength: 255));
-            AddColumn("dbo.Products", "SeoTitle", c => c.String(maxLength: 300));
-            AddColumn("dbo.Products", "Title", c => c.String(maxLength: 500));
             AddColumn("dbo.Products", "AgntId", c => c.Int(nullable: false));
             AddColumn("dbo.Products", "MafrId", c => c.Int(nullable: false));
             AddColumn("dbo.Products", "Name", c => c.String(maxLength: 500));
-            AddColumn("dbo.Areas", "SeoDescription", c => c.String(maxLength: 255));
-            AddColumn("dbo.Areas", "SeoTitle", c => c.String(maxLength: 300));
             AddColumn("dbo.Areas", "Name", c => c.String(nullable: false, maxLength: 300));
             AddColumn("dbo.AreaTypes", "Name", c => c.String(nullable: false, maxLength: 300));
             DropForeignKey("dbo.Branches", "LastModifiedBy", "GartetixXidentity.Users");
+            DropForeignKey("dbo.Branches", "ChainId", "dbo.Chains");
             DropForeignKey("dbo.BranchAreas", "LastModifiedBy", "GartetixXidentity.Users");
             DropForeignKey("dbo.BranchAreas", "AreaId", "dbo.Areas");
             DropForeignKey("dbo.BranchAreas", "BranchId", "dbo.Branches");
@@ -168,7 +157,6 @@ namespace Gartetix.GartetixX.Data
             DropIndex("dbo.Chains", new[] { "PersonarId" });
             DropIndex("dbo.Branches", new[] { "LastModifiedBy" });
             DropIndex("dbo.Branches", new[] { "ChainId" });
-            DropIndex("dbo.TradeTypeLogs", new[] { "OrderId" });
             DropIndex("dbo.Products", new[] { "AgentId" });
             DropIndex("dbo.Products", new[] { "ManufacturerId" });
             DropIndex("dbo.AreaTypes", new[] { "ActorId" });
@@ -214,8 +202,6 @@ namespace Gartetix.GartetixX.Data
             DropTable("dbo.BranchAreas");
             DropTable("dbo.Chains");
             DropTable("dbo.Branches");
-            CreateIndex("dbo.Areas", "AreaTypeId");
-            AddForeignKey("dbo.Products", "ManufacturerId", "dbo.Manufacturers", "ManufacturerId", cascadeDelete: true);
         }
     }
 }

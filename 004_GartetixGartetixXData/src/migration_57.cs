@@ -23,7 +23,7 @@ namespace Gartetix.GartetixX.Data
         /// </summary>
         public override void Up()
         {
-            AddColumn("dbo.StoredDocuments", "ParentDocumentID", c => c.Int(nullable: false));
+            AddColumn("dbo.StoredDocuments", "ParentDocumentID", c => c.Int());
             AddColumn("dbo.StoredDocuments", "StoredDocumentStatus", c => c.String());
             CreateIndex("dbo.StoredDocuments", "ParentDocumentID");
             AddForeignKey("dbo.StoredDocuments", "ParentDocumentID", "dbo.StoredDocuments", "StoredDocumentID");

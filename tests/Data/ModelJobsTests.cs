@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Entity.Migrations;
+using System.Data.Entity.Migrations.Model;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using DevExpress.Drawing;
 using Gartetix.GartetixX.Constants;
 using Gartetix.GartetixX.Data;
@@ -153,6 +156,78 @@ namespace Data.Tests
 
             PmFont lFont = PmFont.ConvertStringToModels("Arial|x|1|0|0|0|y|-1").Single();
             Assert.Equal((0f, 0), (lFont.Size, lFont.ForeColorArgb));
+        }
+
+        [Fact]
+        public void Migrations27And57_DownUndoesUp_OnTablesWithRows()
+        {
+            var lHelp = new HashSet<string> { "dbo.HelpMaster.IHELPID" };
+            RunMigration(new migration_27(), true, lHelp);
+            RunMigration(new migration_27(), false, lHelp);
+            Assert.Equal(new[] { "dbo.HelpMaster.IHELPID" }, lHelp);
+
+            // The documents already stored stay roots, without a parent.
+            var lDocuments = new HashSet<string> { "dbo.StoredDocuments.StoredDocumentID" };
+            RunMigration(new migration_57(), true, lDocuments);
+            Assert.Contains("dbo.StoredDocuments.ParentDocumentID>dbo.StoredDocuments", lDocuments);
+            RunMigration(new migration_57(), false, lDocuments);
+            Assert.Equal(new[] { "dbo.StoredDocuments.StoredDocumentID" }, lDocuments);
+        }
+
+        [Fact]
+        public void Migration43_UpKeepsTheColumnsItAdds_AndDownRestoresTheTables()
+        {
+            string[] lBefore = { "dbo.AreaTypes.Name", "dbo.AreaTypes.ActorId", "dbo.Areas.Name", "dbo.Areas.ActorId", "dbo.Products.Name", "dbo.Products.MafrId", "dbo.Products.AgntId" };
+            var lSchema = new HashSet<string>(lBefore);
+
+            RunMigration(new migration_43(), true, lSchema);
+            Assert.Subset(lSchema, new HashSet<string> { "dbo.Areas.SeoTitle", "dbo.Areas.SeoDescription", "dbo.Products.Title", "dbo.Products.SeoTitle", "dbo.Products.SeoDescription", "dbo.Products.DisplayOrder", "dbo.Branches.ChainId>dbo.Chains" });
+            RunMigration(new migration_43(), false, lSchema);
+            Assert.Equal(new HashSet<string>(lBefore), lSchema);
+        }
+
+        /// <summary>Runs Up or Down of a migration on a schema of "table.column", "table#index" and "table.column&gt;principal table"
+        /// (foreign key) entries, refusing what the database refuses. The tables already there hold rows.</summary>
+        private static void RunMigration(DbMigration aMigration, bool aUp, HashSet<string> aSchema)
+        {
+            if (aUp) aMigration.Up(); else aMigration.Down();
+            var lFilledWithZero = new HashSet<string>();
+            foreach (MigrationOperation lOperation in (IEnumerable<MigrationOperation>)typeof(DbMigration).GetProperty("Operations", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(aMigration))
+            {
+                switch (lOperation)
+                {
+                    case CreateTableOperation lTable:
+                        foreach (ColumnModel lColumn in lTable.Columns) aSchema.Add(lTable.Name + "." + lColumn.Name);
+                        break;
+                    case DropTableOperation lTable:
+                        Assert.DoesNotContain(aSchema, lEntry => lEntry.EndsWith(">" + lTable.Name) && !lEntry.StartsWith(lTable.Name + "."));
+                        aSchema.RemoveWhere(lEntry => lEntry.StartsWith(lTable.Name + ".") || lEntry.StartsWith(lTable.Name + "#"));
+                        break;
+                    case AddColumnOperation lAdd:
+                        Assert.True(aSchema.Add(lAdd.Table + "." + lAdd.Column.Name), "exists: " + lAdd.Table + "." + lAdd.Column.Name);
+                        // A NOT NULL column without default gets 0 in the rows already there.
+                        if (lAdd.Column.IsNullable == false && lAdd.Column.DefaultValue == null) lFilledWithZero.Add(lAdd.Table + "." + lAdd.Column.Name);
+                        break;
+                    case DropColumnOperation lDrop:
+                        Assert.True(aSchema.Remove(lDrop.Table + "." + lDrop.Name), "missing: " + lDrop.Table + "." + lDrop.Name);
+                        break;
+                    case AddForeignKeyOperation lKey:
+                        string lKeyColumn = lKey.DependentTable + "." + lKey.DependentColumns.Single();
+                        Assert.Contains(lKeyColumn, aSchema);
+                        Assert.DoesNotContain(lKeyColumn, lFilledWithZero);
+                        aSchema.Add(lKeyColumn + ">" + lKey.PrincipalTable);
+                        break;
+                    case DropForeignKeyOperation lKey:
+                        Assert.True(aSchema.Remove(lKey.DependentTable + "." + lKey.DependentColumns.Single() + ">" + lKey.PrincipalTable));
+                        break;
+                    case CreateIndexOperation lIndex:
+                        Assert.True(aSchema.Add(lIndex.Table + "#" + lIndex.Name), "exists: " + lIndex.Table + "#" + lIndex.Name);
+                        break;
+                    case DropIndexOperation lIndex:
+                        Assert.True(aSchema.Remove(lIndex.Table + "#" + lIndex.Name), "missing: " + lIndex.Table + "#" + lIndex.Name);
+                        break;
+                }
+            }
         }
 
         [Fact]
