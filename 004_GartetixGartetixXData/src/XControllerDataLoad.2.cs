@@ -82,8 +82,7 @@ namespace Gartetix.GartetixX.Data {
 				if (aSorting == ItemSortingForReport.ByItemNumber) {
 					if (aShowSubItemsOnTop) {
 						// With sub-items on top every item is sorted as its own row, children
-						// included, so the insertion step below can add a child a second time
-						// under its parent.
+						// included, so the insertion step below is skipped.
 						lSortedItems = lReportItemsUnsorted.OrderBy(s => s.ReportAndReportItemCode).ToList();
 					} else {
 						// Without sub-items on top only root items are sorted here. Their children
@@ -134,7 +133,7 @@ namespace Gartetix.GartetixX.Data {
 
 				}
 				if (lSortedItems.Any()) {
-					if (lReportItemsUnsorted.Any(s => s.ParentReportItemID.HasValue)) {
+					if (!aShowSubItemsOnTop && lReportItemsUnsorted.Any(s => s.ParentReportItemID.HasValue)) {
 						HashSet<int> lParentItemIds = new HashSet<int>(lReportItemsUnsorted.Where(s => s.ParentReportItemID.HasValue).Select(s => s.ParentReportItemID.Value));
 						foreach (ReportItem lParentItem in lSortedItems.Where(s => lParentItemIds.Contains(s.ReportItemID)).ToList()) {
 							List<ReportItem> lChildren = lReportItemsUnsorted.Where(s => s.ParentReportItemID.HasValue && s.ParentReportItemID.Value == lParentItem.ReportItemID)

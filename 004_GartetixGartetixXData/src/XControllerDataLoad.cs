@@ -93,7 +93,7 @@ public static partial class XControllerDataLoad
                            $"ReportCollectionID is NULL and [{(aCheckIsEnabled ? "IsEnabled" : "IsVisible")}] is NULL and [IsDeleted] = 0) or " +
                            $"ProjectID not in (select ProjectID from UserRightsSets as urs " +
                            $"left join UserUsers as uu on uu.User_UserID = urs.UserId " +
-                               $"where uu.User_UserID1 = {aUserId} and ReportCollectionID is NULL and [IsDeleted] = 0)) and " +
+                               $"where uu.User_UserID1 = {aUserId} and ProjectID is not NULL and ReportCollectionID is NULL and [IsDeleted] = 0)) and " +
                                $"exists (select ProjectId from UserRightsSets where [IsDefaultProject] = 1 and " +
                                $"[{(aCheckIsEnabled ? "IsEnabled" : "IsVisible")}] = 1 and [IsDeleted] = 0))))));");
 
@@ -112,14 +112,13 @@ public static partial class XControllerDataLoad
 
     public static List<Gartetix.GartetixX.Data.Project> GetProjectsByRightsButNotSureIfNeeded(Gartetix.GartetixX.Data.Entities aEntities, int aUserId, bool aCheckIsEnabled, int aProjectId)
     {
-        // Returns every row that passes one of the OR branches. SQL AND binds tighter than OR, so
-        // the ProjectID not in ({aProjectId}) exclusion only restricts the first branch, and rows
-        // matched by the default-project branch may include aProjectId.
-        string lSqlQuery = $"Select * from Projects where ProjectID not in ({aProjectId}) and ProjectID in\r\n                " +
+        // Returns every row that passes one of the OR branches, except aProjectId: the branches
+        // are bracketed, so the ProjectID not in ({aProjectId}) exclusion restricts both.
+        string lSqlQuery = $"Select * from Projects where ProjectID not in ({aProjectId}) and (ProjectID in\r\n                " +
                            $"(select ProjectID from UserRightsSets where Userid = {aUserId} and ReportCollectionID is NULL and IsVisible = 1 and (IsEnabled = 1 or IsEnabled ={(aCheckIsEnabled ? "1" : "0")})) or\r\n                " +
-                           $"(ProjectID not in (select ProjectID from UserRightsSets where Userid = {aUserId} and ReportCollectionID is NULL) and exists\r\n                " +
+                           $"(ProjectID not in (select ProjectID from UserRightsSets where Userid = {aUserId} and ProjectID is not NULL and ReportCollectionID is NULL) and exists\r\n                " +
                            $"(select ProjectId from UserRightsSets where IsDefaultProject = 1 and IsVisible = 1 and (IsEnabled = 1 or IsEnabled = {(aCheckIsEnabled ? "1" : "0")})) and ProjectID not in\r\n                " +
-                           $"(SELECT ProjectID FROM UserRightsSets WHERE Userid = {aUserId} and ProjectID is not NULL));";
+                           $"(SELECT ProjectID FROM UserRightsSets WHERE Userid = {aUserId} and ProjectID is not NULL)));";
 
         return aEntities.Projects.SqlQuery(lSqlQuery).ToList();
     }

@@ -318,7 +318,7 @@ namespace Gartetix.GartetixX.Data
                             // the same modification time.
                             document.StoredDocumentBinary.LastModifiedDate = document.LastModifiedDate;
                             document.StoredDocumentBinary.LastModifiedByID = aEnvironment.CurrentUserId;
-                            document.LastModifiedBy = aContext.Users.FirstOrDefault(s => s.UserID == aEnvironment.CurrentUserId);
+                            document.StoredDocumentBinary.LastModifiedBy = aContext.Users.FirstOrDefault(s => s.UserID == aEnvironment.CurrentUserId);
 
                             documentBinary = document.StoredDocumentBinary;
                         }
@@ -349,8 +349,10 @@ namespace Gartetix.GartetixX.Data
 
                     // The first SaveChanges must run before this line, because only then does the
                     // binary row have its database-generated key. Without it,
-                    // StoredDocumentBinaryID would be copied as zero.
-                    document.StoredDocumentBinaryID = document.StoredDocumentBinary.BinaryDocumentID;
+                    // StoredDocumentBinaryID would be copied as zero. A document without a binary
+                    // row keeps a null StoredDocumentBinaryID.
+                    if (document.StoredDocumentBinary != null)
+                        document.StoredDocumentBinaryID = document.StoredDocumentBinary.BinaryDocumentID;
 
                     aContext.Entry(document).State = EntityState.Modified;
                     aContext.SaveChanges();

@@ -95,7 +95,7 @@ namespace Gartetix.GartetixX.Data
 
                                     if (lOrderedSubReportItems.Any(s => s.ParentReportItemID.HasValue))
                                     {
-                                        lAllParentItemIds.AddRange(lOrderedSubReportItems.Where(s => s.ParentReportItemID.HasValue).Select(s => s.ParentReportItemID.Value));
+                                        lAllParentItemIds.AddRange(lOrderedSubReportItems.Where(s => s.ParentReportItemID.HasValue && lItemsToLoad.Any(p => p.ReportItemID == s.ParentReportItemID.Value)).Select(s => s.ParentReportItemID.Value));
                                     }
                                     if (lOrderedSubReportItems.Any(s => s.RootID.HasValue))
                                     {
@@ -167,9 +167,10 @@ namespace Gartetix.GartetixX.Data
                                             }
                                         }
                                     }
-                                    // The exclusion compares each item's own ReportItemID against
-                                    // the orphaned parent ids, not its ParentReportItemID.
-                                    lOrderedSubReportItems.AddRange(lItemsToLoad.Where(s => !lChildItemParentIdsToBeOrphaned.Contains(s.ReportItemID)).OrderBy(x => x.CreationDate));
+                                    // Children of a parent found nowhere (by ParentReportItemID) are
+                                    // removed from the first batch and not added again with the list.
+                                    lOrderedSubReportItems.RemoveAll(s => s.ParentReportItemID.HasValue && lChildItemParentIdsToBeOrphaned.Contains(s.ParentReportItemID.Value));
+                                    lOrderedSubReportItems.AddRange(lItemsToLoad.Where(s => !(s.ParentReportItemID.HasValue && lChildItemParentIdsToBeOrphaned.Contains(s.ParentReportItemID.Value))).OrderBy(x => x.CreationDate));
                                 }
                                 catch (Exception ex)
                                 {
@@ -301,15 +302,14 @@ namespace Gartetix.GartetixX.Data
                                         lNewReportItem.StatusText = lOpenItemStatusForNewItem.LocalizedItemStatusName;
                                     }
 
-                                    // Loaded once per copied item. The include names the non-root
-                                    // textblock, while the root textblock is read next; that
-                                    // navigation relies on lazy loading.
+                                    // Loaded once per copied item. The copy is never a root, so it
+                                    // starts from the included non-root textblock.
                                     var lCompleteTargetReportCollection = aContext.ReportCollections.Include(s => s.ReportItemTextblockForItemsThatAreNotRoot).FirstOrDefault(s => s.ReportCollectionID == lTargetReport.ReportCollectionID);
 
                                     // New items start from the collection's template text, or
                                     // empty strings if none is set; free text and comments always
                                     // start empty.
-                                    var lTextblockForItemsThatAreRoot = lCompleteTargetReportCollection.ReportItemTextblockForRoot;
+                                    var lTextblockForItemsThatAreRoot = lCompleteTargetReportCollection.ReportItemTextblockForItemsThatAreNotRoot;
                                     if (lTextblockForItemsThatAreRoot != null)
                                     {
                                         lNewReportItem.ReportItemContentRTF = lTextblockForItemsThatAreRoot.ContentRTF;

@@ -5,10 +5,12 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using Gartetix.GartetixX.Crypto;
 using Gartetix.GartetixX.Data;
+using Gartetix.GartetixX.Data.UnsavedChanges;
 using SQLite.Stubs;
 using Xunit;
 
@@ -108,8 +110,13 @@ namespace Data.Tests
                 Assert.Equal(new[] { lProjects[4] }, XControllerDataLoad.GetProjectsByRightsButNotSureIfNeeded(lContext, lUserId, true, lProjects[0].ProjectID));
 
                 // A default-project right opens every project the user and the groups have no row for.
+                Func<List<Project>, string> lProjectShorts = l => string.Join(",", l.Select(s => s.ProjectShort).OrderBy(s => s));
+                Grant(lContext, lGroup.UserID, null, true, aDefault: true);
+                Assert.Equal("P1,P2,P4", lProjectShorts((List<Project>)XControllerDataLoad.GetProjectComponentsByRightsAsList<Project>(Environment, lContext, lUserId, false)));
+                Assert.Equal("P1,P5", lProjectShorts(XControllerDataLoad.GetProjectsByRightsButNotSureIfNeeded(lContext, lUserId, true, lProjects[3].ProjectID)));
                 Grant(lContext, lUserId, null, true, aDefault: true);
                 Assert.Equal(new[] { "P1", "P2", "P4" }, ((List<Project>)XControllerDataLoad.GetProjectComponentsByRightsAsList<Project>(Environment, lContext, lUserId, false)).Select(s => s.ProjectShort).OrderBy(s => s));
+                Assert.Equal("P4,P5", lProjectShorts(XControllerDataLoad.GetProjectsByRightsButNotSureIfNeeded(lContext, lUserId, true, lProjects[0].ProjectID)));
 
                 Assert.Null(XControllerDataLoad.GetProjectComponentsByRightsAsList<string>(Environment, lContext, lUserId, false));
                 Assert.Null(XControllerDataLoad.GetProjectComponentsByRightsAsList<int>(Environment, lContext, 0, false));
@@ -164,11 +171,30 @@ namespace Data.Tests
         }
 
         [SQLiteFact]
+        public void ProtocolView_SubItemsOnTop_ListsEachItemOnce()
+        {
+            using (var lContext = Open())
+            {
+                CreateChain(lContext);
+                AddItem(lContext, _first, "1.1", _open, AddItem(lContext, _first, "1", _open));
+                var lItems = new HashSet<ReportItem>(lContext.ReportItems.Where(s => s.ReportID == _first.ReportID));
+                var lLoad = typeof(XControllerDataLoad).GetMethod("LoadReportItemsForProtocolView", BindingFlags.NonPublic | BindingFlags.Static);
+                Func<bool, IEnumerable<string>> lCodes = aOnTop => ((List<ReportItem>)lLoad.Invoke(null, new object[] { Environment, _first.ReportID, ItemSortingForReport.ByItemNumber,
+                    false, false, false, false, false, lContext, false, false, false, false, new List<ReportItem>(), lItems, aOnTop })).Select(s => s.ReportItemCode);
+
+                Assert.Equal(new[] { "1", "1.1" }, lCodes(true));
+                Assert.Equal(new[] { "1", "1.1" }, lCodes(false));
+            }
+        }
+
+        [SQLiteFact]
         public void DeferredAndResubmittedTopLevelItems_AreCarriedIntoTheNewestReportOnce()
         {
             using (var lContext = Open())
             {
                 CreateChain(lContext);
+                _collection.ReportItemTextblockForRoot = new TextBlockTemplate { ContentText = "new", CreationDate = DateTime.Now };
+                _collection.ReportItemTextblockForItemsThatAreNotRoot = new TextBlockTemplate { ContentText = "continued", CreationDate = DateTime.Now };
                 var lDeferred = AddItem(lContext, _first, "1", _deferred);
                 lDeferred.InvolvedEntities.Add(new InvolvedEntity { DueDateIsToBe = DateTime.Today, CreationDate = DateTime.Now });
                 int lResubmittedId = AddItem(lContext, _first, "2", _resubmission).ReportItemID;
@@ -202,6 +228,7 @@ namespace Data.Tests
                 Assert.Equal(ReportItemStatusType.Resubmission, lCopies[1].ItemStatus.StatusType);
                 Assert.False(lCopies[0].IsRoot || lCopies[1].IsRoot);
                 Assert.Equal(lCopies.Take(2).Select(s => s.PredecessorID), lCopies.Take(2).Select(s => s.RootID));
+                Assert.Equal(new[] { "continued", "continued" }, lCopies.Take(2).Select(s => s.ReportItemContentText));
                 Assert.Equal(2, lContext.ReportItemLogs.Count());
             }
         }
@@ -222,18 +249,21 @@ namespace Data.Tests
                 lCarriedParent.IsRoot = false;
                 lCarriedParent.RootID = lCarriedParent.PredecessorID = lOpenParent.ReportItemID;
                 lContext.SaveChanges();
+                // an open parent not carried before is carried with its deferred sub item
+                AddItem(lContext, _first, "3.1", _deferred, AddItem(lContext, _first, "3", _open));
                 lCarriedParentId = lCarriedParent.ReportItemID;
 
                 Assert.True(XControllerSave.HandleDeferredAndResubmissionReportItems(Environment, _second.ReportID, lContext, out List<ReportItem> lAdded, out Status_ReportItemSaving lStatus, aUseTransaction: true));
-                Assert.Equal(3, lAdded.Count);
+                Assert.Equal(5, lAdded.Count);
             }
 
             using (var lContext = Open())
             {
                 var lCopies = lContext.ReportItems.Where(s => s.ReportID == _second.ReportID).OrderBy(s => s.ReportItemCode).ToList();
-                Assert.Equal(new[] { "1", "1.1", "2", "2.1" }, lCopies.Select(s => s.ReportItemCode));
+                Assert.Equal(new[] { "1", "1.1", "2", "2.1", "3", "3.1" }, lCopies.Select(s => s.ReportItemCode));
                 Assert.Equal(lCopies[0].ReportItemID, lCopies[1].ParentReportItemID);
                 Assert.Equal(lCarriedParentId, lCopies[3].ParentReportItemID);
+                Assert.Equal(lCopies[4].ReportItemID, lCopies[5].ParentReportItemID);
             }
         }
 
@@ -259,6 +289,20 @@ namespace Data.Tests
                     Assert.Equal("note", lItem.ReportItemComment);
                     Assert.Equal("note", lItem.ReportItemLogs.Single().EntityChangeTo);
                 }
+            }
+        }
+
+        [SQLiteFact]
+        public void StoredDocument_WithoutBinaryContent_IsSaved()
+        {
+            using (var lContext = Open())
+            {
+                var lSave = typeof(XControllerSave).GetMethod("SaveStoredDocumentUnsavedChanges", BindingFlags.NonPublic | BindingFlags.Static);
+                var lChanges = new UnsavedChanges_StoredDocument { DocumentLevel = StoredDocumentLevel.Global, ChangeTo_StoredDocumentDescription = true, StoredDocumentDescription = "minutes" };
+                var lResult = (Tuple<bool, int>)lSave.Invoke(null, new object[] { Environment, lChanges, lContext, null, null, false });
+
+                Assert.True(lResult.Item1);
+                Assert.Equal("minutes", lContext.StoredDocuments.Single(s => s.StoredDocumentID == lResult.Item2).StoredDocumentDescription);
             }
         }
 
