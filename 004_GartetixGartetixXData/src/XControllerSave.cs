@@ -309,11 +309,11 @@ namespace Gartetix.GartetixX.Data
                                     // New items start from the collection's template text, or
                                     // empty strings if none is set; free text and comments always
                                     // start empty.
-                                    var lTextblockForItemsThatAreRoot = lCompleteTargetReportCollection.ReportItemTextblockForItemsThatAreNotRoot;
-                                    if (lTextblockForItemsThatAreRoot != null)
+                                    var lTextblockForItemsThatAreNotRoot = lCompleteTargetReportCollection.ReportItemTextblockForItemsThatAreNotRoot;
+                                    if (lTextblockForItemsThatAreNotRoot != null)
                                     {
-                                        lNewReportItem.ReportItemContentRTF = lTextblockForItemsThatAreRoot.ContentRTF;
-                                        lNewReportItem.ReportItemContentText = lTextblockForItemsThatAreRoot.ContentText;
+                                        lNewReportItem.ReportItemContentRTF = lTextblockForItemsThatAreNotRoot.ContentRTF;
+                                        lNewReportItem.ReportItemContentText = lTextblockForItemsThatAreNotRoot.ContentText;
                                     }
                                     else
                                     {
