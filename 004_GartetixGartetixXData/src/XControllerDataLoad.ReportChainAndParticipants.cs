@@ -7,7 +7,7 @@ using Gartetix.GartetixX.Log;
 namespace Gartetix.GartetixX.Data
 {
     /// <summary>
-    /// The members of XControllerDataLoad that the other parts call: the deferred and resubmission
+    /// The report chain and participant loads of XControllerDataLoad: the deferred and resubmission
     /// items of a report chain, the history of items for print and the participants of a project.
     /// </summary>
     public static partial class XControllerDataLoad

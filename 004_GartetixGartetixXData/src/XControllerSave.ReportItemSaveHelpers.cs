@@ -7,7 +7,7 @@ using Gartetix.GartetixX.Log;
 namespace Gartetix.GartetixX.Data
 {
     /// <summary>
-    /// The members of XControllerSave that the other parts call: the panel-height cache, loading a
+    /// The helpers of the report item saves in XControllerSave: the panel-height cache, loading a
     /// report item for a save, its change logs, its change flag and its normalized data.
     /// </summary>
     public static partial class XControllerSave
