@@ -113,7 +113,7 @@ namespace Gartetix.GartetixX.Data.Reporting
 			var lGroupAndSqlTasks = string.Empty;
 			var lWhereAndSql = string.Empty;
 			// Holds the AND-mode involved subquery. It stays empty unless that mode is selected.
-			var nkh = string.Empty;
+			var lInvolvedsAndModeSql = string.Empty;
 			aReportingHelper.Successful = true;
 			// Cleared when no project or no status type is selected. The main query is then
 			// skipped.
@@ -477,7 +477,7 @@ namespace Gartetix.GartetixX.Data.Reporting
 						}
 					}
 
-					// The separate filters are combined with OR here. AND mode is handled by nkh
+					// The separate filters are combined with OR here. AND mode is handled by lInvolvedsAndModeSql
 					// instead.
 					if (lInvolvedsFilters.Any())
 					{
@@ -490,11 +490,11 @@ namespace Gartetix.GartetixX.Data.Reporting
 
 					if (aReportingHelper.AddressesUseAndOr.Equals(ReportingAndOr.And))
 					{
-						// nkh collects item IDs whose matching involved rows number exactly
+						// lInvolvedsAndModeSql collects item IDs whose matching involved rows number exactly
 						// lCountFilteredInvolveds, so an item must match as many filter IDs as
 						// were selected. Example: two companies and one employee selected give
 						// HAVING Count(*) = 3. It is only evaluated and applied further down.
-						nkh = string.Format(
+						lInvolvedsAndModeSql = string.Format(
 								"SELECT InvolvedEntities.ReportItemID AS[ApplicableIDs] " +
 								"FROM InvolvedEntities LEFT JOIN EmployeeProjectDatas " +
 								"ON InvolvedEntities.EmployeeProjectDataID = EmployeeProjectDatas.EmployeeProjectDataID " +
@@ -679,12 +679,12 @@ namespace Gartetix.GartetixX.Data.Reporting
 							lWhereAndSql = string.Format("{0}( ", lWhereAndSql);
 							foreach (var lProjectId in lProjectIds)
 							{
-								var lCompanyIds = aReportingHelper
+								var lAttributeOptionIds = aReportingHelper
 									.FilterReportItemAttributeOptions
 									.Where(s => s.Item1 == lProjectId)
 									.Select(s => s.Item2)
 									.ToList();
-								lCompanyIds.AddRange(appendedIds);
+								lAttributeOptionIds.AddRange(appendedIds);
 
 								var writeProjectList = true;
 								// Options with no project (null Item1) are not queried on their
@@ -695,7 +695,7 @@ namespace Gartetix.GartetixX.Data.Reporting
 								// null key can exist because lProjectIds is a HashSet.
 								if (lProjectId == null && lProjectIds.Count() > 1)
 								{
-									appendedIds.AddRange(lCompanyIds);
+									appendedIds.AddRange(lAttributeOptionIds);
 									writeProjectList = false;
 								}
 
@@ -707,16 +707,16 @@ namespace Gartetix.GartetixX.Data.Reporting
 									}
 
 									var subQuery = "SELECT ReportItemID FROM ReportItemAttributeValues WHERE (";
-									var isFirstCompanyId = true;
-									foreach (var lCompanyId in lCompanyIds)
+									var isFirstAttributeOptionId = true;
+									foreach (var lAttributeOptionId in lAttributeOptionIds)
 									{
-										if (!isFirstCompanyId)
+										if (!isFirstAttributeOptionId)
 										{
 											subQuery = string.Format("{0}OR ", subQuery);
 										}
 
-										subQuery = string.Format("{0}ReportItemAttributeValues.AttributeOptionID = {1} ", subQuery, lCompanyId);
-										isFirstCompanyId = false;
+										subQuery = string.Format("{0}ReportItemAttributeValues.AttributeOptionID = {1} ", subQuery, lAttributeOptionId);
+										isFirstAttributeOptionId = false;
 									}
 
 									// HAVING COUNT equal to the number of listed options keeps
@@ -725,18 +725,17 @@ namespace Gartetix.GartetixX.Data.Reporting
 									// COUNT(ReportItemID) = 3". The count assumes each item holds
 									// each option at most once among non-deleted values.
 									subQuery = string.Format("{0}) AND ReportItemAttributeValues.IsDeleted = 0 GROUP BY ReportItemID HAVING COUNT(ReportItemID) = {1}",
-										subQuery, lCompanyIds.Count());
+										subQuery, lAttributeOptionIds.Count());
 
-									var lValidCompanyIds = new List<int>();
-									lValidCompanyIds = lDb.Database.SqlQuery<int>(subQuery).ToList();
-									if (!lValidCompanyIds.Any())
+									var lValidReportItemIds = lDb.Database.SqlQuery<int>(subQuery).ToList();
+									if (!lValidReportItemIds.Any())
 									{
 										// An empty result would produce "IN ()", which is invalid
 										// SQL. The placeholder 0 keeps the statement well-formed.
-										lValidCompanyIds.Add(0);
+										lValidReportItemIds.Add(0);
 									}
 
-									lWhereAndSql = string.Format("{0}(ReportItems.ReportItemID in ({1})) ", lWhereAndSql, string.Join(", ", lValidCompanyIds));
+									lWhereAndSql = string.Format("{0}(ReportItems.ReportItemID in ({1})) ", lWhereAndSql, string.Join(", ", lValidReportItemIds));
 									isFirstProjectId = false;
 								}
 							}
@@ -848,8 +847,7 @@ namespace Gartetix.GartetixX.Data.Reporting
 										subQuery = string.Format("{0}) AND EmployeeAttributeValues.IsDeleted = 0 GROUP BY InvolvedEntities.ReportItemID HAVING COUNT(ReportItemID) = {1}",
 											subQuery, lAttributeOptionIds.Count());
 
-										var lValidCompanyIds = new List<int>();
-										lValidCompanyIds = lDb.Database.SqlQuery<int>(subQuery).ToList();
+										var lValidReportItemIds = lDb.Database.SqlQuery<int>(subQuery).ToList();
 
 										subQuery = "SELECT ReportItemID FROM CompanyAttributeValues Left Join InvolvedEntities on CompanyAttributeValues.CompanyProjectDataID = InvolvedEntities.CompanyProjectDataID WHERE (";
 										isFirstAttributeOptionId = true;
@@ -867,14 +865,14 @@ namespace Gartetix.GartetixX.Data.Reporting
 										subQuery = string.Format("{0}) AND CompanyAttributeValues.IsDeleted = 0 GROUP BY InvolvedEntities.ReportItemID HAVING COUNT(ReportItemID) = {1}",
 											subQuery, lAttributeOptionIds.Count());
 
-										lValidCompanyIds.AddRange(lDb.Database.SqlQuery<int>(subQuery).ToList());
+										lValidReportItemIds.AddRange(lDb.Database.SqlQuery<int>(subQuery).ToList());
 
-										if (!lValidCompanyIds.Any())
+										if (!lValidReportItemIds.Any())
 										{
-											lValidCompanyIds.Add(0);
+											lValidReportItemIds.Add(0);
 										}
 
-										lWhereAndSql = string.Format("{0}(ReportItems.ReportItemID in ({1})) ", lWhereAndSql, string.Join(", ", lValidCompanyIds));
+										lWhereAndSql = string.Format("{0}(ReportItems.ReportItemID in ({1})) ", lWhereAndSql, string.Join(", ", lValidReportItemIds));
 										isFirstProjectId = false;
 									}
 								}
@@ -954,17 +952,17 @@ namespace Gartetix.GartetixX.Data.Reporting
 							lWhereAndSql = string.Format("{0}( ", lWhereAndSql);
 							foreach (var lProjectId in lProjectIds)
 							{
-								var lCompanyIds = aReportingHelper
+								var lAttributeIds = aReportingHelper
 									.FilterReportItemFlatAttributes
 									.Where(s => s.Item1 == lProjectId)
 									.Select(s => s.Item2)
 									.ToList();
-								lCompanyIds.AddRange(appendedIds);
+								lAttributeIds.AddRange(appendedIds);
 
 								var writeProjectList = true;
 								if (lProjectId == null && lProjectIds.Count() > 1)
 								{
-									appendedIds.AddRange(lCompanyIds);
+									appendedIds.AddRange(lAttributeIds);
 									writeProjectList = false;
 								}
 
@@ -976,32 +974,31 @@ namespace Gartetix.GartetixX.Data.Reporting
 									}
 
 									var subQuery = "SELECT ReportItemID FROM ReportItemAttributeValues WHERE (";
-									var isFirstCompanyId = true;
-									foreach (var lCompanyId in lCompanyIds)
+									var isFirstAttributeId = true;
+									foreach (var lAttributeId in lAttributeIds)
 									{
-										if (!isFirstCompanyId)
+										if (!isFirstAttributeId)
 										{
 											subQuery = string.Format("{0}OR ", subQuery);
 										}
 
-										subQuery = string.Format("{0}ReportItemAttributeValues.AttributeID = {1} ", subQuery, lCompanyId);
-										isFirstCompanyId = false;
+										subQuery = string.Format("{0}ReportItemAttributeValues.AttributeID = {1} ", subQuery, lAttributeId);
+										isFirstAttributeId = false;
 									}
 
 									// lAndOptions is placed between the attribute list and the
 									// deleted check, so value patterns narrow which rows are
 									// counted toward HAVING.
 									subQuery = string.Format("{0}) {1}AND ReportItemAttributeValues.IsDeleted = 0 GROUP BY ReportItemID HAVING COUNT(ReportItemID) = {2}",
-										subQuery, lAndOptions, lCompanyIds.Count);
+										subQuery, lAndOptions, lAttributeIds.Count);
 
-									var lValidCompanyIds = new List<int>();
-									lValidCompanyIds = lDb.Database.SqlQuery<int>(subQuery).ToList();
-									if (!lValidCompanyIds.Any())
+									var lValidReportItemIds = lDb.Database.SqlQuery<int>(subQuery).ToList();
+									if (!lValidReportItemIds.Any())
 									{
-										lValidCompanyIds.Add(0);
+										lValidReportItemIds.Add(0);
 									}
 
-									lWhereAndSql = string.Format("{0}(ReportItems.ReportItemID in ({1})) ", lWhereAndSql, string.Join(", ", lValidCompanyIds));
+									lWhereAndSql = string.Format("{0}(ReportItems.ReportItemID in ({1})) ", lWhereAndSql, string.Join(", ", lValidReportItemIds));
 									isFirstProjectId = false;
 								}
 							}
@@ -1283,9 +1280,9 @@ namespace Gartetix.GartetixX.Data.Reporting
 								// turned into a literal ID list, only on this connection type. An
 								// empty result becomes the placeholder 0 to keep the IN list
 								// valid.
-								if (!string.IsNullOrWhiteSpace(nkh) && lDb.Database.Connection is SqlCeConnection)
+								if (!string.IsNullOrWhiteSpace(lInvolvedsAndModeSql) && lDb.Database.Connection is SqlCeConnection)
 								{
-									var items = new HashSet<int>(lDb.Database.SqlQuery<int>(nkh));
+									var items = new HashSet<int>(lDb.Database.SqlQuery<int>(lInvolvedsAndModeSql));
 
 									if (!items.Any())
 									{
@@ -2110,17 +2107,17 @@ namespace Gartetix.GartetixX.Data.Reporting
 									lWhereAndSql = string.Format("{0}( ", lWhereAndSql);
 									foreach (var lProjectId in lProjectIds)
 									{
-										var lCompanyIds = aReportingHelper
+										var lAttributeOptionIds = aReportingHelper
 											.FilterTaskItemAttributeOptions
 											.Where(s => s.Item1 == lProjectId)
 											.Select(s => s.Item2)
 											.ToList();
-										lCompanyIds.AddRange(appendedIds);
+										lAttributeOptionIds.AddRange(appendedIds);
 
 										var writeProjectList = true;
 										if (lProjectId == null && lProjectIds.Count() > 1)
 										{
-											appendedIds.AddRange(lCompanyIds);
+											appendedIds.AddRange(lAttributeOptionIds);
 											writeProjectList = false;
 										}
 
@@ -2132,33 +2129,32 @@ namespace Gartetix.GartetixX.Data.Reporting
 											}
 
 											var subQuery = "SELECT TaskItemID FROM TaskItemAttributeValues WHERE (";
-											var isFirstCompanyId = true;
-											foreach (var lCompanyId in lCompanyIds)
+											var isFirstAttributeOptionId = true;
+											foreach (var lAttributeOptionId in lAttributeOptionIds)
 											{
-												if (!isFirstCompanyId)
+												if (!isFirstAttributeOptionId)
 												{
 													subQuery = string.Format("{0}OR ", subQuery);
 												}
 
-												subQuery = string.Format("{0}TaskItemAttributeValues.AttributeOptionID = {1} ", subQuery, lCompanyId);
-												isFirstCompanyId = false;
+												subQuery = string.Format("{0}TaskItemAttributeValues.AttributeOptionID = {1} ", subQuery, lAttributeOptionId);
+												isFirstAttributeOptionId = false;
 											}
 
 											// As in the report part, HAVING equal to the option
 											// count requires every option. An empty result becomes
 											// the placeholder 0.
 											subQuery = string.Format("{0}) AND TaskItemAttributeValues.IsDeleted = 0 GROUP BY TaskItemID HAVING COUNT(TaskItemID) = {1}",
-												subQuery, lCompanyIds.Count());
+												subQuery, lAttributeOptionIds.Count());
 
-											var lValidCompanyIds = new List<int>();
-											lValidCompanyIds = lDb.Database.SqlQuery<int>(subQuery).ToList();
-											if (!lValidCompanyIds.Any())
+											var lValidTaskItemIds = lDb.Database.SqlQuery<int>(subQuery).ToList();
+											if (!lValidTaskItemIds.Any())
 											{
-												lValidCompanyIds.Add(0);
+												lValidTaskItemIds.Add(0);
 											}
 
 											lWhereAndSql = string.Format("{0}(TaskItems.TaskItemID in ({1})) ", lWhereAndSql,
-												string.Join(", ", lValidCompanyIds));
+												string.Join(", ", lValidTaskItemIds));
 											isFirstProjectId = false;
 										}
 									}
@@ -2228,17 +2224,17 @@ namespace Gartetix.GartetixX.Data.Reporting
 									lWhereAndSql = string.Format("{0}( ", lWhereAndSql);
 									foreach (var lProjectId in lProjectIds)
 									{
-										var lCompanyIds = aReportingHelper
+										var lAttributeIds = aReportingHelper
 											.FilterTaskItemAttributes
 											.Where(s => s.Item1 == lProjectId)
 											.Select(s => s.Item2)
 											.ToList();
-										lCompanyIds.AddRange(appendedIds);
+										lAttributeIds.AddRange(appendedIds);
 
 										var writeProjectList = true;
 										if (lProjectId == null && lProjectIds.Count() > 1)
 										{
-											appendedIds.AddRange(lCompanyIds);
+											appendedIds.AddRange(lAttributeIds);
 											writeProjectList = false;
 										}
 
@@ -2250,29 +2246,28 @@ namespace Gartetix.GartetixX.Data.Reporting
 											}
 
 											var subQuery = "SELECT TaskItemID FROM TaskItemAttributeValues WHERE (";
-											var isFirstCompanyId = true;
-											foreach (var lCompanyId in lCompanyIds)
+											var isFirstAttributeId = true;
+											foreach (var lAttributeId in lAttributeIds)
 											{
-												if (!isFirstCompanyId)
+												if (!isFirstAttributeId)
 												{
 													subQuery = string.Format("{0}OR ", subQuery);
 												}
 
-												subQuery = string.Format("{0}TaskItemAttributeValues.AttributeID = {1} ", subQuery, lCompanyId);
-												isFirstCompanyId = false;
+												subQuery = string.Format("{0}TaskItemAttributeValues.AttributeID = {1} ", subQuery, lAttributeId);
+												isFirstAttributeId = false;
 											}
 
 											subQuery = string.Format("{0}) {1}AND TaskItemAttributeValues.IsDeleted = 0 GROUP BY TaskItemID HAVING COUNT(TaskItemID) = {2}",
-												subQuery, lAndOptions, lCompanyIds.Count);
+												subQuery, lAndOptions, lAttributeIds.Count);
 
-											var lValidCompanyIds = new List<int>();
-											lValidCompanyIds = lDb.Database.SqlQuery<int>(subQuery).ToList();
-											if (!lValidCompanyIds.Any())
+											var lValidTaskItemIds = lDb.Database.SqlQuery<int>(subQuery).ToList();
+											if (!lValidTaskItemIds.Any())
 											{
-												lValidCompanyIds.Add(0);
+												lValidTaskItemIds.Add(0);
 											}
 
-											lWhereAndSql = string.Format("{0}(TaskItems.TaskItemID in ({1})) ", lWhereAndSql, string.Join(", ", lValidCompanyIds));
+											lWhereAndSql = string.Format("{0}(TaskItems.TaskItemID in ({1})) ", lWhereAndSql, string.Join(", ", lValidTaskItemIds));
 											isFirstProjectId = false;
 										}
 									}
