@@ -1137,12 +1137,11 @@ namespace Gartetix.GartetixX.Data.Reporting
 										subQuery, lAndOptions);
 								}
 
-								var subQueryIds = "";
 								// The whole text is copied with every "CompanyID" replaced, so the
 								// SELECT, WHERE, GROUP BY and HAVING all switch to
 								// CompanyProjectDataID. Any new occurrence of that word in the
 								// subquery is rewritten as well.
-								subQueryIds = subQuery.Replace("CompanyID", "CompanyProjectDataID");
+								var subQueryIds = subQuery.Replace("CompanyID", "CompanyProjectDataID");
 
 								var subQueryEmployee = "SELECT EmployeeID FROM EmployeeAttributeValues WHERE (";
 								var isFirstEmployeeId = true;
@@ -1168,10 +1167,9 @@ namespace Gartetix.GartetixX.Data.Reporting
 										subQueryEmployee, lAndEmployeeOptions);
 								}
 
-								var subQueryEmployeesIds = "";
 								// Same rewrite as for companies: every "EmployeeID" in the text
 								// becomes "EmployeeProjectDataID".
-								subQueryEmployeesIds = subQueryEmployee.Replace("EmployeeID", "EmployeeProjectDataID");
+								var subQueryEmployeesIds = subQueryEmployee.Replace("EmployeeID", "EmployeeProjectDataID");
 
 								var lValidItemIds = new List<int>();
 								var lValidCompanyIds = new List<int>();
@@ -1191,18 +1189,18 @@ namespace Gartetix.GartetixX.Data.Reporting
 
 								if (lValidCompanyIds.Any())
 								{
-									var subQuery2 = string.Format(
+									var subQueryCompanyProjectDatas = string.Format(
 										"SELECT CompanyProjectDataID FROM CompanyProjectDatas where CompanyID in ({0}){1}",
 										string.Join(", ", lValidCompanyIds), lProjectId != null ? $" and ProjectID = {lProjectId}" : "");
-									lValidCompanyProjectDataIds.AddRange(lDb.Database.SqlQuery<int>(subQuery2));
+									lValidCompanyProjectDataIds.AddRange(lDb.Database.SqlQuery<int>(subQueryCompanyProjectDatas));
 								}
 
 								if (lValidEmployeeIds.Any())
 								{
-									var subQuery3 = string.Format(
+									var subQueryEmployeeProjectDatas = string.Format(
 										"SELECT EmployeeProjectDataID FROM EmployeeProjectDatas where EmployeeID in ({0}){1}",
 										string.Join(", ", lValidEmployeeIds), lProjectId != null ? $" and ProjectID = {lProjectId}" : "");
-									lValidEmployeeProjectDataIds.AddRange(lDb.Database.SqlQuery<int>(subQuery3));
+									lValidEmployeeProjectDataIds.AddRange(lDb.Database.SqlQuery<int>(subQueryEmployeeProjectDatas));
 
 								}
 
