@@ -8,23 +8,23 @@ namespace Gartetix.GartetixX.Data.Reporting
         {
             get
             {
-                var temp = false;
+                var isAnd = false;
                 // NotSpecified counts as And, so the flag is true unless the value is Or or an
                 // unlisted one.
-                if (UseAndOr == ReportingAndOr.And || UseAndOr == ReportingAndOr.NotSpecified) temp = true;
-                else if (UseAndOr == ReportingAndOr.Or) temp = false;
-                return temp;
+                if (UseAndOr == ReportingAndOr.And || UseAndOr == ReportingAndOr.NotSpecified) isAnd = true;
+                else if (UseAndOr == ReportingAndOr.Or) isAnd = false;
+                return isAnd;
             }
         }
         public string ReportingSettingString
         {
             get
             {
-                var temp = string.Empty;
+                var andOrSymbol = string.Empty;
                 // Or with "cost" gives "∨cost"; an unlisted value adds no symbol.
-                if (UseAndOr == ReportingAndOr.And || UseAndOr == ReportingAndOr.NotSpecified) temp = "∧";
-                else if (UseAndOr == ReportingAndOr.Or) temp = "∨";
-                return $"{temp}{KeywordText}";
+                if (UseAndOr == ReportingAndOr.And || UseAndOr == ReportingAndOr.NotSpecified) andOrSymbol = "∧";
+                else if (UseAndOr == ReportingAndOr.Or) andOrSymbol = "∨";
+                return $"{andOrSymbol}{KeywordText}";
             }
         }
     }
