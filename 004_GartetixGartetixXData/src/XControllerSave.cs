@@ -122,14 +122,14 @@ namespace Gartetix.GartetixX.Data
                                     // This checks every loaded item, not only sub items.
                                     if (lItemsToLoad.Any(s => (s.ParentReportItemID.HasValue && !lAllParentItemIds.Contains(s.ParentReportItemID.Value)) || (s.RootID.HasValue && !lAllParentItemIds.Contains(s.RootID.Value))))
                                     {
-                                        var lInvalidparentIds = new HashSet<ReportItem>(lItemsToLoad.Where(s => (s.ParentReportItemID.HasValue && !lAllParentItemIds.Contains(s.ParentReportItemID.Value)) || (s.RootID.HasValue && !lAllParentItemIds.Contains(s.RootID.Value))).Select(s => s));
-                                        if (lInvalidparentIds.Any(s => s.ParentReportItemID.HasValue))
+                                        var lItemsWithMissingParent = new HashSet<ReportItem>(lItemsToLoad.Where(s => (s.ParentReportItemID.HasValue && !lAllParentItemIds.Contains(s.ParentReportItemID.Value)) || (s.RootID.HasValue && !lAllParentItemIds.Contains(s.RootID.Value))));
+                                        if (lItemsWithMissingParent.Any(s => s.ParentReportItemID.HasValue))
                                         {
-                                            lMissingParentIds.AddRange(lInvalidparentIds.Where(s => s.ParentReportItemID.HasValue).Select(s => s.ParentReportItemID.Value));
+                                            lMissingParentIds.AddRange(lItemsWithMissingParent.Where(s => s.ParentReportItemID.HasValue).Select(s => s.ParentReportItemID.Value));
                                         }
-                                        if (lInvalidparentIds.Any(s => s.RootID.HasValue))
+                                        if (lItemsWithMissingParent.Any(s => s.RootID.HasValue))
                                         {
-                                            lMissingParentIds.AddRange(lInvalidparentIds.Where(s => s.RootID.HasValue).Select(s => s.RootID.Value));
+                                            lMissingParentIds.AddRange(lItemsWithMissingParent.Where(s => s.RootID.HasValue).Select(s => s.RootID.Value));
                                         }
                                     }
 
