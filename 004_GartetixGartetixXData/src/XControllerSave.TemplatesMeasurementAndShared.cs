@@ -556,9 +556,9 @@ namespace Gartetix.GartetixX.Data
             }
             // Pending updates are also discarded by detaching. The stored rows keep their values,
             // and these objects are no longer tracked.
-            foreach (var lRedundantAddedEntity in aContext.ChangeTracker.Entries().Where(s => s.State == EntityState.Modified))
+            foreach (var lRedundantModifiedEntity in aContext.ChangeTracker.Entries().Where(s => s.State == EntityState.Modified))
             {
-                lRedundantAddedEntity.State = EntityState.Detached;
+                lRedundantModifiedEntity.State = EntityState.Detached;
             }
         }
     }
