@@ -210,7 +210,7 @@ namespace Gartetix.GartetixX.Data
 
                 // The cache is copied before it is set to null, so calls arriving after the flag
                 // is cleared start a fresh dictionary and never touch the batch being written.
-                Dictionary<int, float> lCacheForStatus = new Dictionary<int, float>(_cacheForNewEstimatedPanelHeights);
+                Dictionary<int, float> lHeightsToSave = new Dictionary<int, float>(_cacheForNewEstimatedPanelHeights);
 
                 // The UpdateReportItemEstimatedPanelHeight is called in the event while Exporting individual Reports.
                 // Maybe the function to many times, but at least it is not blocked for that much time.
@@ -218,7 +218,7 @@ namespace Gartetix.GartetixX.Data
 
                 // No context is passed here, so this flush always uses the shared fallback
                 // context. The returned status is ignored.
-                UpdateReportItemEstimatedPanelHeight(aEnvironment, lCacheForStatus, out Status_ReportItemSaving lStatus);
+                UpdateReportItemEstimatedPanelHeight(aEnvironment, lHeightsToSave, out Status_ReportItemSaving lStatus);
 
                 _cacheForNewEstimatedPanelHeightsIsSaved = false;
             }
@@ -253,7 +253,7 @@ namespace Gartetix.GartetixX.Data
             // the wait. In that case nothing is written, but both flags are still reset.
             if (_cacheForNewEstimatedPanelHeights != null && _cacheForNewEstimatedPanelHeights.Any())
             {
-                Dictionary<int, float> lCacheForStatus = new Dictionary<int, float>(_cacheForNewEstimatedPanelHeights);
+                Dictionary<int, float> lHeightsToSave = new Dictionary<int, float>(_cacheForNewEstimatedPanelHeights);
 
                 // The UpdateReportItemEstimatedPanelHeight is called in the event while Exporting individual Reports.
                 // Maybe the function to many times, but at least it is not blocked for that much time.
@@ -261,7 +261,7 @@ namespace Gartetix.GartetixX.Data
 
                 // The context passed here is the one from the call that started the timer, not
                 // from any later call.
-                UpdateReportItemEstimatedPanelHeight(aEnvironment, lCacheForStatus, out Status_ReportItemSaving lStatus, aContext);
+                UpdateReportItemEstimatedPanelHeight(aEnvironment, lHeightsToSave, out Status_ReportItemSaving lStatus, aContext);
             }
 
             _cacheForNewEstimatedPanelHeightsIsSaved = false;
