@@ -37,8 +37,7 @@ namespace Gartetix.GartetixX.Data
         {
             get
             {
-                TemplateProjectAddress templateProjectAddress = _project;
-                return templateProjectAddress;
+                return _project;
             }
         }
 
@@ -49,8 +48,7 @@ namespace Gartetix.GartetixX.Data
             {
                 // The _employee null check picks the source; the same pattern repeats in every
                 // employee getter below.
-                string str = !(_employee == null) ? _employee.EmployeeShort : _employeeProjectData.EmployeeShort;
-                return str;
+                return _employee != null ? _employee.EmployeeShort : _employeeProjectData.EmployeeShort;
             }
         }
 
@@ -58,8 +56,7 @@ namespace Gartetix.GartetixX.Data
         {
             get
             {
-                string str = !(_employee == null) ? _employee.EmployeeFirstName : _employeeProjectData.EmployeeFirstName;
-                return str;
+                return _employee != null ? _employee.EmployeeFirstName : _employeeProjectData.EmployeeFirstName;
             }
         }
 
@@ -67,8 +64,7 @@ namespace Gartetix.GartetixX.Data
         {
             get
             {
-                string str = !(_employee == null) ? _employee.EmployeeLastName : _employeeProjectData.EmployeeLastName;
-                return str;
+                return _employee != null ? _employee.EmployeeLastName : _employeeProjectData.EmployeeLastName;
             }
         }
         
@@ -76,8 +72,7 @@ namespace Gartetix.GartetixX.Data
         {
             get
             {
-                string str = !(_employee == null) ? _employee.EmployeeLongName : _employeeProjectData.EmployeeLongName;
-                return str;
+                return _employee != null ? _employee.EmployeeLongName : _employeeProjectData.EmployeeLongName;
             }
         }
 

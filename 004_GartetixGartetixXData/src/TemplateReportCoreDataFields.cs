@@ -1103,8 +1103,7 @@ public class TemplateReportCoreDataFields : TemplateFieldsBase
 
     public string LocalizeLabelText(string aControlName, string aOriginalText)
     {
-        string result = aOriginalText;
-        return result;
+        return aOriginalText;
     }
     #endregion
 }
