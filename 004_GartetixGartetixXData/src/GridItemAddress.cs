@@ -578,32 +578,32 @@ namespace Gartetix.GartetixX.Data
         {
             // The group flagged IsAllEmployeeProjectData gets -2, and the one flagged
             // IsAllParticipants gets -1. A group flagged as both appears twice.
-            var lAllParticipants = groups.FirstOrDefault(s => s.IsAllEmployeeProjectData);
-            if (lAllParticipants != null)
+            var lAllEmployeeProjectDataGroup = groups.FirstOrDefault(s => s.IsAllEmployeeProjectData);
+            if (lAllEmployeeProjectDataGroup != null)
             {
                 // Built-in group names are resource keys and are translated. Ordinary groups show
                 // GroupLongName as stored.
-                string lName = $"{Localization.ProLocalization.resMan.GetString("Group")}: {Localization.ProLocalization.resMan.GetString(lAllParticipants.GroupShortName)}";
+                string lName = $"{Localization.ProLocalization.resMan.GetString("Group")}: {Localization.ProLocalization.resMan.GetString(lAllEmployeeProjectDataGroup.GroupShortName)}";
                 resultList.Add(new GridItemAddress
                 {
                     Name = lName,
                     WatchEntityType = TaskEntityType.EmployeeProjectDataGroup,
                     SortingNumber = -2,
-                    Entity = lAllParticipants,
+                    Entity = lAllEmployeeProjectDataGroup,
                     Check = false
                 });
             }
 
-            var lAllManagers = groups.FirstOrDefault(s => s.IsAllParticipants);
-            if (lAllManagers != null)
+            var lAllParticipantsGroup = groups.FirstOrDefault(s => s.IsAllParticipants);
+            if (lAllParticipantsGroup != null)
             {
-                string lName = $"{Localization.ProLocalization.resMan.GetString("Group")}: {Localization.ProLocalization.resMan.GetString(lAllManagers.GroupShortName)}";
+                string lName = $"{Localization.ProLocalization.resMan.GetString("Group")}: {Localization.ProLocalization.resMan.GetString(lAllParticipantsGroup.GroupShortName)}";
                 resultList.Add(new GridItemAddress
                 {
                     Name = lName,
                     WatchEntityType = TaskEntityType.EmployeeProjectDataGroup,
                     SortingNumber = -1,
-                    Entity = lAllManagers,
+                    Entity = lAllParticipantsGroup,
                     Check = false
                 });
             }

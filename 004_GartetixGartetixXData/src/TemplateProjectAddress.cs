@@ -58,8 +58,8 @@ namespace Gartetix.GartetixX.Data
         {
             get
             {
-                string strResultProjectLong = (_project == null) ? string.Empty: _project.ProjectComplete;
-                return strResultProjectLong;
+                string strResultProjectComplete = (_project == null) ? string.Empty: _project.ProjectComplete;
+                return strResultProjectComplete;
             }
         }
 
