@@ -481,7 +481,7 @@ namespace Gartetix.GartetixX.Data
 				}
 			}
 
-			List<Setting> lsettings = new List<Setting>();
+			List<Setting> lShownSettings = new List<Setting>();
 
 			//show all settings
 			if (aFilters == null || aFilters.Length == 0 || (aFilters.Length == 1 && aFilters[0] == String.Empty))
@@ -502,7 +502,7 @@ namespace Gartetix.GartetixX.Data
 								Dictionary<string, object> valueDictionary = GetPropertiesFormJsonText(setting.Value);
 								foreach (var item in valueDictionary)
 								{
-									lsettings.Add(new Setting
+									lShownSettings.Add(new Setting
 									{
 										SettingName = $"{setting.SettingGroup}{item.Key}",
 										SettingCategory = setting.SettingCategory,
@@ -519,12 +519,12 @@ namespace Gartetix.GartetixX.Data
 							}
 							else
 							{
-								lsettings.Add(setting);
+								lShownSettings.Add(setting);
 							}
 						}
 					}
 				}
-				lsettings = lsettings.OrderBy(s => s.SettingCategory).ToList();
+				lShownSettings = lShownSettings.OrderBy(s => s.SettingCategory).ToList();
 			}
 			//show specific settings
 			else
@@ -538,7 +538,7 @@ namespace Gartetix.GartetixX.Data
 																s => ((s.SettingCategory != null && Regex.Match(ProLocalization.resMan.GetString(s.SettingCategory), filter, RegexOptions.IgnoreCase).Success)
 																|| (s.SettingName != null && Regex.Match(ProLocalization.resMan.GetString(s.SettingName), filter, RegexOptions.IgnoreCase).Success)
 																|| (s.SettingGroup != null && Regex.Match(ProLocalization.resMan.GetString(s.SettingGroup), filter, RegexOptions.IgnoreCase).Success))
-																&& !lsettings.Contains(s)
+																&& !lShownSettings.Contains(s)
 																))
 					{
 						if (StringTools.CheckIfAdminSetting(setting.SettingName) == false || (StringTools.CheckIfAdminSetting(setting.SettingName) == true && aUserIsAdmin == true))
@@ -548,7 +548,7 @@ namespace Gartetix.GartetixX.Data
 								Dictionary<string, object> valueDictionary = GetPropertiesFormJsonText(setting.Value);
 								foreach (var item in valueDictionary)
 								{
-									lsettings.Add(new Setting
+									lShownSettings.Add(new Setting
 									{
 										SettingName = $"{setting.SettingGroup}{item.Key}",
 										SettingCategory = setting.SettingCategory,
@@ -565,27 +565,24 @@ namespace Gartetix.GartetixX.Data
 							}
 							else
 							{
-								lsettings.Add(setting);
+								lShownSettings.Add(setting);
 							}
 						}
-						lsettings = lsettings.OrderBy(s => s.SettingCategory).ToList();
+						lShownSettings = lShownSettings.OrderBy(s => s.SettingCategory).ToList();
 					}
 				}
 			}
 
 			retList = new TreeListSource(null, null, null);
 			// Categories and groups appear in the order of the category-sorted list. Each
-			// TreeListSource attaches itself to the parent passed in, so the unused locals still
-			// build the tree.
-			foreach (string category in lsettings.Select(s => s.SettingCategory).Distinct())
+			// TreeListSource attaches itself to the parent passed in, so the unused local still
+			// builds the tree.
+			foreach (string category in lShownSettings.Select(s => s.SettingCategory).Distinct())
 			{
-				TreeListSource ts = retList;
-				TreeListSource li = new TreeListSource(ts, new string[] { category }, category);
-				foreach (string name in lsettings.Where( s=> s.SettingCategory == category).Select(s => s.SettingGroup).Distinct())
+				TreeListSource lCategoryNode = new TreeListSource(retList, new string[] { category }, category);
+				foreach (string name in lShownSettings.Where( s=> s.SettingCategory == category).Select(s => s.SettingGroup).Distinct())
 				{
-					TreeListSource lsource = li;
-					string[] line = { name };
-					TreeListSource lname = new TreeListSource(lsource, line, name);
+					TreeListSource lGroupNode = new TreeListSource(lCategoryNode, new string[] { name }, name);
 				}
 			}
 			return retList;
