@@ -1361,8 +1361,8 @@ namespace Gartetix.GartetixX.Data
 					{
 						selectedLanguageCode = value.First(o => o.StartsWith("#"));
 					}
-					string theString = LanguageString.SplitLanguage(1, selectedLanguageCode); //eg. "Deutsch [de]
-					CultureInfo selectedLang = CultureInfo.CreateSpecificCulture(theString);
+					string lCultureCode = LanguageString.SplitLanguage(1, selectedLanguageCode); //eg. "Deutsch [de]
+					CultureInfo selectedLang = CultureInfo.CreateSpecificCulture(lCultureCode);
 					System.Globalization.CultureInfo.DefaultThreadCurrentCulture = selectedLang;
 					System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
 					Thread.CurrentThread.CurrentCulture = selectedLang;
@@ -1802,32 +1802,32 @@ namespace Gartetix.GartetixX.Data
 					string defaultEmailSetting = "#NoClient|MicrosoftOutlook|IBMLotusNotes|Groupwise|WindowsLive|EMLFile";
 					try
 					{
-						RegistryKey rk = Registry.LocalMachine;
-						if (rk != null)
+						RegistryKey lLocalMachineKey = Registry.LocalMachine;
+						if (lLocalMachineKey != null)
 						{
-							RegistryKey rk2 = rk.OpenSubKey(@"SOFTWARE\Clients\Mail");
-							if (rk2 != null)
+							RegistryKey lMailClientsKey = lLocalMachineKey.OpenSubKey(@"SOFTWARE\Clients\Mail");
+							if (lMailClientsKey != null)
 							{
-								String s = (String)rk2.GetValue("");
-								if (!String.IsNullOrWhiteSpace(s))
+								String lDefaultMailClient = (String)lMailClientsKey.GetValue("");
+								if (!String.IsNullOrWhiteSpace(lDefaultMailClient))
 								{
-									if (s == "Microsoft Outlook")
+									if (lDefaultMailClient == "Microsoft Outlook")
 									{
 										defaultEmailSetting = "NoClient|#MicrosoftOutlook|IBMLotusNotes|Groupwise|WindowsLive|EMLFile";
 									}
-									else if (s == "Lotus Notes")
+									else if (lDefaultMailClient == "Lotus Notes")
 									{
 										defaultEmailSetting = "NoClient|MicrosoftOutlook|#IBMLotusNotes|Groupwise|WindowsLive|EMLFile";
 									}
-									else if (s == "Groupwise")
+									else if (lDefaultMailClient == "Groupwise")
 									{
 										defaultEmailSetting = "NoClient|MicrosoftOutlook|IBMLotusNotes|#Groupwise|WindowsLive|EMLFile";
 									}
-									else if (s == "David")
+									else if (lDefaultMailClient == "David")
 									{
 										defaultEmailSetting = "#NoClient|MicrosoftOutlook|IBMLotusNotes|Groupwise|WindowsLive|EMLFile";
 									}
-									else if (s == "WindowsLive")
+									else if (lDefaultMailClient == "WindowsLive")
 									{
 										defaultEmailSetting = "NoClient|MicrosoftOutlook|IBMLotusNotes|Groupwise|#WindowsLive|EMLFile";
 									}
