@@ -1,6 +1,6 @@
 namespace Gartetix.GartetixX.Data
 {
-    // Enums of the data layer. Values that the given SQL names are fixed here: report item
+    // Enums of the data layer. Values that its SQL texts name are fixed here: report item
     // status types 3 and 7 are open states, 4 is completed and 6 is canceled; header/footer
     // images are stored with 0 for the header and 1 for the footer. The others are stored as
     // their position.

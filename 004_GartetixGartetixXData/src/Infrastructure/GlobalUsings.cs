@@ -1,4 +1,4 @@
-// The usings that files written for implicit usings rely on.
+// The usings every file of the data layer can rely on.
 global using System;
 global using System.Collections.Generic;
 global using System.Linq;

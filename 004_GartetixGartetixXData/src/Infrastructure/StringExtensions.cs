@@ -1,7 +1,7 @@
 namespace Gartetix.GartetixX.Data
 {
     /// <summary>
-    /// String overloads that .NET Framework 4.8 lacks and the files call.
+    /// String overloads that .NET Framework 4.8 lacks and the data layer calls.
     /// </summary>
     internal static class StringExtensions
     {
