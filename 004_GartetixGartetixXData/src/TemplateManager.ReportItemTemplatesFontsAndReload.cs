@@ -33,46 +33,42 @@ namespace Gartetix.GartetixX.Data
             if (lReportTemplates.Any())
             {
                 // Ids are made distinct so each template id is added to the dictionary only once.
-                using (var lEnumerator = lReportTemplates.Select(s => s.LEvw_ID.Value).Distinct().GetEnumerator())
+                foreach (int rTemplateID in lReportTemplates.Select(s => s.LEvw_ID.Value).Distinct())
                 {
-                    while (lEnumerator.MoveNext())
+                    // A new list is needed for each template because the dictionary keeps a
+                    // reference to it.
+                    lDataSetList = new List<Tuple<BBLEvw_Verwaltung_Model, IEnumerable<BBLEih_Inhalt_Model>>>();
+
+                    // If several rows share this id, only the first is used. One always
+                    // exists, because the id came from the same filter.
+                    var rTemplate = TemplateData.Templates.FirstOrDefault(s => s.LEvw_Zuo1 == 2 && s.LEvw_Zuo2 == 2 && s.LEvw_Zuo3 == 3 && s.LEvw_ID == rTemplateID);
+                    var rTemplateInhalt = TemplateData.TemplateInhalt.Where(s => s.LEih_vw_ID == rTemplateID && s.LEih_Zuo1 == 2 && s.LEih_Zuo2 == 2 && s.LEih_Zuo3 == 3);
+
+                    // The lazy query is copied with ToList before assigning, and the change is
+                    // made on the shared TemplateData items, so it persists for later calls.
+                    // The tuple below keeps the lazy query, which re-runs against the current
+                    // data each time it is enumerated.
+                    rTemplateInhalt.Where(s => s.LEih_d03 == -2147483640).ToList().ForEach(s => s.LEih_d03 = 0);
+                    rTemplateInhalt.Where(s => s.LEih_d04 == -2147483643).ToList().ForEach(s => s.LEih_d04 = 16777215);
+
+                    // The report template is always the first entry, and GetReportItemTemplate
+                    // relies on that.
+                    lDataSetList.Add(new Tuple<BBLEvw_Verwaltung_Model, IEnumerable<BBLEih_Inhalt_Model>>(rTemplate, rTemplateInhalt));
+
+                    // Header templates are linked to their report template through LEvw_i11.
+                    var rHeaderTemplates = TemplateData.Templates.Where(s => s.LEvw_Zuo1 == 2 && s.LEvw_Zuo2 == 2 && s.LEvw_Zuo3 == 2 && s.LEvw_i11 == rTemplateID && s.LEvw_ID.HasValue);
+                    List<BBLEih_Inhalt_Model> rHeaderTemplateInhalt = null;
+
+                    foreach (var item in rHeaderTemplates)
                     {
-                        int rTemplateID = lEnumerator.Current;
-                        // A new list is needed for each template because the dictionary keeps a
-                        // reference to it.
-                        lDataSetList = new List<Tuple<BBLEvw_Verwaltung_Model, IEnumerable<BBLEih_Inhalt_Model>>>();
-
-                        // If several rows share this id, only the first is used. One always
-                        // exists, because the id came from the same filter.
-                        var rTemplate = TemplateData.Templates.FirstOrDefault(s => s.LEvw_Zuo1 == 2 && s.LEvw_Zuo2 == 2 && s.LEvw_Zuo3 == 3 && s.LEvw_ID == rTemplateID);
-                        var rTemplateInhalt = TemplateData.TemplateInhalt.Where(s => s.LEih_vw_ID == rTemplateID && s.LEih_Zuo1 == 2 && s.LEih_Zuo2 == 2 && s.LEih_Zuo3 == 3);
-
-                        // The lazy query is copied with ToList before assigning, and the change is
-                        // made on the shared TemplateData items, so it persists for later calls.
-                        // The tuple below keeps the lazy query, which re-runs against the current
-                        // data each time it is enumerated.
-                        rTemplateInhalt.Where(s => s.LEih_d03 == -2147483640).ToList().ForEach(s => s.LEih_d03 = 0);
-                        rTemplateInhalt.Where(s => s.LEih_d04 == -2147483643).ToList().ForEach(s => s.LEih_d04 = 16777215);
-
-                        // The report template is always the first entry, and GetReportItemTemplate
-                        // relies on that.
-                        lDataSetList.Add(new Tuple<BBLEvw_Verwaltung_Model, IEnumerable<BBLEih_Inhalt_Model>>(rTemplate, rTemplateInhalt));
-
-                        // Header templates are linked to their report template through LEvw_i11.
-                        var rHeaderTemplates = TemplateData.Templates.Where(s => s.LEvw_Zuo1 == 2 && s.LEvw_Zuo2 == 2 && s.LEvw_Zuo3 == 2 && s.LEvw_i11 == rTemplateID && s.LEvw_ID.HasValue);
-                        List<BBLEih_Inhalt_Model> rHeaderTemplateInhalt = null;
-
-                        foreach (var item in rHeaderTemplates)
-                        {
-                            rHeaderTemplateInhalt = new List<BBLEih_Inhalt_Model>();
-                            rHeaderTemplateInhalt = TemplateData.TemplateInhalt.Where(s => s.LEih_vw_ID == item.LEvw_ID.Value && s.LEih_Zuo1 == 2 && s.LEih_Zuo2 == 2).ToList();
-                            rHeaderTemplateInhalt.Where(s => s.LEih_d03 == -2147483640).ToList().ForEach(s => s.LEih_d03 = 0);
-                            rHeaderTemplateInhalt.Where(s => s.LEih_d04 == -2147483643).ToList().ForEach(s => s.LEih_d04 = 16777215);
-                            lDataSetList.Add(new Tuple<BBLEvw_Verwaltung_Model, IEnumerable<BBLEih_Inhalt_Model>>(item, rHeaderTemplateInhalt));
-                        }
-
-                        lFinalDictinary.Add(rTemplateID, lDataSetList);
+                        rHeaderTemplateInhalt = new List<BBLEih_Inhalt_Model>();
+                        rHeaderTemplateInhalt = TemplateData.TemplateInhalt.Where(s => s.LEih_vw_ID == item.LEvw_ID.Value && s.LEih_Zuo1 == 2 && s.LEih_Zuo2 == 2).ToList();
+                        rHeaderTemplateInhalt.Where(s => s.LEih_d03 == -2147483640).ToList().ForEach(s => s.LEih_d03 = 0);
+                        rHeaderTemplateInhalt.Where(s => s.LEih_d04 == -2147483643).ToList().ForEach(s => s.LEih_d04 = 16777215);
+                        lDataSetList.Add(new Tuple<BBLEvw_Verwaltung_Model, IEnumerable<BBLEih_Inhalt_Model>>(item, rHeaderTemplateInhalt));
                     }
+
+                    lFinalDictinary.Add(rTemplateID, lDataSetList);
                 }
             }
             return lFinalDictinary;
