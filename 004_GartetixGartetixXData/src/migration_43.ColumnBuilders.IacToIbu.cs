@@ -21,15 +21,12 @@ namespace Gartetix.GartetixX.Data
             /// </summary>
             internal ColumnModel iac(ColumnBuilder c)
             {
-                // The copy into d has no effect; d and c refer to the same builder.
-                var d = c;
                 // 4000 is the declared maximum length, not a fixed width. Values longer than this
                 // are rejected by the column, not trimmed by this code.
-                System.Nullable<int> maxLength = 4000;
                 // The first argument is the nullable flag. Passing null leaves nullability unset,
                 // so the provider's default applies instead of an explicit NULL or NOT NULL. To
                 // forbid nulls, pass false here.
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             /// <summary>
@@ -61,9 +58,7 @@ namespace Gartetix.GartetixX.Data
             /// </summary>
             internal ColumnModel iaf(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel iag(ColumnBuilder c)
@@ -73,9 +68,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel iah(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             /// <summary>
@@ -96,9 +89,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel iak(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel ial(ColumnBuilder c)
@@ -108,9 +99,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel iam(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel ian(ColumnBuilder c)
@@ -125,9 +114,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel iap(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel iaq(ColumnBuilder c)
@@ -137,9 +124,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel iar(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel ias(ColumnBuilder c)
@@ -154,9 +139,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel iau(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel iav(ColumnBuilder c)
@@ -166,9 +149,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel iaw(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel iax(ColumnBuilder c)
@@ -183,9 +164,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel iaz(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel iba(ColumnBuilder c)
@@ -195,9 +174,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel ibb(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel ibc(ColumnBuilder c)
@@ -212,9 +189,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel ibe(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel ibf(ColumnBuilder c)
@@ -224,9 +199,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel ibg(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel ibh(ColumnBuilder c)
@@ -241,9 +214,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel ibj(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel ibk(ColumnBuilder c)
@@ -253,9 +224,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel ibl(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel ibm(ColumnBuilder c)
@@ -270,9 +239,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel ibo(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel ibp(ColumnBuilder c)
@@ -282,9 +249,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel ibq(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel ibr(ColumnBuilder c)
@@ -299,9 +264,7 @@ namespace Gartetix.GartetixX.Data
 
             internal ColumnModel ibt(ColumnBuilder c)
             {
-                var d = c;
-                System.Nullable<int> maxLength = 4000;
-                return d.String(null, maxLength);
+                return c.String(null, maxLength: 4000);
             }
 
             internal ColumnModel ibu(ColumnBuilder c)
