@@ -72,41 +72,41 @@ namespace Gartetix.GartetixX.Data
             get
             {
                 // With no key set at all, the entry reports itself as a Project watch.
-                TaskWatchType _tt = TaskWatchType.Project;
+                TaskWatchType _watchType = TaskWatchType.Project;
 
                 if (this.ProjectID.HasValue)
                 {
-                    _tt = TaskWatchType.Project;
+                    _watchType = TaskWatchType.Project;
                 }
                 else if (this.EmployeeID.HasValue)
                 {
-                    _tt = TaskWatchType.Employee;
+                    _watchType = TaskWatchType.Employee;
                 }
                 else if (this.EmployeeProjectDataID.HasValue)
                 {
-                    _tt = TaskWatchType.EmployeeProjectData;
+                    _watchType = TaskWatchType.EmployeeProjectData;
                 }
                 else if (this.CompanyID.HasValue)
                 {
-                    _tt = TaskWatchType.Company;
+                    _watchType = TaskWatchType.Company;
                 }
                 else if (this.CompanyProjectDataID.HasValue)
                 {
-                    _tt = TaskWatchType.CompanyProjectData;
+                    _watchType = TaskWatchType.CompanyProjectData;
                 }
                 else if (this.AttributeOptionID.HasValue)
                 {
-                    _tt = TaskWatchType.AttributeOption;
+                    _watchType = TaskWatchType.AttributeOption;
                 }
                 else if (this.AttributeID.HasValue)
                 {
                     if (!this.AttributeOptionID.HasValue)
                     {
-                        _tt = TaskWatchType.Attribute;
+                        _watchType = TaskWatchType.Attribute;
                     }
                 }
 
-                return _tt;
+                return _watchType;
             }
         }
 
