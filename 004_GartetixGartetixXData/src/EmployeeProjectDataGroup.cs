@@ -101,7 +101,7 @@ namespace Gartetix.GartetixX.Data {
                     using var ctx = CurrentState.GetDefaultEntities(false);
 
                     //es geht hier doch nur um die EmployeeProjectDataIDs
-                    var pps = ctx.ParticipantMailingItems
+                    var participantIds = ctx.ParticipantMailingItems
                         .Where(pp => pp.ReportID == ReportID)
                         .Select(p => p.EmployeeProjectDataID)
                         .ToList();
@@ -109,7 +109,7 @@ namespace Gartetix.GartetixX.Data {
                     // The ID list is materialized first and then used as a Contains filter, which
                     // becomes an IN list in SQL; an empty list yields an empty result.
                     return ctx.EmployeeProjectData
-                               .Where(epd => pps.Contains(epd.EmployeeProjectDataID))
+                               .Where(epd => participantIds.Contains(epd.EmployeeProjectDataID))
                                .ToList();
                 }
 
