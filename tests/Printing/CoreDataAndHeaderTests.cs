@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Printing.Tests
 {
-    /// <summary>Issue 10 job 1: page header, core data and centre image.</summary>
+    /// <summary>Page header, core data and centre image.</summary>
     public class CoreDataAndHeaderTests : PrintingDatabase
     {
         public CoreDataAndHeaderTests()

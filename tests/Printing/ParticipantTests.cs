@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Printing.Tests
 {
-    /// <summary>Issue 10 job 2: the participant list through SubReport_Participants.</summary>
+    /// <summary>The participant list through SubReport_Participants.</summary>
     public class ParticipantTests : PrintingDatabase
     {
         private readonly List<ParticipantMailingItem> _participants;

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Printing.Tests
 {
-    /// <summary>Issue 10 job 6: the header and the rows of report items.</summary>
+    /// <summary>The header and the rows of report items.</summary>
     public class ReportItemTests : PrintingDatabase
     {
         private readonly ReportItem _item;

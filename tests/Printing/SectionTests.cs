@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Printing.Tests
 {
-    /// <summary>Issue 10 jobs 3, 4 and 5: chapter, text block area, footer and footer image.</summary>
+    /// <summary>Chapter, text block area, footer and footer image.</summary>
     public class SectionTests : PrintingDatabase
     {
         [SQLiteFact]

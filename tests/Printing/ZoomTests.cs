@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Printing.Tests
 {
-    /// <summary>Issue 10 job 7: the page width scaled by the signed-in user's zoom.</summary>
+    /// <summary>The page width scaled by the signed-in user's zoom.</summary>
     public class ZoomTests : PrintingDatabase
     {
         [SQLiteFact]
@@ -24,7 +24,7 @@ namespace Printing.Tests
         }
     }
 
-    /// <summary>Issue 10 job 7: the scaling rule itself, which needs no database.</summary>
+    /// <summary>The scaling rule itself, which needs no database.</summary>
     public class PageWidthScalingTests
     {
         [Theory]
