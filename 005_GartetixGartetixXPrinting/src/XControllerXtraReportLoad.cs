@@ -221,7 +221,7 @@ public static class XControllerXtraReportLoad
 				// from a core data report, because none is built in this method.
 				aXtraReport = new SubReport_PageHeader(aEnvironment, aLicence, aSetting.TemplateHeaderFooter, 1760f, 254f, aReport, aCollection, aProject, false, aSetting, null, 1, aPrepareForProtocollView, 1, 1);
 				((SubReport_PageHeader)aXtraReport).PrepareSubReport(aContext, out status);
-				((SubReport_PageHeader)aXtraReport).Name = "xrSubReportCoreData_PageHeader";
+				aXtraReport.Name = "xrSubReportCoreData_PageHeader";
 
 				#endregion
 
