@@ -256,7 +256,7 @@ namespace Gartetix.GartetixX.Printing
 
               // These cells get their bullet image at print time. The handler does nothing unless
               // the control is an XRPictureBox, and these cells keep their layout font.
-              lControlGroup.BeforePrint += lPictureBox_BeforePrint;
+              lControlGroup.BeforePrint += xrPictureBoxBullet_BeforePrint;
             }
             else if (lControlGroup.Name == "xrLabelParticipantContentRow_Comment")
             {
@@ -347,9 +347,9 @@ namespace Gartetix.GartetixX.Printing
     /// Recurses into containers first, then handles the container itself as well, so a named cell
     /// inside a row is still reached.
     /// </summary>
-    private void HandlePhenixTemplateControls(XRControlCollection lControls)
+    private void HandlePhenixTemplateControls(XRControlCollection aControls)
     {
-      foreach (XRControl lControl in lControls)
+      foreach (XRControl lControl in aControls)
       {
         if (lControl is XRPanel || lControl is XRTable || lControl is XRTableRow || lControl is XRTableCell)
         {
@@ -450,7 +450,7 @@ namespace Gartetix.GartetixX.Printing
     }
 
 
-    private void lPictureBox_BeforePrint(object sender, CancelEventArgs e)
+    private void xrPictureBoxBullet_BeforePrint(object sender, CancelEventArgs e)
     {
       DevExpress.XtraReports.UI.XRPictureBox lSender = sender as DevExpress.XtraReports.UI.XRPictureBox;
 
