@@ -141,7 +141,7 @@ namespace Gartetix.GartetixX.Printing
               {
                 // Dictionary.Add throws on a duplicate key. Each localized control in Detail
                 // therefore needs a unique name, or preparation fails.
-                TableRowHeaderTexts.Add(lControlGroup.Name, lControlGroup.Text); ;
+                TableRowHeaderTexts.Add(lControlGroup.Name, lControlGroup.Text);
               }
             }
 
