@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.ToolBox
 {
-    /// <summary>Job 11: the image box as a host form holds it.</summary>
+    /// <summary>The image box as a host form holds it.</summary>
     public class ImageBoxTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "imagebox-" + Guid.NewGuid().ToString("N"));

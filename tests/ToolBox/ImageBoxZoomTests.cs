@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.ToolBox
 {
-    /// <summary>Job 12: the zoom viewer as a host form holds it.</summary>
+    /// <summary>The zoom viewer as a host form holds it.</summary>
     public class ImageBoxZoomTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "imagezoom-" + Guid.NewGuid().ToString("N"));
