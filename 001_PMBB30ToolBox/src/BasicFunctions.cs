@@ -90,13 +90,13 @@ namespace PMBB30ToolBox
         /// it to a member no current caller expects.
         /// </summary>
         [DispId(21)]
-        int check_DB_Table_Exists(string Tablename, string DBConnectionString, int DBConnectionString_Typ = 10);
+        int check_DB_Table_Exists(string Tablename, string DBConnectionString, int DBConnectionString_Typ = (int)DBConnectionString_Types.NOT_DEFINED);
 
         [DispId(22)]
-        int Count_DB_TableContent(string SQLstatement, string DBConnectionString, int DBConnectionString_Typ = 10);
+        int Count_DB_TableContent(string SQLstatement, string DBConnectionString, int DBConnectionString_Typ = (int)DBConnectionString_Types.NOT_DEFINED);
 
         [DispId(23)]
-        string RetrunString_DB_TableContent(string SQLstatement, string DBConnectionString, int DBConnectionString_Typ = 10);
+        string RetrunString_DB_TableContent(string SQLstatement, string DBConnectionString, int DBConnectionString_Typ = (int)DBConnectionString_Types.NOT_DEFINED);
 
         [DispId(24)]
         string INIRead(string Section, string Key, string Default, string INIFile);

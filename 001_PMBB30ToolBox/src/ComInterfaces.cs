@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 namespace PMBB30ToolBox
 {
     /// <summary>
-    /// Connection types of the DB look-ups; DBUtil compares against 2 and 3, the interface defaults to 10.
+    /// Connection types of the DB look-ups; DBUtil compares against ACCESS2000 and MSSQL, the interface defaults to NOT_DEFINED.
     /// </summary>
     public enum DBConnectionString_Types
     {

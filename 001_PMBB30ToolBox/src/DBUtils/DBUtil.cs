@@ -31,13 +31,13 @@ namespace PMBB30ToolBox.DBUtils
         {
             try
             {
-                if (_DBUserConnetionstring_Typ == 2)
+                if (_DBUserConnetionstring_Typ == (int)DBConnectionString_Types.ACCESS2000)
                 {
                     OleDbConnectionStringBuilder builder = new OleDbConnectionStringBuilder(_DBUserConntionstring);
                     string PMDBFileLocation = builder.DataSource;
                     return PMDBFileLocation;
                 }
-                else if (_DBUserConnetionstring_Typ == 3)
+                else if (_DBUserConnetionstring_Typ == (int)DBConnectionString_Types.MSSQL)
                 {
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(_DBUserConntionstring);
                     string PMDBFileLocation = builder.DataSource + " " + builder.InitialCatalog;
@@ -62,14 +62,14 @@ namespace PMBB30ToolBox.DBUtils
             // from a failure.
             try
             {
-                if (_DBUserConnetionstring_Typ == 2)
+                if (_DBUserConnetionstring_Typ == (int)DBConnectionString_Types.ACCESS2000)
                 {
                     OleDbConnectionStringBuilder builder = new OleDbConnectionStringBuilder(_DBUserConntionstring);
                     string PMDBFilePassword = builder["Jet OLEDB:Database Password"].ToString();
                     return PMDBFilePassword;
 
                 }
-                else if (_DBUserConnetionstring_Typ == 3)
+                else if (_DBUserConnetionstring_Typ == (int)DBConnectionString_Types.MSSQL)
                 {
                     SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(_DBUserConntionstring);
                     string PMDBFilePassword = builder.Password;
@@ -109,7 +109,7 @@ namespace PMBB30ToolBox.DBUtils
                 if (!TableExistList.ContainsKey(myKey) || TableExistList[myKey] == false)
                 {
 
-                    if (DBConnectionString_Typ == 2)
+                    if (DBConnectionString_Typ == (int)DBConnectionString_Types.ACCESS2000)
                     {
                         // ACCESS database
                         OleDbConnection AppDBConnection2 = new OleDbConnection(DBConnectionString);
@@ -162,7 +162,7 @@ namespace PMBB30ToolBox.DBUtils
                         }
 
                     }
-                    else if (DBConnectionString_Typ == 3)
+                    else if (DBConnectionString_Typ == (int)DBConnectionString_Types.MSSQL)
                     {
                         // SQL database
 
@@ -275,7 +275,7 @@ namespace PMBB30ToolBox.DBUtils
 
             // The statement runs as given. Its first column must be a 32-bit integer; no row, NULL
             // or any other type ends in an ApplicationException.
-            if (DBConnectionString_Typ == 2)
+            if (DBConnectionString_Typ == (int)DBConnectionString_Types.ACCESS2000)
             {
                 OleDbConnection AppDBConnection = new OleDbConnection(DBConnectionString);
                 try
@@ -297,7 +297,7 @@ namespace PMBB30ToolBox.DBUtils
                     AppDBConnection.Close();
                 }
             }
-            else if (DBConnectionString_Typ == 3)
+            else if (DBConnectionString_Typ == (int)DBConnectionString_Types.MSSQL)
             {
                 SqlConnection AppDBConnection = new SqlConnection(DBConnectionString);
                 string sql = SQLstatement;
@@ -335,7 +335,7 @@ namespace PMBB30ToolBox.DBUtils
         {
 
             // A database NULL gives ""; a non-string column gives an ApplicationException.
-            if (DBConnectionString_Typ == 2)
+            if (DBConnectionString_Typ == (int)DBConnectionString_Types.ACCESS2000)
             {
                 OleDbConnection AppDBConnection = new OleDbConnection(DBConnectionString);
                 try
@@ -367,7 +367,7 @@ namespace PMBB30ToolBox.DBUtils
                     AppDBConnection.Close();
                 }
             }
-            else if (DBConnectionString_Typ == 3)
+            else if (DBConnectionString_Typ == (int)DBConnectionString_Types.MSSQL)
             {
                 SqlConnection AppDBConnection = new SqlConnection(DBConnectionString);
                 string sql = SQLstatement;
