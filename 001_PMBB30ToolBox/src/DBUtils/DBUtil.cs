@@ -112,17 +112,17 @@ namespace PMBB30ToolBox.DBUtils
                     if (DBConnectionString_Typ == (int)DBConnectionString_Types.ACCESS2000)
                     {
                         // ACCESS database
-                        OleDbConnection AppDBConnection2 = new OleDbConnection(DBConnectionString);
+                        OleDbConnection AppDBConnection = new OleDbConnection(DBConnectionString);
 
                         try
                         {
-                            AppDBConnection2.Open();
+                            AppDBConnection.Open();
                             // The OLE DB "Tables" restrictions are catalog, schema, table and
                             // type; index 2 filters on the name, and the type is left open.
                             string[] restrictions = new string[3];
                             restrictions[2] = Tablename;
 
-                            DataTable dt = AppDBConnection2.GetSchema("Tables", restrictions);
+                            DataTable dt = AppDBConnection.GetSchema("Tables", restrictions);
 
                             // The result is reduced to 0 or 1, however many schema rows match.
                             if (dt.Rows.Count == 0) { TableCount = 0; }
@@ -158,7 +158,7 @@ namespace PMBB30ToolBox.DBUtils
                         }
                         finally
                         {
-                            AppDBConnection2.Close();
+                            AppDBConnection.Close();
                         }
 
                     }
@@ -166,29 +166,29 @@ namespace PMBB30ToolBox.DBUtils
                     {
                         // SQL database
 
-                        SqlConnection AppDBConnection3 = new SqlConnection(DBConnectionString);
+                        SqlConnection AppDBConnection = new SqlConnection(DBConnectionString);
                         // The name is matched across all schemas and includes views, so the count
                         // can exceed 1 and is returned as it is.
                         string SQLString = "select count(*) as TableCount ";
                         SQLString = SQLString + "from information_schema.tables ";
                         SQLString = SQLString + "where table_name = @Tablename ";
 
-                        SqlCommand cmd = new SqlCommand(SQLString, AppDBConnection3);
+                        SqlCommand cmd = new SqlCommand(SQLString, AppDBConnection);
                         // A null table name is sent as an empty string instead of failing the
                         // parameter.
                         cmd.Parameters.AddWithValue("@Tablename", Tablename ?? "");
 
                         try
                         {
-                            AppDBConnection3.Open();
-                            SqlDataReader datareader1;
-                            datareader1 = cmd.ExecuteReader(CommandBehavior.SingleRow);
+                            AppDBConnection.Open();
+                            SqlDataReader dataReader;
+                            dataReader = cmd.ExecuteReader(CommandBehavior.SingleRow);
 
-                            if (datareader1.HasRows)
+                            if (dataReader.HasRows)
                             {
-                                datareader1.Read();
+                                dataReader.Read();
                                 // count(*) is an int in SQL Server, so this cast holds.
-                                TableCount = (int)datareader1["TableCount"];
+                                TableCount = (int)dataReader["TableCount"];
 
                                 if (TableCount > 0)
                                 {
@@ -233,7 +233,7 @@ namespace PMBB30ToolBox.DBUtils
                         }
                         finally
                         {
-                            AppDBConnection3.Close();
+                            AppDBConnection.Close();
                         }
                     }
                     else
@@ -283,9 +283,7 @@ namespace PMBB30ToolBox.DBUtils
                     AppDBConnection.Open();
                     string sql = SQLstatement;
                     var cmd = new OleDbCommand(sql, AppDBConnection);
-                    int ss_tmp = (int)cmd.ExecuteScalar();
-
-                    return ss_tmp;
+                    return (int)cmd.ExecuteScalar();
 
                 }
                 catch (Exception ee)
@@ -306,9 +304,7 @@ namespace PMBB30ToolBox.DBUtils
                 {
                     AppDBConnection.Open();
                     var cmd = new SqlCommand(sql, AppDBConnection);
-                    int ss_tmp = (int)cmd.ExecuteScalar();
-
-                    return ss_tmp;
+                    return (int)cmd.ExecuteScalar();
 
                 }
                 catch (Exception ee)
@@ -343,14 +339,13 @@ namespace PMBB30ToolBox.DBUtils
                     AppDBConnection.Open();
                     string sql = SQLstatement;
                     var cmd = new OleDbCommand(sql, AppDBConnection);
-                    var ssobj_tmp = cmd.ExecuteScalar();
+                    var value = cmd.ExecuteScalar();
 
                     // When the query returns no row, ExecuteScalar yields null, not DBNull, so
                     // null is returned.
-                    if (ssobj_tmp != System.DBNull.Value)
+                    if (value != System.DBNull.Value)
                     {
-                        string ss_tmp = (string)ssobj_tmp;
-                        return ss_tmp;
+                        return (string)value;
 
                     }
                     else {
@@ -376,12 +371,11 @@ namespace PMBB30ToolBox.DBUtils
                 {
                     AppDBConnection.Open();
                     var cmd = new SqlCommand(sql, AppDBConnection);
-                    var ssobj_tmp = cmd.ExecuteScalar();
+                    var value = cmd.ExecuteScalar();
 
-                    if (ssobj_tmp != System.DBNull.Value)
+                    if (value != System.DBNull.Value)
                     {
-                        string ss_tmp = (string)ssobj_tmp;
-                        return ss_tmp;
+                        return (string)value;
 
                     }
                     else
