@@ -156,7 +156,7 @@ namespace PMBB30ToolBox
             panel_Image.Dock = DockStyle.Fill;
             panel_Image.Name = "panel_Image";
             // 
-            Controls.Add((Control)button_FullScreen);
+            Controls.Add(button_FullScreen);
             Controls.Add(button_ZoomIN);
             Controls.Add(buttonZoomOut);
             Controls.Add(panel_Image);
@@ -224,8 +224,8 @@ namespace PMBB30ToolBox
                     // stays open as long as the image is shown.
                     try
                     {
-                        byte[] bytesx = File.ReadAllBytes(ImageFile);
-                        image_t = Image.FromStream(new MemoryStream(bytesx));
+                        byte[] bytes = File.ReadAllBytes(ImageFile);
+                        image_t = Image.FromStream(new MemoryStream(bytes));
                         rc_t = true;
                     }
                     catch (Exception Exc)
@@ -257,8 +257,8 @@ namespace PMBB30ToolBox
             {
                 // Converts an OLE picture object handed over by the VB6 host; any conversion
                 // failure is reported as false.
-                Image ImageStImge2 = Microsoft.VisualBasic.Compatibility.VB6.Support.IPictureToImage(ImageStImage);
-                pictureBox_Image.Image = ImageStImge2;
+                Image image = Microsoft.VisualBasic.Compatibility.VB6.Support.IPictureToImage(ImageStImage);
+                pictureBox_Image.Image = image;
                  rc_t = true;
             }
             catch (Exception Exc)
@@ -282,11 +282,9 @@ namespace PMBB30ToolBox
                 System.IO.MemoryStream ms = new System.IO.MemoryStream();
                 pictureBox_Image.Image.Save(ms, ImageFormat.Jpeg);
                 ms.Position = 0;
-                Image image1 = new Bitmap(ms);
+                Image jpegCopy = new Bitmap(ms);
 
-                object image1E = Microsoft.VisualBasic.Compatibility.VB6.Support.ImageToIPicture(image1);
-
-                return image1E;
+                return Microsoft.VisualBasic.Compatibility.VB6.Support.ImageToIPicture(jpegCopy);
 
             }
             catch (Exception Exc)
@@ -356,11 +354,11 @@ namespace PMBB30ToolBox
             {
                 // Because decoding reads from memory, saveas may name the same file as origImage
                 // and be replaced in place.
-                Image heroImage;
+                Image image;
                 try
                 {
-                    byte[] bytesx = File.ReadAllBytes(origImage);
-                    heroImage = Image.FromStream(new MemoryStream(bytesx));
+                    byte[] bytes = File.ReadAllBytes(origImage);
+                    image = Image.FromStream(new MemoryStream(bytes));
                 }
                 catch (Exception Exc)
                 {
@@ -386,11 +384,11 @@ namespace PMBB30ToolBox
 
                 // Only shrinks: 100 mm at 110 dpi is 433 px, so a 2000 px wide photo is scaled
                 // down and a 400 px one is kept. withmm 0 means keep the width.
-                if (heroImage.Width > mmToPixel(withmm, dpi))
+                if (image.Width > mmToPixel(withmm, dpi))
                 {
                     //size correction necessary but don't strech the picture
                     if (withmm != 0)
-                       heroImage = ResizeImageFixedWidth(heroImage, mmToPixel(withmm, dpi));    
+                       image = ResizeImageFixedWidth(image, mmToPixel(withmm, dpi));    
                 }
                 else { }
 
@@ -411,7 +409,7 @@ namespace PMBB30ToolBox
                 {
                     // Encoded with the codec GetEncoder found for JPEG, whatever extension saveas
                     // has.
-                    heroImage.Save(saveas, myImageCodecInfo, myEncoderParameters);
+                    image.Save(saveas, myImageCodecInfo, myEncoderParameters);
                     // The backup is removed only after a successful save; if it cannot be removed,
                     // false is returned although the new file exists.
                     File.Delete(tmpFilepath);
@@ -474,11 +472,11 @@ namespace PMBB30ToolBox
             {
                 if (File.Exists(origImage))
                 {
-                    byte[] bytesx = File.ReadAllBytes(origImage);
-                    Image heroImage = Image.FromStream(new MemoryStream(bytesx));
+                    byte[] bytes = File.ReadAllBytes(origImage);
+                    Image image = Image.FromStream(new MemoryStream(bytes));
 
-                    Bitmap heroBitmap = (Bitmap)heroImage;
-                    short DPIvalue = Convert.ToInt16(Math.Round(heroBitmap.HorizontalResolution));
+                    Bitmap bitmap = (Bitmap)image;
+                    short DPIvalue = Convert.ToInt16(Math.Round(bitmap.HorizontalResolution));
 
                     return DPIvalue;
                 }
@@ -542,12 +540,12 @@ namespace PMBB30ToolBox
             {
                 if (File.Exists(origImage))
                 {
-                    byte[] bytesx = File.ReadAllBytes(origImage);
+                    byte[] bytes = File.ReadAllBytes(origImage);
 
-                    using (var ms = new MemoryStream(bytesx))
+                    using (var ms = new MemoryStream(bytes))
                     {
-                        Bitmap heroImage = (Bitmap)Image.FromStream(ms);
-                        Console.Write(heroImage.HorizontalResolution);
+                        Bitmap bitmap = (Bitmap)Image.FromStream(ms);
+                        Console.Write(bitmap.HorizontalResolution);
 
                         RotateFlipType flip;
 
@@ -569,7 +567,7 @@ namespace PMBB30ToolBox
 
                         // For 90 and 270 this swaps width and height; the pixels move without
                         // resampling, but the JPEG re-save below encodes them again.
-                        heroImage.RotateFlip(flip);
+                        bitmap.RotateFlip(flip);
 
 
                         // Same backup step as in ResizeImage, but without checking that the delete
@@ -602,7 +600,7 @@ namespace PMBB30ToolBox
 
                         try
                         {
-                            heroImage.Save(saveas, myImageCodecInfo, myEncoderParameters);
+                            bitmap.Save(saveas, myImageCodecInfo, myEncoderParameters);
                             File.Delete(tmpFilepath);
                             if (File.Exists(tmpFilepath))
                                 return false;
@@ -682,8 +680,8 @@ namespace PMBB30ToolBox
             int destWidth = (int)(sourceWidth * nPercent);
             //New Height  
             int destHeight = (int)(sourceHeight * nPercent);
-            Bitmap b = new Bitmap(destWidth, destHeight);
-            Graphics g = Graphics.FromImage((Image)b);
+            Bitmap bitmap = new Bitmap(destWidth, destHeight);
+            Graphics g = Graphics.FromImage(bitmap);
             g.InterpolationMode = InterpolationMode.HighQualityBicubic;
             // Draw image with new width and height  
             g.DrawImage(imgToResize, 0, 0, destWidth, destHeight);
@@ -693,12 +691,12 @@ namespace PMBB30ToolBox
             {
                 // Copies metadata such as EXIF. The first property the new bitmap refuses stops
                 // the copy of the rest without error, and the resized image is still returned.
-                foreach (int id in imgToResize.PropertyIdList) b.SetPropertyItem(imgToResize.GetPropertyItem(id));
+                foreach (int id in imgToResize.PropertyIdList) bitmap.SetPropertyItem(imgToResize.GetPropertyItem(id));
             }
             catch (Exception Exc)
             { }
 
-            return (Image)b;
+            return bitmap;
         }
 
 
@@ -729,13 +727,13 @@ namespace PMBB30ToolBox
         /// </summary>
         public static Bitmap ResizeImage(Bitmap imgToResize, int newWidth, int newHeight)
         {
-            Bitmap b = new Bitmap(newWidth, newHeight);
-            Graphics g = Graphics.FromImage((Image)b);
+            Bitmap bitmap = new Bitmap(newWidth, newHeight);
+            Graphics g = Graphics.FromImage(bitmap);
             g.InterpolationMode = InterpolationMode.HighQualityBicubic;
             // Draw image with new width and height  
-            g.DrawImage((Image)imgToResize, 0, 0, newWidth, newHeight);
+            g.DrawImage(imgToResize, 0, 0, newWidth, newHeight);
             g.Dispose();
-            return (Bitmap)b;
+            return bitmap;
         }
 
 
