@@ -91,8 +91,8 @@ namespace PMBB30ToolBox
         private string local_tmpPath = "";
         #endregion
 
-        //for resizing image
-        private Graphics grU = null;
+        //for measuring strings
+        private Graphics measureGraphics = null;
 
         #region interface
         public void setLogPath(string logpath, string username)
@@ -666,19 +666,19 @@ namespace PMBB30ToolBox
                 {
                     // The cached graphics object is shared with getStingWith, so whichever method
                     // runs first decides the device used for measuring.
-                    if (grU == null)
+                    if (measureGraphics == null)
                     {
-                        grU = this.CreateGraphics();
+                        measureGraphics = this.CreateGraphics();
                     }
 
                     //Set Typ of character
-                    FontStyle FormatTypeBold2 = FontStyle.Regular;
+                    FontStyle fontStyle = FontStyle.Regular;
                     try
                     {
                         if (TypeBold)
-                            FormatTypeBold2 = FontStyle.Bold;
+                            fontStyle = FontStyle.Bold;
                         if (TypeItalic)
-                            FormatTypeBold2 |= FontStyle.Italic;
+                            fontStyle |= FontStyle.Italic;
                     }
                     catch (Exception)
                     {
@@ -688,7 +688,7 @@ namespace PMBB30ToolBox
                     {
                         // The size is rounded up and taken as pixels. For example, 10.2 becomes an
                         // 11-pixel font.
-                        currentFont = new Font(new FontFamily(Fontname), (float)(Math.Ceiling(Fontsize)), FormatTypeBold2, GraphicsUnit.Pixel);
+                        currentFont = new Font(new FontFamily(Fontname), (float)(Math.Ceiling(Fontsize)), fontStyle, GraphicsUnit.Pixel);
                     }
                     catch (Exception)
                     {
@@ -698,7 +698,7 @@ namespace PMBB30ToolBox
                         {
                             // If Arial also fails, currentFont keeps its previous value, which may
                             // be null.
-                            currentFont = new Font(new FontFamily("Arial"), (float)(Math.Ceiling(Fontsize)), FormatTypeBold2, GraphicsUnit.Pixel);
+                            currentFont = new Font(new FontFamily("Arial"), (float)(Math.Ceiling(Fontsize)), fontStyle, GraphicsUnit.Pixel);
                         }
                         catch (Exception)
                         {
@@ -710,20 +710,20 @@ namespace PMBB30ToolBox
 
                     StringFormat drawFormat = new StringFormat(StringFormatFlags.LineLimit);
                     
-                    string InputText2 = InputText;
+                    string normalizedText = InputText;
 
                     // "\r\n", a lone "\r" and a lone "\n" are all turned into the platform
                     // newline, so every line break is counted the same way.
                     string regex = "\\r\\n?|\\n";
                     if (Regex.IsMatch(InputText, regex, RegexOptions.IgnoreCase))
-                        InputText2 = Regex.Replace(InputText, regex, Environment.NewLine);
+                        normalizedText = Regex.Replace(InputText, regex, Environment.NewLine);
                     else
-                        InputText2 = InputText;
+                        normalizedText = InputText;
 
-                    grU.PageUnit = GraphicsUnit.Pixel;
+                    measureGraphics.PageUnit = GraphicsUnit.Pixel;
                     // LineLimit leaves out a final line that would only be partly visible, and the
                     // width limit makes the text wrap.
-                    SizeF FormatAusgabeString = grU.MeasureString(InputText2, currentFont, FormatMaxWith, drawFormat);
+                    SizeF FormatAusgabeString = measureGraphics.MeasureString(normalizedText, currentFont, FormatMaxWith, drawFormat);
 
                     return Microsoft.VisualBasic.Compatibility.VB6.Support.PixelsToTwipsX(Math.Ceiling(FormatAusgabeString.Height));
                 }
@@ -744,29 +744,29 @@ namespace PMBB30ToolBox
         {
             try
             {
-                if (grU == null)
+                if (measureGraphics == null)
                 {
                     // Without a cached graphics object, this one measures against the default
                     // printer rather than the screen; without a printer, against the screen.
                     PrintDocument doc = new PrintDocument();
                     try
                     {
-                        grU = doc.PrinterSettings.CreateMeasurementGraphics();
+                        measureGraphics = doc.PrinterSettings.CreateMeasurementGraphics();
                     }
                     catch (Exception)
                     {
-                        grU = this.CreateGraphics();
+                        measureGraphics = this.CreateGraphics();
                     }
                 }
 
                 //Set Typ of character
-                FontStyle FormatTypeBold2 = FontStyle.Regular;
+                FontStyle fontStyle = FontStyle.Regular;
                 try
                 {
                     if (TypeBold)
-                        FormatTypeBold2 = FontStyle.Bold;
+                        fontStyle = FontStyle.Bold;
                     if (TypeItalic)
-                        FormatTypeBold2 |= FontStyle.Italic;
+                        fontStyle |= FontStyle.Italic;
                 }
                 catch (Exception)
                 {
@@ -774,7 +774,7 @@ namespace PMBB30ToolBox
 
                 try
                 {
-                    currentFont = new Font(new FontFamily(Fontname), (float)(Math.Ceiling(Fontsize)), FormatTypeBold2, GraphicsUnit.Pixel);
+                    currentFont = new Font(new FontFamily(Fontname), (float)(Math.Ceiling(Fontsize)), fontStyle, GraphicsUnit.Pixel);
                 }
                 catch (Exception)
                 {
@@ -782,7 +782,7 @@ namespace PMBB30ToolBox
                     //Set Typ of character
                     try
                     {
-                        currentFont = new Font(new FontFamily("Arial"), (float)(Math.Ceiling(Fontsize)), FormatTypeBold2, GraphicsUnit.Pixel);
+                        currentFont = new Font(new FontFamily("Arial"), (float)(Math.Ceiling(Fontsize)), fontStyle, GraphicsUnit.Pixel);
                     }
                     catch (Exception)
                     {
@@ -790,11 +790,11 @@ namespace PMBB30ToolBox
                 }
 
 
-                grU.PageUnit = GraphicsUnit.Pixel;
+                measureGraphics.PageUnit = GraphicsUnit.Pixel;
                 ////useType GrapicsUnit.Pixel
 
 
-                SizeF FormatAusgabeString = grU.MeasureString(InputText, currentFont);
+                SizeF FormatAusgabeString = measureGraphics.MeasureString(InputText, currentFont);
                 return Microsoft.VisualBasic.Compatibility.VB6.Support.PixelsToTwipsX(Math.Ceiling(FormatAusgabeString.Width));
             }
             catch (Exception)
