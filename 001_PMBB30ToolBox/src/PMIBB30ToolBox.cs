@@ -291,16 +291,16 @@ namespace PMBB30ToolBox
             string Extension = Path.GetExtension(PathAndFilename);
 
 
-            bool folderexists = false;
+            bool fileexists = false;
             try
             {
                 if (File.Exists(PathAndFilename))
-                    folderexists = true;
+                    fileexists = true;
             }
             catch (Exception e)
             {
             }
-            if (!folderexists)
+            if (!fileexists)
             {
             }
 
@@ -668,15 +668,15 @@ namespace PMBB30ToolBox
             string Extension = Path.GetExtension(Source);
 
 
-            bool folderexists = false;
+            bool fileexists = false;
             try
             {
                 if (File.Exists(Source))
-                    folderexists = true;
+                    fileexists = true;
             }
             catch (Exception e)
             { }
-            if (!folderexists)
+            if (!fileexists)
             {
                 NetworkDIRcheck_AntiviursSecure(dir);
             }
@@ -740,7 +740,7 @@ namespace PMBB30ToolBox
             DirectoryEntry de = null;
             DirectorySearcher search = null;
             SearchResultCollection results = null;
-            List<string> arr = new List<string>();
+            List<string> groupNames = new List<string>();
 
             try
             {
@@ -776,7 +776,7 @@ namespace PMBB30ToolBox
                         //Converts the SearchResult to a directory entry
                         de = result.GetDirectoryEntry();
 
-                        arr.Add(de.Name);
+                        groupNames.Add(de.Name);
                     }
                 }
                 else
@@ -788,7 +788,7 @@ namespace PMBB30ToolBox
             {
                 throw new Exception(ex.Message);
             }
-            return arr.ToArray();
+            return groupNames.ToArray();
         }
 
         public bool CheckADGroupExists(string GroupName, string Domainname = "")
@@ -804,8 +804,8 @@ namespace PMBB30ToolBox
                     }
                     else if (GroupName.Contains(@"\"))
                     {
-                        var pa = GroupName.Split(new char[] { '\\' });
-                        ntaccount = new System.Security.Principal.NTAccount(pa[0], pa[1]);
+                        var parts = GroupName.Split(new char[] { '\\' });
+                        ntaccount = new System.Security.Principal.NTAccount(parts[0], parts[1]);
                     }
                     else
                     {
@@ -1232,9 +1232,7 @@ namespace PMBB30ToolBox
         {
             try
             {
-                string localizedString = RegionInfo.CurrentRegion.Name;
-                string returnString = localizedString.ToString();
-                return returnString;
+                return RegionInfo.CurrentRegion.Name;
             }
             catch (System.Exception e)
             {
