@@ -81,15 +81,15 @@ namespace Gartetix.GartetixX.Controls
             //get selected text from RTF and save it's formatting.
             DocumentRange SelectedTextRange = richEditControl.Document.Selection;
             int fpSelectionStart = 0;
-            int fpSelectionEnd = 0;
+            int fpSelectionLength = 0;
             if (SelectedTextRange != null)
             {
                 if (SelectedTextRange.Length > 0)
                 {
                     fpSelectionStart = SelectedTextRange.Start.ToInt();
-                    // Despite its name this holds a length, not an end offset, because
+                    // A length, not an end offset, because
                     // BeginUpdateCharacters takes start and length.
-                    fpSelectionEnd = SelectedTextRange.Length;
+                    fpSelectionLength = SelectedTextRange.Length;
                 }
                 else
                 {
@@ -99,15 +99,15 @@ namespace Gartetix.GartetixX.Controls
                     if (richEditControl.Document.Length >= richEditControl.Document.CaretPosition.ToInt() + 1)
                     {
                         fpSelectionStart = richEditControl.Document.CaretPosition.ToInt();
-                        fpSelectionEnd = 1;
+                        fpSelectionLength = 1;
                     }
                 }
             }
             // When nothing could be sampled, the previously captured formatting stays in the
             // fields and the painter is not armed.
-            if (fpSelectionEnd > 0)
+            if (fpSelectionLength > 0)
             {
-                CharacterProperties fpCharacterProperties = richEditControl.Document.BeginUpdateCharacters(fpSelectionStart, fpSelectionEnd);
+                CharacterProperties fpCharacterProperties = richEditControl.Document.BeginUpdateCharacters(fpSelectionStart, fpSelectionLength);
                 _fpf_FontSize = fpCharacterProperties.FontSize;
                 _fpf_FontName = fpCharacterProperties.FontName;
                 _fpf_BackColor = fpCharacterProperties.BackColor;
