@@ -259,35 +259,35 @@ namespace Gartetix.GartetixX.Controls
             {
                 // Only popup forms without a parent are disposed; those with a parent are hosted
                 // inside another control and left alone.
-                for (int circa = Application.OpenForms.Count - 1; circa >= 0; circa--)
+                for (int formIndex = Application.OpenForms.Count - 1; formIndex >= 0; formIndex--)
                 {
-                    if (Application.OpenForms[circa] is PopupLookUpEditForm && Application.OpenForms[circa].Parent == null)
+                    if (Application.OpenForms[formIndex] is PopupLookUpEditForm && Application.OpenForms[formIndex].Parent == null)
                     {
-                        ((PopupLookUpEditForm)Application.OpenForms[circa]).Dispose();
+                        ((PopupLookUpEditForm)Application.OpenForms[formIndex]).Dispose();
                     }
-                    else if (Application.OpenForms[circa] is PopupGridLookUpEditForm && Application.OpenForms[circa].Parent == null)
+                    else if (Application.OpenForms[formIndex] is PopupGridLookUpEditForm && Application.OpenForms[formIndex].Parent == null)
                     {
-                        ((PopupGridLookUpEditForm)Application.OpenForms[circa]).Dispose();
+                        ((PopupGridLookUpEditForm)Application.OpenForms[formIndex]).Dispose();
                     }
-                    else if (Application.OpenForms[circa] is VistaPopupDateEditForm && Application.OpenForms[circa].Parent == null)
+                    else if (Application.OpenForms[formIndex] is VistaPopupDateEditForm && Application.OpenForms[formIndex].Parent == null)
                     {
-                        ((VistaPopupDateEditForm)Application.OpenForms[circa]).Dispose();
+                        ((VistaPopupDateEditForm)Application.OpenForms[formIndex]).Dispose();
                     }
-                    else if (Application.OpenForms[circa] is PopupDateEditForm && Application.OpenForms[circa].Parent == null)
+                    else if (Application.OpenForms[formIndex] is PopupDateEditForm && Application.OpenForms[formIndex].Parent == null)
                     {
-                        ((PopupDateEditForm)Application.OpenForms[circa]).Dispose();
+                        ((PopupDateEditForm)Application.OpenForms[formIndex]).Dispose();
                     }
-                    else if (Application.OpenForms[circa] is ComboBoxPopupListBoxForm && Application.OpenForms[circa].Parent == null)
+                    else if (Application.OpenForms[formIndex] is ComboBoxPopupListBoxForm && Application.OpenForms[formIndex].Parent == null)
                     {
-                        ((ComboBoxPopupListBoxForm)Application.OpenForms[circa]).Dispose();
+                        ((ComboBoxPopupListBoxForm)Application.OpenForms[formIndex]).Dispose();
                     }
-                    else if (Application.OpenForms[circa] is PopupColorPickEditForm && Application.OpenForms[circa].Parent == null)
+                    else if (Application.OpenForms[formIndex] is PopupColorPickEditForm && Application.OpenForms[formIndex].Parent == null)
                     {
-                        ((PopupColorPickEditForm)Application.OpenForms[circa]).Dispose();
+                        ((PopupColorPickEditForm)Application.OpenForms[formIndex]).Dispose();
                     }
-                    else if (Application.OpenForms[circa] is PopupImageComboBoxEditListBoxForm && Application.OpenForms[circa].Parent == null)
+                    else if (Application.OpenForms[formIndex] is PopupImageComboBoxEditListBoxForm && Application.OpenForms[formIndex].Parent == null)
                     {
-                        ((PopupImageComboBoxEditListBoxForm)Application.OpenForms[circa]).Dispose();
+                        ((PopupImageComboBoxEditListBoxForm)Application.OpenForms[formIndex]).Dispose();
                     }
                 }
             }
