@@ -263,31 +263,31 @@ namespace Gartetix.GartetixX.Controls
                 {
                     if (Application.OpenForms[formIndex] is PopupLookUpEditForm && Application.OpenForms[formIndex].Parent == null)
                     {
-                        ((PopupLookUpEditForm)Application.OpenForms[formIndex]).Dispose();
+                        Application.OpenForms[formIndex].Dispose();
                     }
                     else if (Application.OpenForms[formIndex] is PopupGridLookUpEditForm && Application.OpenForms[formIndex].Parent == null)
                     {
-                        ((PopupGridLookUpEditForm)Application.OpenForms[formIndex]).Dispose();
+                        Application.OpenForms[formIndex].Dispose();
                     }
                     else if (Application.OpenForms[formIndex] is VistaPopupDateEditForm && Application.OpenForms[formIndex].Parent == null)
                     {
-                        ((VistaPopupDateEditForm)Application.OpenForms[formIndex]).Dispose();
+                        Application.OpenForms[formIndex].Dispose();
                     }
                     else if (Application.OpenForms[formIndex] is PopupDateEditForm && Application.OpenForms[formIndex].Parent == null)
                     {
-                        ((PopupDateEditForm)Application.OpenForms[formIndex]).Dispose();
+                        Application.OpenForms[formIndex].Dispose();
                     }
                     else if (Application.OpenForms[formIndex] is ComboBoxPopupListBoxForm && Application.OpenForms[formIndex].Parent == null)
                     {
-                        ((ComboBoxPopupListBoxForm)Application.OpenForms[formIndex]).Dispose();
+                        Application.OpenForms[formIndex].Dispose();
                     }
                     else if (Application.OpenForms[formIndex] is PopupColorPickEditForm && Application.OpenForms[formIndex].Parent == null)
                     {
-                        ((PopupColorPickEditForm)Application.OpenForms[formIndex]).Dispose();
+                        Application.OpenForms[formIndex].Dispose();
                     }
                     else if (Application.OpenForms[formIndex] is PopupImageComboBoxEditListBoxForm && Application.OpenForms[formIndex].Parent == null)
                     {
-                        ((PopupImageComboBoxEditListBoxForm)Application.OpenForms[formIndex]).Dispose();
+                        Application.OpenForms[formIndex].Dispose();
                     }
                 }
             }
